@@ -1,0 +1,7 @@
+using AppKit;
+using Foundation;
+
+namespace PhotoEraser.Mac {
+	public partial class FileBrowserView {
+	}
+}

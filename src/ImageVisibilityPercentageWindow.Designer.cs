@@ -1,0 +1,7 @@
+using Foundation;
+
+namespace PhotoEraser.Mac {
+	public partial class ImageVisibilityPercentageWindow {
+		public static string kCloseImageSliderPanelNotification = "CloseImageSliderPanelNotification";
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using AppKit;
+using Foundation;
+
+namespace PhotoEraser.Mac
+{
+    [Register ("PasteTextField")]
+	public class PasteTextField : NSTextField
+    {
+		public PasteTextField (IntPtr handle) : base (handle)
+		{
+		}
+
+		public PasteTextField ()
+		{
+		}
+
+		public override bool BecomeFirstResponder ()
+		{
+			var become = base.BecomeFirstResponder();
+			return become;
+		}
+
+		public override bool PerformKeyEquivalent (NSEvent theEvent)
+		{
+			if (theEvent.Type == NSEventType.KeyDown && theEvent.ModifierFlags.HasFlag(NSEventModifierMask.CommandKeyMask)) {
+				var firstResponser = (NSTextView)Window.FirstResponder;
+				var hasSelection = ((firstResponser.SelectedRange.Length>0)?true:false);
+				var performed = false;
+				var keyCode = theEvent.KeyCode;
+
+				if (keyCode == 7 && hasSelection) {
+					firstResponser.Cut (this);
+					performed = true;
+				}else if(keyCode == 8 && hasSelection){
+					firstResponser.Copy (this);
+					performed = true;
+				}else if(keyCode == 9){
+					firstResponser.Paste (this);
+					performed = true;
+				}
+
+				if (performed) {
+					return true;
+				}
+			}
+				
+			return false;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using Foundation;
+
+namespace PhotoEraser.Mac
+{
+	partial class RecentFileBrowserItemController
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using AppKit;
+using Foundation;
+
+namespace PhotoEraser.Mac
+{
+    partial class SubviewCollectionViewController
+    {
+        void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}
