@@ -162,11 +162,11 @@ namespace PhotoEraser.Mac
 			// Quitting stops on Cancel or a failed save, so unsaved work is not lost. It goes
 			// ahead after a save or when the user declines to save.
 			switch (mainWindowController.Window.ShouldSaveModifiedImage()) {
-			case MainWindow.ShouldSaveResult.Cancel:
-			case MainWindow.ShouldSaveResult.SaveError:
+			case MainWindow.ShouldSaveResult.CanceledSave:
+			case MainWindow.ShouldSaveResult.FailedToSave:
 				return NSApplicationTerminateReply.Cancel;
-			case MainWindow.ShouldSaveResult.NoSave:
-			case MainWindow.ShouldSaveResult.Save:
+			case MainWindow.ShouldSaveResult.NoNeedToSave:
+			case MainWindow.ShouldSaveResult.SuccefullySaved:
 				return NSApplicationTerminateReply.Now;
 			}
 

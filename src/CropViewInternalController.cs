@@ -954,7 +954,7 @@ namespace PhotoEraser.Mac
 
 				Console.WriteLine(newAngle);
 
-				Angle = startAngle - newAngle;
+				DisplayingImageModel.Instance.Angle = startAngle - newAngle;
 			};
 
 			rotateTr.Cursor = ImageResource.SharedInstance().CURSOR_ROTATE_DR;
@@ -1320,7 +1320,7 @@ namespace PhotoEraser.Mac
 					var y_tl = GetYIntermediatePoint(_3rd, _1st, x_tr);
 					var y_bl = GetYIntermediatePoint(_3rd, _2nd, x_br);
 
-					var realXOffset = (int)Math.Abs(bl.X - x_tr);
+					var realXOffset = (int)Math.Abs(br.X - x_br);
 					var realYOffset = (int)Math.Abs(bl.Y - y_tr);
 
 					nfloat newLeft = Left - realXOffset;

@@ -214,7 +214,7 @@ namespace PhotoEraser.Mac {
 			// Pops the current folder onto the forward list; the new last entry of the back list
 			// is then shown.
 			string previousFile = navigationBackList.Last();
-			navigationBackList.Remove(previousFile);
+			navigationBackList.RemoveAt(navigationBackList.Count - 1);
 			navigationForwardList.Add(previousFile);
 
 			updateButtons(navigationBackList.Last());
@@ -224,7 +224,7 @@ namespace PhotoEraser.Mac {
 		void fileForwardPressed (object sender, EventArgs e)
 		{
 			string previousFile = navigationForwardList.Last();
-			navigationForwardList.Remove(previousFile);
+			navigationForwardList.RemoveAt(navigationForwardList.Count - 1);
 			// The folder moved forward to becomes the last back entry, keeping it as the current
 			// folder.
 			navigationBackList.Add(previousFile);

@@ -2,9 +2,7 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Photo_Eraser.Mac;
 using System.Linq;
-using PhotoEraser.Model;
 
 namespace PhotoEraser.Mac
 {

@@ -2,7 +2,6 @@ using System;
 using CoreGraphics;
 using AppKit;
 using Foundation;
-using Photo_Eraser.Mac;
 
 namespace PhotoEraser.Mac
 {

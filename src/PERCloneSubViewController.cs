@@ -163,7 +163,7 @@ namespace PhotoEraser.Mac
 		/// Ignores keyPath and change and re-reads SourceOrigin directly; blue means a source point
 		/// is set, the dark background means it is empty.
 		/// </summary>
-		public override void ObserveValue (NSString keyPath, NSObject ofObject, NSDictionary change, nint context)
+		public override void ObserveValue (NSString keyPath, NSObject ofObject, NSDictionary change, IntPtr context)
 		{
 			var sourceOriginIsEmpty = PERImageDrawingView.sharedObject ().CloneTool.SourceOrigin.IsEmpty;
 			_cloneAreaButton.Cell.BackgroundColor = sourceOriginIsEmpty ? NSColor.FromCGColor (PERConstants.sharedObject ().DARK_BACKGROUND_COLOR) : NSColor.Blue;

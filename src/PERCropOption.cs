@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 
 using Foundation;
-using SolneVo.Shared.PluginTypes;
 // ReSharper disable once CheckNamespace
 namespace PhotoEraser.Mac
 {

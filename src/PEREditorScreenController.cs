@@ -1146,9 +1146,9 @@ namespace PhotoEraser.Mac
 
             if (!withoutImageDrawingView)
             {
-                // The drawing view and the erase overlay get the same factor, for example 150
-                // becoming 1.5, so strokes line up with the image.
-                imageDrawingView.Zoom = selectEraseView.Zoom = zoom / 100f;
+                // The drawing view and the erase and clone overlays get the same factor, for
+                // example 150 becoming 1.5, so strokes line up with the image.
+                imageDrawingView.Zoom = selectEraseView.Zoom = cloneView.Zoom = zoom / 100f;
             }
         }
         #endregion

@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
 
 		private void deleteFileFromRecentFilesArray(string filePath)
 		{
-			var PERSettings = SolneVo.Imaging.Utils.PERSettings.SharedInstance;
+			var PERSettings = PhotoEraser.Mac.PERSettings.SharedInstance;
 
 			for (int i = 0 ; i < _recentFilePathsArray.Count; i++)
 			{
@@ -200,7 +200,7 @@ namespace PhotoEraser.Mac
 		public void UpdateRecentFilesPaths (string currentPath = null)
 		{
 			_recentFilePathsArray.RemoveAllObjects ();
-			SolneVo.Imaging.Utils.PERSettings PERSettings = SolneVo.Imaging.Utils.PERSettings.SharedInstance;
+			PhotoEraser.Mac.PERSettings PERSettings = PhotoEraser.Mac.PERSettings.SharedInstance;
 			_recentFilePathsArray.AddObjects (PERSettings.ArrayForKey (PERSettings.RecentFilePathsArrayKey));
 			if (null != currentPath)
 			{

@@ -110,8 +110,6 @@ namespace PhotoEraser.Mac
             switch(SelectionStyle)
             {
                 case PERSelectEraseSubViewController.SELECTION_TYPE.FIX:
-                case PERSelectEraseSubViewController.SELECTION_TYPE.FILL:
-                case PERSelectEraseSubViewController.SELECTION_TYPE.MAGIC_WAND:
 					{
 						CGPoint HotPoint = new CGPoint(SizeWDMC.Width / 2, SizeWDMC.Height / 2);
 						NSImage Image = new NSImage(SizeWDMC);

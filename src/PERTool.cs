@@ -1,5 +1,3 @@
-using SolneVo.CoreGraphics;
-using SolneVo.Shared.PluginTypes;
 using Foundation;
 using AppKit;
 using CoreGraphics;

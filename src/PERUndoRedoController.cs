@@ -69,10 +69,10 @@ namespace PhotoEraser.Mac
             if (CanUndo())
             {
                 var obj = (PERUndoRedoModel)_undoStack.Pop();
-                // With the Select Erase tool, the popped state itself goes onto the redo stack;
-                // with any other tool, the caller's current state does. Either way, the popped
-                // state is returned for the caller to apply.
-                if(current.Tool == PEREditorScreenController.EditorTool.SelectErase)
+                // A popped Select Erase state itself goes onto the redo stack; for any other
+                // tool, the caller's current state does, under the popped state's tool. Either
+                // way, the popped state is returned for the caller to apply.
+                if(obj.Tool == PEREditorScreenController.EditorTool.SelectErase)
                 {
                     if (obj != null)
                     {
@@ -81,7 +81,7 @@ namespace PhotoEraser.Mac
                 }
                 else if (current != null)
                 {
-                    _redoStack.Push(current);
+                    _redoStack.Push(new PERUndoRedoModel(obj.Tool, current.MaskImage, current.Image));
                 }
                 NSNotificationCenter.DefaultCenter.PostNotificationName(kUpdateUndoRedoBtnStateNotification, null);
                 return obj;
@@ -101,7 +101,7 @@ namespace PhotoEraser.Mac
                 var obj = (PERUndoRedoModel)_redoStack.Pop();
                 // Mirror of Undo: moves the popped state or the caller's current state onto the
                 // undo stack.
-                if(current.Tool == PEREditorScreenController.EditorTool.SelectErase)
+                if(obj.Tool == PEREditorScreenController.EditorTool.SelectErase)
                 {
                     if(obj != null)
                     {
@@ -110,7 +110,7 @@ namespace PhotoEraser.Mac
                 }
                 else if (current != null)
                 {
-                    _undoStack.Push(current);
+                    _undoStack.Push(new PERUndoRedoModel(obj.Tool, current.MaskImage, current.Image));
                 }
                 NSNotificationCenter.DefaultCenter.PostNotificationName(kUpdateUndoRedoBtnStateNotification, null);
                 return obj;

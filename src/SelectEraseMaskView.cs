@@ -231,7 +231,7 @@ namespace PhotoEraser.Mac
         {
             _contextWidth = (int)(ImageSize.Width * ContextScale);
             _contextHeight = (int)(ImageSize.Height * ContextScale);
-            _maskcontext = CGBitmapContextExtensions.CreateGrayscaleBitmapContext(_contextWidth, _contextHeight, ref _maskContextBitmapData);
+            _maskcontext = CGBitmapContextExtensions.CreateGrayscaleBitmapContext(_contextWidth, _contextHeight, out _maskContextBitmapData);
             _maskcontext.ClearRect(CGRect.FromLTRB(0, 0, _contextWidth, _contextHeight));
             _maskcontext.SetLineCap(CGLineCap.Round);
             _maskcontext.SetLineJoin(CGLineJoin.Round);

@@ -18,7 +18,7 @@ namespace PhotoEraser.Mac
                 return (nint)BrowserArray.SelectionIndex;
             }
             set {
-                BrowserArray.SelectionIndex = (ulong)value;
+                BrowserArray.SelectionIndex = (nuint)value;
             }
         }
 

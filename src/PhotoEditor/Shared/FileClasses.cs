@@ -7,7 +7,7 @@ using SolneVo.Imaging.Utils;
 
 namespace PhotoEditor.Shared
 {
-	public class CGBitmapContextExtensions{
+	public static class CGBitmapContextExtensions{
 		public static Bgra8[,] ToBGRA8 (CGBitmapContext bitmapContext){
 			if (bitmapContext.Width <= 0 && bitmapContext.Height <= 0)
 				return null;
@@ -37,7 +37,7 @@ namespace PhotoEditor.Shared
 			return myImageData;
 		}
 
-		public static Bgra8[,] ToBGRA8(CGImage _image, int width, int height){
+		public static Bgra8[,] ToBGRA8(this CGImage _image, int width, int height){
 			if (_image == null) 
 				return null;
 			
@@ -56,13 +56,19 @@ namespace PhotoEditor.Shared
 			// y].
 			for (int j = 0; j < height; j++) {
 				for (int i = 0; i < width; i++) {
-					myImageData [i, j].R = _bitmapData [iPixel++];
-					myImageData [i, j].G = _bitmapData [iPixel++];
-					myImageData [i, j].B = _bitmapData [iPixel++];
+					// The buffer is premultiplied while GetImage takes straight colour, so divide by alpha.
+					byte a = _bitmapData [iPixel + 3];
+					myImageData [i, j].R = unpremultiply (_bitmapData [iPixel++], a);
+					myImageData [i, j].G = unpremultiply (_bitmapData [iPixel++], a);
+					myImageData [i, j].B = unpremultiply (_bitmapData [iPixel++], a);
 					myImageData [i, j].A = _bitmapData [iPixel++];
 				}
 			}
 			return myImageData;
+		}
+
+		static byte unpremultiply(byte c, byte a){
+			return a == 0 ? c : (byte)((c * 255 + a / 2) / a);
 		}
 
 		public static Bgra8[,] ToBGRA8(string filePath, ref int width, ref int height){
@@ -97,7 +103,7 @@ namespace PhotoEditor.Shared
 		/// Writes the pixel size into the refs. On null the refs are left unchanged and Empty is
 		/// returned.
 		/// </summary>
-		public static CGSize GetSize(CGImage _image, ref int width, ref int height){
+		public static CGSize GetSize(this CGImage _image, ref int width, ref int height){
 			if (_image == null)
 				return CGSize.Empty;
 
@@ -108,7 +114,7 @@ namespace PhotoEditor.Shared
 			return new CGSize (width, height);
 		}
 
-		public static CGImage GetImage(Bgra8[,] imageData, int myWidth, int myHeight){
+		public static CGImage GetImage(this Bgra8[,] imageData, int myWidth, int myHeight){
 			var context = CreateRgbaBitmapContext (myWidth, myHeight);
 			// Core Graphics puts y = 0 at the bottom. The flip puts row j = 0 at the top, matching
 			// the order the buffers are read in.
@@ -175,7 +181,7 @@ namespace PhotoEditor.Shared
 			return context;
 		}
 
-		public static CGBitmapContext CreateGrayscaleBitmapContext(int width, int height, ref byte[] bitmapData){
+		public static CGBitmapContext CreateGrayscaleBitmapContext(int width, int height, out byte[] bitmapData){
 			CGBitmapContext context = null;
 			CGColorSpace 	colorSpace;
 			int 			bitmapByteCount;

@@ -1,0 +1,13 @@
+// Stand-in for Xamarin's ObjCRuntime Selector: an Objective-C selector by name.
+namespace ObjCRuntime
+{
+	public class Selector
+	{
+		public Selector (string name) { Name = name; }
+
+		public string Name { get; }
+
+		public override bool Equals (object obj) => obj is Selector s && s.Name == Name;
+		public override int GetHashCode () => Name.GetHashCode ();
+	}
+}
