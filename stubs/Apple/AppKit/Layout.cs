@@ -30,7 +30,11 @@ namespace AppKit
 
 		public nfloat Constant {
 			get => constant;
-			set { constant = value; Relayout (); }
+			set {
+				constant = value;
+				if (active)
+					Relayout ();
+			}
 		}
 
 		// Active installs the constraint on the closest common ancestor of its items
@@ -62,8 +66,6 @@ namespace AppKit
 
 		internal void Relayout ()
 		{
-			if (!active)
-				return;
 			(FirstItem as NSView)?.Superview?.LayoutConstrained ();
 			(SecondItem as NSView)?.Superview?.LayoutConstrained ();
 		}
@@ -97,8 +99,10 @@ namespace AppKit
 
 		public virtual void RemoveConstraint (NSLayoutConstraint constraint)
 		{
-			if (constraints.Remove (constraint))
+			if (constraints.Remove (constraint)) {
 				constraint.Installed (null);
+				constraint.Relayout ();
+			}
 		}
 
 		public virtual void RemoveConstraints (NSLayoutConstraint[] constraints)
@@ -110,7 +114,6 @@ namespace AppKit
 		public static readonly nfloat NoIntrinsicMetric = -1;
 		public virtual CGSize IntrinsicContentSize => new CGSize (NoIntrinsicMetric, NoIntrinsicMetric);
 		public virtual void InvalidateIntrinsicContentSize () => Superview?.LayoutConstrained ();
-		public virtual bool NeedsLayout { get; set; }
 		public virtual void Layout () => LayoutConstrained ();
 
 		public virtual void LayoutSubtreeIfNeeded ()
@@ -118,7 +121,6 @@ namespace AppKit
 			Layout ();
 			foreach (var v in subviews)
 				v.LayoutSubtreeIfNeeded ();
-			NeedsLayout = false;
 		}
 
 		// Places every subview that has constraints or an intrinsic size; a few passes let

@@ -31,7 +31,7 @@ namespace AppKit
 			["arrayController"] = typeof (NSArrayController), ["customObject"] = typeof (NSObject),
 			["tableColumn"] = typeof (NSTableColumn),
 		};
-		static Dictionary<string, Type> registered = new Dictionary<string, Type> ();
+		static Dictionary<string, Type> registered;
 
 		sealed class Nib
 		{
@@ -134,31 +134,35 @@ namespace AppKit
 			return elementClasses.TryGetValue (e.Name.LocalName, out var t) ? t : null;
 		}
 
-		// the class whose [Register] name it is, in the assemblies built on this one that are loaded or referenced
-		// (searched again when a name is new)
+		// the class whose [Register] name it is, in the assemblies built on this one: those loaded and those beside
+		// the program (a test's program may not be loaded yet), looked through once
 		static Type Registered (string name)
 		{
 			lock (elementClasses) {
-				if (!registered.TryGetValue (name, out var type)) {
-					registered = Assemblies ().Where (a => a.GetReferencedAssemblies ().Any (r => r.Name == typeof (NSObject).Assembly.GetName ().Name))
-						.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException x) { return x.Types.Where (t => t != null); } })
-						.Where (t => typeof (NSObject).IsAssignableFrom (t) && t.GetCustomAttribute<RegisterAttribute> (false) != null)
-						.GroupBy (t => t.GetCustomAttribute<RegisterAttribute> (false).Name ?? t.Name)
-						.ToDictionary (g => g.Key, g => g.First ());
-					registered.TryGetValue (name, out type);
+				if (registered == null) {
+					var assemblies = new Dictionary<string, Assembly> ();
+					foreach (var a in AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic))
+						assemblies.TryAdd (a.GetName ().Name, a);
+					foreach (var file in Directory.GetFiles (AppContext.BaseDirectory, "*.dll"))
+						if (!assemblies.ContainsKey (Path.GetFileNameWithoutExtension (file)))
+							try { assemblies [Path.GetFileNameWithoutExtension (file)] = Assembly.Load (AssemblyName.GetAssemblyName (file)); } catch (Exception) { }
+					registered = new Dictionary<string, Type> ();
+					foreach (var a in assemblies.Values.Where (a => a.GetReferencedAssemblies ().Any (r => r.Name == typeof (NSObject).Assembly.GetName ().Name)))
+						foreach (var t in Types (a))
+							if (typeof (NSObject).IsAssignableFrom (t) && t.GetCustomAttribute<RegisterAttribute> (false) is RegisterAttribute r)
+								registered.TryAdd (r.Name ?? t.Name, t);
 				}
-				return type;
+				return registered.TryGetValue (name, out var type) ? type : null;
 			}
 		}
 
-		// the loaded assemblies and those beside the program (a test's program may not be loaded yet)
-		static IEnumerable<Assembly> Assemblies ()
+		static IEnumerable<Type> Types (Assembly a)
 		{
-			var found = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).ToDictionary (a => a.GetName ().Name, a => a);
-			foreach (var file in Directory.GetFiles (AppContext.BaseDirectory, "*.dll"))
-				if (!found.ContainsKey (Path.GetFileNameWithoutExtension (file)))
-					try { found [Path.GetFileNameWithoutExtension (file)] = Assembly.Load (AssemblyName.GetAssemblyName (file)); } catch (Exception) { }
-			return found.Values;
+			try {
+				return a.GetTypes ();
+			} catch (ReflectionTypeLoadException x) {
+				return x.Types.Where (t => t != null);
+			}
 		}
 
 		// the (NSCoder) constructor, else (IntPtr), else ()

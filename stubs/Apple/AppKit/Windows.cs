@@ -63,8 +63,6 @@ namespace AppKit
 				contentView.Frame = new CGRect (CGPoint.Empty, frameRect.Size);
 		}
 
-		public virtual void SetFrame (CGRect frameRect, bool display, bool animate) => SetFrame (frameRect, display);
-
 		public virtual void SetFrameOrigin (CGPoint aPoint) => frame.Location = aPoint;
 
 		public virtual void Center ()
