@@ -18,11 +18,11 @@ namespace AppKit
 
 	public partial class NSApplication
 	{
-		internal const int ModalStop = -1000, ModalAbort = -1001;
+		const int ModalStop = -1000, ModalAbort = -1001;
 
 		static NSApplication sharedApplication;
 		// visible windows, front last
-		internal readonly List<NSWindow> visibleWindows = new List<NSWindow> ();
+		readonly List<NSWindow> visibleWindows = new List<NSWindow> ();
 		readonly Stack<nint?> modalCodes = new Stack<nint?> ();
 		int loops;
 		bool terminated;

@@ -24,12 +24,12 @@ namespace AppKit
 		// Relative names are bundle resources; a file that cannot be read gives an image without pixels, as on Apple's.
 		public NSImage (string fileName)
 		{
-			Load (Path.IsPathRooted (fileName) ? fileName : Path.Combine (NSBundle.MainBundle.ResourcePath ?? "", fileName));
+			Load (NSImageRep.Decode (Path.IsPathRooted (fileName) ? fileName : Path.Combine (NSBundle.MainBundle.ResourcePath ?? "", fileName)));
 		}
 
 		public NSImage (NSUrl url)
 		{
-			if (!Load (url.Path))
+			if (!Load (NSImageRep.Decode (url.Path)))
 				throw new Exception ("Could not initialize an instance of the type 'AppKit.NSImage': the native 'initWithContentsOfURL:' method returned nil.");
 		}
 
@@ -37,15 +37,13 @@ namespace AppKit
 		{
 			if (data == null)
 				throw new ArgumentNullException (nameof (data));
-			image = CGImage.FromEncodedData (data.ToArray ());
-			if (image == null)
+			if (!Load (CGImage.FromEncodedData (data.ToArray ())))
 				throw new Exception ("Could not initialize an instance of the type 'AppKit.NSImage': the native 'initWithData:' method returned nil.");
-			Size = new CGSize (image.Width, image.Height);
 		}
 
-		bool Load (string path)
+		bool Load (CGImage decoded)
 		{
-			image = NSImageRep.Decode (path);
+			image = decoded;
 			if (image != null)
 				Size = new CGSize (image.Width, image.Height);
 			return image != null;
