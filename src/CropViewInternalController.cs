@@ -1200,7 +1200,8 @@ namespace PhotoEraser.Mac
 			var adjustedV3 = new CGPoint(v3.X + translateX, v3.Y + translateY);
 			var adjustedV4 = new CGPoint(v4.X + translateX, v4.Y + translateY);
 
-			var points = new [] { adjustedV1, adjustedV2, adjustedV3, adjustedV4 };
+			// In outline order (top-left, top-right, bottom-right, bottom-left) for ContainsPoint.
+			var points = new [] { adjustedV1, adjustedV2, adjustedV4, adjustedV3 };
 
 			// The area is converted to bottom-up Y, because Top is measured from the top of the
 			// view.
@@ -1211,20 +1212,21 @@ namespace PhotoEraser.Mac
 			var minY = cropRect.GetMinY();
 			var maxY = cropRect.GetMaxY();
 
-			var bl = new CGPoint(minX, maxY);
-			var br = new CGPoint(maxX, maxY);
-			var tr = new CGPoint(maxX, minY);
-			var tl = new CGPoint(minX, minY);
+			var bl = new CGPoint(minX, minY);
+			var br = new CGPoint(maxX, minY);
+			var tr = new CGPoint(maxX, maxY);
+			var tl = new CGPoint(minX, maxY);
 
 			var cp = points.ToList();
 
-			// The outline corners are taken by extreme coordinates: highest Y first, then the two
-			// largest X values, and the remaining corner is last. The equality test uses
-			// Single.Epsilon, so near-ties at 0 or 90 degrees may pick a different corner.
+			// The outline corners are taken by extreme coordinates: highest Y (top) first, then
+			// lowest Y (bottom), then the larger X (right), and the remaining corner (left) is
+			// last. The equality test uses Single.Epsilon, so near-ties at 0 or 90 degrees may pick
+			// a different corner.
 			var _3rd = cp.First(point => Math.Abs(point.Y - cp.Max(p => p.Y)) < Single.Epsilon);
 			cp.Remove(_3rd);
 
-			var _4th = cp.First(point => Math.Abs(point.X - cp.Max(p => p.X)) < Single.Epsilon);
+			var _4th = cp.First(point => Math.Abs(point.Y - cp.Min(p => p.Y)) < Single.Epsilon);
 			cp.Remove(_4th);
 
 			var _2nd = cp.First(point => Math.Abs(point.X - cp.Max(p => p.X)) < Single.Epsilon);
@@ -1321,7 +1323,7 @@ namespace PhotoEraser.Mac
 					var y_bl = GetYIntermediatePoint(_3rd, _2nd, x_br);
 
 					var realXOffset = (int)Math.Abs(br.X - x_br);
-					var realYOffset = (int)Math.Abs(bl.Y - y_tr);
+					var realYOffset = (int)Math.Abs(br.Y - y_tr);
 
 					nfloat newLeft = Left - realXOffset;
 					nfloat newRight = Right + realXOffset;

@@ -263,6 +263,7 @@ namespace PhotoEraser.Mac {
 			// Only a call that names a file records folderPath in the history through FolderPath.
 			if (filePath != null) {
 				FolderPath = folderPath;
+				updateButtons (folderPath);
 			}
 
 			pathLabel.StringValue = folderPath;

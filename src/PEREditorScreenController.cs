@@ -491,6 +491,8 @@ namespace PhotoEraser.Mac
 
             _selectEraseSubpanelController.SelectEraseToolChanged += ChangeSelectEraseTool;
             _selectEraseSubpanelController.BrushSizeChanged += ChangeSelectEraseBrushSize;
+            // The panel took the saved brush size before this handler was attached.
+            selectEraseView.BrushSize = (int)PERSettings.SharedInstance.IntForKey(PERSettings.SharedInstance.BrushSliderValueKey);
             _cropSubpanelController.FormatChanged += ChangeCropViewFormat;
             _cropSubpanelController.OrientationChanged += ChangeCropViewOrientation;
             _cropSubpanelController.RotationAngleChanged += ChangeImageRotationAngle;
@@ -1147,8 +1149,10 @@ namespace PhotoEraser.Mac
             if (!withoutImageDrawingView)
             {
                 // The drawing view and the erase and clone overlays get the same factor, for
-                // example 150 becoming 1.5, so strokes line up with the image.
-                imageDrawingView.Zoom = selectEraseView.Zoom = cloneView.Zoom = zoom / 100f;
+                // example 150 becoming 1.5, so strokes line up with the image. The overlays
+                // take it after the drawing view has clamped it to its zoom range.
+                imageDrawingView.Zoom = zoom / 100f;
+                selectEraseView.Zoom = cloneView.Zoom = imageDrawingView.Zoom;
             }
         }
         #endregion

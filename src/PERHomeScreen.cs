@@ -345,6 +345,7 @@ namespace PhotoEraser.Mac
 			// Making the button a toggle lets the On state set by MouseEntered show the alternate
 			// image and title.
 			homePageBtn.SetButtonType(NSButtonType.Toggle);
+			homePageBtn.Activated -= HomePageBtn_Activated;
 			homePageBtn.Activated += HomePageBtn_Activated;
 
 			checkForUpdatesBtn.Cell = new NSButtonCell()
@@ -408,6 +409,7 @@ namespace PhotoEraser.Mac
 			aboutBtnTrackingArea = new NSTrackingArea(aboutBtn.Bounds, (NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways), this, null);
 			aboutBtn.AddTrackingArea(aboutBtnTrackingArea);
 			aboutBtn.SetButtonType(NSButtonType.Toggle);
+			aboutBtn.Activated -= AboutBtn_Activated;
 			aboutBtn.Activated += AboutBtn_Activated;
 		}
 

@@ -105,9 +105,9 @@ namespace PhotoEraser.Mac
 		private void deleteRecentFileNotification(NSNotification notification)
 		{
 			string filePath = notification.Object.ToString();
-			// The notification carries a URL string; the scheme is removed so the value can be
-			// compared with the stored plain paths.
-			filePath = filePath.Replace("file://", "");
+			// The notification carries a URL string; its (unescaped) path is compared with the
+			// stored plain paths.
+			filePath = new NSUrl(filePath).Path;
 			this.deleteFileFromRecentFilesArray(filePath);
 		}
 

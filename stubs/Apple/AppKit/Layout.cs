@@ -182,8 +182,11 @@ namespace AppKit
 			if (found.TryGetValue (NSLayoutAttribute.Height, out var h))
 				f.Height = h;
 			Place (found, NSLayoutAttribute.Leading, NSLayoutAttribute.Trailing, NSLayoutAttribute.CenterX, NSLayoutAttribute.Width, ref f.Location.X, ref f.Size.Width);
+			// the y axis is placed downward from the container's top edge, whatever IsFlipped
 			bool flipped = container.IsFlipped;
-			Place (found, flipped ? NSLayoutAttribute.Top : NSLayoutAttribute.Bottom, flipped ? NSLayoutAttribute.Bottom : NSLayoutAttribute.Top, NSLayoutAttribute.CenterY, NSLayoutAttribute.Height, ref f.Location.Y, ref f.Size.Height);
+			var top = Down (container, flipped ? f.Y : f.GetMaxY ());
+			if (Place (found, NSLayoutAttribute.Top, NSLayoutAttribute.Bottom, NSLayoutAttribute.CenterY, NSLayoutAttribute.Height, ref top, ref f.Size.Height))
+				f.Y = flipped ? top : Down (container, top) - f.Height;
 			return f;
 		}
 
@@ -199,7 +202,7 @@ namespace AppKit
 
 		static NSLayoutAttribute Axis (NSLayoutAttribute a) => a == NSLayoutAttribute.Left ? NSLayoutAttribute.Leading : a == NSLayoutAttribute.Right ? NSLayoutAttribute.Trailing : a;
 
-		static void Place (Dictionary<NSLayoutAttribute, nfloat> found, NSLayoutAttribute min, NSLayoutAttribute max, NSLayoutAttribute center, NSLayoutAttribute size, ref nfloat origin, ref nfloat length)
+		static bool Place (Dictionary<NSLayoutAttribute, nfloat> found, NSLayoutAttribute min, NSLayoutAttribute max, NSLayoutAttribute center, NSLayoutAttribute size, ref nfloat origin, ref nfloat length)
 		{
 			bool hasMin = found.TryGetValue (min, out var lo), hasMax = found.TryGetValue (max, out var hi), hasCenter = found.TryGetValue (center, out var mid);
 			if (hasMin && hasMax && !found.ContainsKey (size))
@@ -210,9 +213,13 @@ namespace AppKit
 				origin = hi - length;
 			else if (hasCenter)
 				origin = mid - length / 2;
+			return hasMin || hasMax || hasCenter;
 		}
 
-		// an attribute of a view, in the container's coordinates
+		// a y in the container's coordinates as a distance down from its top edge (and back)
+		static nfloat Down (NSView container, nfloat y) => container.IsFlipped ? y : container.Bounds.GetMaxY () - y;
+
+		// an attribute of a view, in the container's coordinates (y attributes measured down)
 		static nfloat Value (NSView view, NSLayoutAttribute a, NSView container)
 		{
 			var r = view == container ? container.Bounds : view.Superview == container ? view.frame : container.ConvertRectFromView (view.Bounds, view);
@@ -223,9 +230,9 @@ namespace AppKit
 			case NSLayoutAttribute.Width: return r.Width;
 			case NSLayoutAttribute.Height: return r.Height;
 			case NSLayoutAttribute.CenterX: return r.GetMidX ();
-			case NSLayoutAttribute.CenterY: return r.GetMidY ();
-			case NSLayoutAttribute.Top: return flipped ? r.Y : r.GetMaxY ();
-			case NSLayoutAttribute.Bottom: return flipped ? r.GetMaxY () : r.Y;
+			case NSLayoutAttribute.CenterY: return Down (container, r.GetMidY ());
+			case NSLayoutAttribute.Top: return Down (container, flipped ? r.Y : r.GetMaxY ());
+			case NSLayoutAttribute.Bottom: return Down (container, flipped ? r.GetMaxY () : r.Y);
 			default: return 0;
 			}
 		}

@@ -29,7 +29,7 @@ namespace AppKit
 			["progressIndicator"] = typeof (NSProgressIndicator), ["window"] = typeof (NSWindow), ["menu"] = typeof (NSMenu),
 			["menuItem"] = typeof (NSMenuItem), ["toolbar"] = typeof (NSToolbar), ["toolbarItem"] = typeof (NSToolbarItem),
 			["arrayController"] = typeof (NSArrayController), ["customObject"] = typeof (NSObject),
-			["tableColumn"] = typeof (NSTableColumn),
+			["tableColumn"] = typeof (NSTableColumn), ["collectionViewItem"] = typeof (NSCollectionViewItem),
 		};
 		static Dictionary<string, Type> registered;
 
@@ -245,6 +245,16 @@ namespace AppKit
 					b.Title = t;
 				if ((string)cell.Attribute ("state") == "on")
 					b.State = NSCellStateValue.On;
+				// as Interface Builder sets the button type: check boxes, radio buttons, and buttons whose
+				// behavior shows their state (toggle, on/off, push on/push off) keep a state that a click flips
+				var type = (string)cell.Attribute ("type");
+				var behavior = cell.Element ("behavior");
+				if (type == "check")
+					b.SetButtonType (NSButtonType.Switch);
+				else if (type == "radio")
+					b.SetButtonType (NSButtonType.Radio);
+				else if (behavior != null && new [] { "changeContents", "changeBackground", "changeGray" }.Any (a => (string)behavior.Attribute (a) == "YES"))
+					b.SetButtonType (NSButtonType.Toggle);
 				break;
 			case NSTextField tf:
 				if ((string)cell.Attribute ("title") is string text)
@@ -316,6 +326,9 @@ namespace AppKit
 			foreach (var c in e.Element ("connections").Elements ()) {
 				var destination = (string)c.Attribute ("destination") ?? (string)c.Attribute ("target");
 				switch (c.Name.LocalName) {
+				case "outlet" when obj is NSCollectionView cv && (string)c.Attribute ("property") == "itemPrototype":
+					SetItemPrototype (nib, cv, ElementWithId (e, destination));
+					break;
 				case "outlet":
 					SetOutlet (obj, (string)c.Attribute ("property"), Get (nib, destination));
 					break;
@@ -325,7 +338,7 @@ namespace AppKit
 					SetAction (obj, target, new Selector (selector));
 					break;
 				case "binding":
-					Bind (obj, (string)c.Attribute ("name"), Get (nib, destination), (string)c.Attribute ("keyPath"));
+					Bind (nib, c, obj, Get (nib, destination));
 					break;
 				}
 			}
@@ -371,12 +384,47 @@ namespace AppKit
 			}
 		}
 
-		// A collection view's content and selectionIndexes follow its array controller; bindings that only
-		// display need nothing here.
-		static void Bind (NSObject obj, string binding, NSObject to, string keyPath)
+		// A collection view's content and selectionIndexes follow its array controller. A control's target binding
+		// (with its argument binding) makes a click send the binding's NSSelectorName to the target key path's value,
+		// with the argument key path's value, both read at the click. Bindings that only display need nothing here.
+		static void Bind (Nib nib, XElement c, NSObject obj, NSObject to)
 		{
+			var binding = (string)c.Attribute ("name");
 			if (obj is NSCollectionView cv && to is NSArrayController ac && (binding == "content" || binding == "selectionIndexes"))
 				cv.BoundController = ac;
+			else if (obj is NSControl control && binding == "target") {
+				var selector = c.Descendants ("string").FirstOrDefault (s => (string)s.Attribute ("key") == "NSSelectorName")?.Value;
+				var argument = c.Parent.Elements ("binding").FirstOrDefault (b => (string)b.Attribute ("name") == "argument");
+				var argumentFrom = argument == null ? null : Get (nib, (string)argument.Attribute ("destination"));
+				control.Activated += (sender, e) => ValueAt (to, (string)c.Attribute ("keyPath"))?.PerformSelectorStandIn (selector,
+					argument == null ? control : ValueAt (argumentFrom, (string)argument.Attribute ("keyPath")));
+			}
+		}
+
+		static NSObject ValueAt (NSObject obj, string keyPath)
+			=> keyPath.Split ('.').Aggregate (obj, (o, key) => o?.ValueForKey (new NSString (key)));
+
+		static XElement ElementWithId (XElement e, string id)
+			=> e.Document.Descendants ().FirstOrDefault (x => (string)x.Attribute ("id") == id) ?? throw new InvalidOperationException ($"The nib has no object with id '{id}'");
+
+		// A collection view's item prototype: each item the collection view makes gets the prototype's view built
+		// anew from the nib, connected and awoken as the nib's own objects are, with the item as that id.
+		static void SetItemPrototype (Nib nib, NSCollectionView cv, XElement item)
+		{
+			var view = ElementWithId (item, (string)item.Element ("connections").Elements ("outlet").First (o => (string)o.Attribute ("property") == "view").Attribute ("destination"));
+			cv.MakeItem = represented => {
+				var copy = new Nib { Owner = nib.Owner };
+				foreach (var o in nib.Objects)
+					copy.Objects [o.Key] = o.Value;
+				var newItem = new NSCollectionViewItem { RepresentedObject = represented };
+				copy.Objects [(string)item.Attribute ("id")] = newItem;
+				newItem.View = (NSView)Build (copy, view);
+				foreach (var (e, obj) in copy.Connected)
+					Connect (copy, e, obj);
+				foreach (var obj in copy.Created)
+					obj.AwakeFromNib ();
+				return newItem;
+			};
 		}
 		#endregion
 	}

@@ -1,7 +1,8 @@
 // Stand-in for Apple's AppKit scroll, clip, collection, table and outline views and the array
-// controller: the clip view's bounds origin is the scroll position; an outline view keeps the flat
-// row list its data source gives for the expanded items; an array controller keeps its content and
-// selection and posts KVO for "selectionIndexes".
+// controller: the clip view's bounds origin is the scroll position; a collection view makes one item
+// from its nib's item prototype per content object and selects the one clicked; an outline view keeps
+// the flat row list its data source gives for the expanded items; an array controller keeps its
+// content and selection and posts KVO for "selectionIndexes".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,14 +91,34 @@ namespace AppKit
 		internal void DocumentFrameChanged () => ScrollToPoint (Bounds.Location);
 	}
 
+	public partial class NSCollectionViewItem : NSViewController
+	{
+		[Export ("representedObject")]
+		public virtual NSObject RepresentedObject { get; set; }
+	}
+
 	public partial class NSCollectionView
 	{
 		NSObject[] content = new NSObject[0];
 		NSIndexSet selection = new NSIndexSet ();
+		NSArrayController boundController;
+		readonly List<NSCollectionViewItem> items = new List<NSCollectionViewItem> ();
 
-		// Stand-in only: the array controller the nib binds content (arrangedObjects) and selectionIndexes to.
-		internal NSArrayController BoundController { get; set; }
+		// Stand-in only: the array controller the nib binds content (arrangedObjects) and selectionIndexes to;
+		// the items follow its content.
+		internal NSArrayController BoundController {
+			get => boundController;
+			set {
+				if (value != boundController)
+					value.AddObserver ("content", NSKeyValueObservingOptions.New, change => Tile ());
+				boundController = value;
+			}
+		}
 
+		// Stand-in only: makes an item for a represented object from the nib's item prototype.
+		internal Func<NSObject, NSCollectionViewItem> MakeItem { get; set; }
+
+		public override bool IsFlipped => true;
 		public virtual NSColor[] BackgroundColors { get; set; }
 
 		[Export ("content")]
@@ -115,6 +136,32 @@ namespace AppKit
 				DidChangeValue ("selectionIndexes");
 				BoundController?.SetSelectionIndexes (selection);
 			}
+		}
+
+		// one item view per content object, in rows from the top left, each the size of the prototype's view
+		void Tile ()
+		{
+			foreach (var item in items)
+				item.View.RemoveFromSuperview ();
+			items.Clear ();
+			if (MakeItem == null)
+				return;
+			foreach (var o in Content) {
+				var item = MakeItem (o);
+				var size = item.View.Frame.Size;
+				int columns = Math.Max (1, (int)(Frame.Width / size.Width));
+				item.View.Frame = new CGRect (items.Count % columns * size.Width, items.Count / columns * size.Height, size.Width, size.Height);
+				items.Add (item);
+				AddSubview (item.View);
+			}
+		}
+
+		// a click on an item selects it, a click beside the items clears the selection
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var p = ConvertPointFromView (theEvent.LocationInWindow, null);
+			var index = items.FindIndex (item => item.View.Frame.Contains (p));
+			SelectionIndexes = index < 0 ? new NSIndexSet () : NSIndexSet.FromIndex (index);
 		}
 	}
 
