@@ -502,8 +502,8 @@ namespace PhotoEraser.Mac
 
             _cloneSubpanelController.CheckBoxAlignedActivated+= OnCheckBoxAlignedActivated;
 
-            // The aligned mode starts on, to match the checkbox's initial state.
-            this.cloneView.IsAligned = true;
+            // The aligned mode starts as the checkbox does, from the saved setting.
+            this.cloneView.IsAligned = PERSettings.SharedInstance.BoolForKey(PERSettings.SharedInstance.CloneIsAlignedValueKey);
 
             _selectEraseSubpanelController.DoneActivated += OnDoneActivated;
             _cropSubpanelController.DoneActivated += OnDoneActivated;

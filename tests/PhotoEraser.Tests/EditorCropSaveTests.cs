@@ -5,8 +5,8 @@ using CoreGraphics;
 using Foundation;
 using PhotoEditor.Shared;
 using PhotoEraser.Mac;
+using SolneVo.Imaging.Utils;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace PhotoEraser.Tests
 {
@@ -14,13 +14,12 @@ namespace PhotoEraser.Tests
     // from the home screen's Open tab.
     public class EditorCropSaveTests : IDisposable
     {
-        readonly ITestOutputHelper output;
-        public EditorCropSaveTests(ITestOutputHelper output) => this.output = output;
-
         static PEREditorScreenController Editor => App.Get<PEREditorScreenController>(App.Window, "_editorViewController");
         static PERCropSubpanelViewController CropPanel => App.Get<PERCropSubpanelViewController>(Editor, "_cropSubpanelController");
         static ImageDrawingView Picture => App.Get<ImageDrawingView>(Editor, "imageDrawingView");
         static CGSize PictureSize => Picture.Image.Size;
+        static bool Modified => PERImageDrawingView.sharedObject().IsModified;
+        static bool OnHome => !App.Get<PERHomeScreen>(App.Window, "_homeScreenContentView").Hidden;
         static NSMenuItem AppMenu(string outlet) => App.Get<NSMenuItem>(NSApplication.SharedApplication.Delegate, outlet);
         static void Click(object owner, string button) => App.Get<NSButton>(owner, button).PerformClick(null);
         static NSEvent Mouse(NSEventType type, CGPoint p) => NSEvent.MouseEvent(type, p, 0, 0, 0, null, 0, 1, 1);
@@ -28,7 +27,7 @@ namespace PhotoEraser.Tests
         // Each test ends on the home screen with nothing unsaved, as it began.
         public void Dispose()
         {
-            if (PERImageDrawingView.sharedObject().IsModified)
+            if (Modified)
                 NSAlert.QueueAnswer(1001);
             AppMenu("menuButtonHome").PerformClick();
             App.Idle();
@@ -62,6 +61,16 @@ namespace PhotoEraser.Tests
             App.Idle();
         }
 
+        // An edit that leaves unsaved work: the picture cropped to a square.
+        static void OpenAndEdit(string path)
+        {
+            Open(path);
+            CropTool();
+            Format("1:1");
+            Crop();
+            Assert.True(Modified);
+        }
+
         static CropViewInternalController CropBox => App.Get<CropViewInternalController>(App.Get<CropView>(Editor, "cropView"), "_internalCropController");
 
         static void Angle(int degrees)
@@ -86,6 +95,8 @@ namespace PhotoEraser.Tests
             return true;
         }
 
+        static int Brightness(Bgra8 p) => p.R + p.G + p.B;
+
         // Presses in the middle of the view and drags by (dx, dy) in window coordinates.
         static void Drag(NSView view, double dx, double dy)
         {
@@ -102,10 +113,13 @@ namespace PhotoEraser.Tests
             Open(App.Picture(App.NewFolder(), "crop.png", 400, 300));
             CropTool();
             Format("3:4");
+            // The switch that is already on ignores the click, so the chosen format stays.
+            Switch("switchPortraitOrientation");
+            Assert.Equal(CropFormat.Format3_4, CropBox.Format);
             Crop();
             Assert.Equal(300, (double)PictureSize.Height);
             Assert.InRange((double)PictureSize.Width, 224, 226);
-            Assert.True(PERImageDrawingView.sharedObject().IsModified);
+            Assert.True(Modified);
 
             Switch("switchLandscapeOrientation");
             Format("16:9");
@@ -153,24 +167,212 @@ namespace PhotoEraser.Tests
             Format("Custom");
             var view = CropBox.View.Bounds.Size;
             Assert.Equal(new CGSize(440, 330), new CGSize(Math.Round((double)view.Width), Math.Round((double)view.Height)));
-            // A box in the lower right, 30 points from the right and bottom edges: turned by 10 degrees,
-            // only its bottom-right corner is off the picture.
+            // Boxes whose bottom-right corner alone is off the picture once it is turned: one in the lower
+            // right turned by 10 degrees, one below the middle turned back by 30.
             Drag(App.Get<CursorView>(CropBox, "cornerTl"), 200, -80);
             Drag(App.Get<CursorView>(CropBox, "cornerBr"), -30, 30);
             Assert.Equal(new CGRect(200, 80, 210, 220), CropBox.CropRect);
             Assert.False(OnPicture(CropBox.CropRect, view, 10));
-
             Angle(10);
-            output.WriteLine($"{CropBox.CropRect}");
             Assert.True(OnPicture(CropBox.CropRect, view, 10));
-            Assert.True(CropBox.CropRect.Width > 150 && CropBox.CropRect.Height > 150);
+            Assert.True(CropBox.CropRect.Width > 150 && CropBox.CropRect.Height == 220);
 
+            Angle(0);
+            Format("Original");
+            Format("Custom");
+            Drag(App.Get<CursorView>(CropBox, "cornerTl"), 100, -120);
+            Drag(App.Get<CursorView>(CropBox, "cornerBr"), -100, 100);
+            Assert.Equal(new CGRect(100, 120, 240, 110), CropBox.CropRect);
+            Assert.False(OnPicture(CropBox.CropRect, view, -30));
+            Angle(-30);
+            Assert.True(OnPicture(CropBox.CropRect, view, -30));
+            Assert.True(CropBox.CropRect.Width > 200 && CropBox.CropRect.Height == 110);
+
+            // The turned picture is drawn on a red canvas before the box is cut out: at most the pixel or two
+            // where a corner meets the picture's edge may show it.
             Crop();
             var size = PictureSize;
             var pixels = Picture.Image.CGImage.ToBGRA8((int)size.Width, (int)size.Height);
-            foreach (var p in pixels)
-                Assert.False(p.R == 255 && p.G == 0 && p.B == 0, "the canvas fill shows in the cropped picture");
+            for (int x = 0; x < size.Width; x++)
+                for (int y = 0; y < size.Height; y++)
+                    if (pixels[x, y].R == 255 && pixels[x, y].G == 0 && pixels[x, y].B == 0)
+                        Assert.True(Math.Min(x, size.Width - 1 - x) < 3 && Math.Min(y, size.Height - 1 - y) < 3, $"canvas at {x},{y}");
+            // Green follows the picture's rows; along a row of the cut-out it changes, as the picture was turned.
+            int row = (int)size.Height / 2, least = 255, most = 0;
+            for (int x = 0; x < size.Width; x++)
+                (least, most) = (Math.Min(least, pixels[x, row].G), Math.Max(most, pixels[x, row].G));
+            Assert.True(most - least > 50);
             Assert.Equal(0, DisplayingImageModel.Instance.Angle);
+        }
+
+        [Fact]
+        public void SaveWritesEveryOfferedTypeWithTheEdits()
+        {
+            var folder = App.NewFolder();
+            OpenAndEdit(App.Picture(folder, "save.png", 200, 150));
+            Assert.Equal(new CGSize(150, 150), PictureSize);
+
+            foreach (var type in new[] { "png", "jpeg", "jpg", "gif", "tiff", "ico", "bmp" })
+            {
+                var fromButton = Path.Combine(folder, "button." + type);
+                NSSavePanel.QueueAnswer(fromButton);
+                Click(Editor, "imageSaveChanges");
+                Assert.False(Modified);
+                var fromMenu = Path.Combine(folder, "menu." + type);
+                NSSavePanel.QueueAnswer(fromMenu);
+                AppMenu("menuButtonSave").PerformClick();
+                App.Idle();
+                // The dark square, 30 to 35 across in the picture, is 5 to 10 across after the crop.
+                foreach (var path in new[] { fromButton, fromMenu })
+                {
+                    var image = new NSImage(path);
+                    Assert.Equal(new CGSize(150, 150), image.Size);
+                    var pixels = image.CGImage.ToBGRA8(150, 150);
+                    Assert.True(Brightness(pixels[7, 22]) < 100, path);
+                    Assert.True(Brightness(pixels[20, 22]) > 300, path);
+                }
+            }
+
+            // The written file opens again in the editor.
+            AppMenu("menuButtonHome").PerformClick();
+            Open(Path.Combine(folder, "button.jpg"));
+            Assert.Equal(new CGSize(150, 150), PictureSize);
+        }
+
+        [Fact]
+        public void SaveWithoutAPictureOrWithTheSavePanelCancelledWritesNothing()
+        {
+            var folder = App.NewFolder();
+            OpenAndEdit(App.Picture(folder, "cancel.png", 200, 150));
+            NSSavePanel.QueueAnswer(null);
+            Click(Editor, "imageSaveChanges");
+            Assert.Equal(new[] { Path.Combine(folder, "cancel.png") }, Directory.GetFiles(folder));
+            Assert.True(Modified);
+            NSAlert.QueueAnswer(1001);
+            AppMenu("menuButtonHome").PerformClick();
+
+            // A file that cannot be read leaves the editor without a picture: Save shows no panel.
+            var broken = Path.Combine(folder, "broken.png");
+            File.WriteAllText(broken, "not a picture");
+            Open(broken);
+            Assert.False(OnHome);
+            var console = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                AppMenu("menuButtonSave").PerformClick();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("save panel", printed.ToString());
+        }
+
+        [Fact]
+        public void HomeAsksAboutUnsavedWorkAndGoesOnlyWhenItIsSavedOrDropped()
+        {
+            var folder = App.NewFolder();
+            OpenAndEdit(App.Picture(folder, "home.png", 200, 150));
+
+            NSAlert.QueueAnswer(1002);
+            AppMenu("menuButtonHome").PerformClick();
+            Assert.False(OnHome);
+            Assert.True(Modified);
+
+            // Save, then the save panel cancelled: the save failed, so the editor stays.
+            NSAlert.QueueAnswer(1000);
+            NSSavePanel.QueueAnswer(null);
+            AppMenu("menuButtonHome").PerformClick();
+            Assert.False(OnHome);
+            Assert.True(Modified);
+
+            var saved = Path.Combine(folder, "home-saved.png");
+            NSAlert.QueueAnswer(1000);
+            NSSavePanel.QueueAnswer(saved);
+            AppMenu("menuButtonHome").PerformClick();
+            Assert.True(OnHome);
+            Assert.False(Modified);
+            Assert.Equal(new CGSize(150, 150), new NSImage(saved).Size);
+        }
+
+        [Fact]
+        public void OpeningAnotherPictureAsksAboutUnsavedWorkFirst()
+        {
+            var folder = App.NewFolder();
+            OpenAndEdit(App.Picture(folder, "first.png", 200, 150));
+            NSOpenPanel.QueueAnswer(App.Picture(folder, "second.png", 100, 80));
+
+            // Cancel: the open panel is not shown and the work stays.
+            NSAlert.QueueAnswer(1002);
+            AppMenu("menuButtonOpen").PerformClick();
+            App.Idle();
+            Assert.Equal(new CGSize(150, 150), PictureSize);
+            Assert.True(Modified);
+
+            NSAlert.QueueAnswer(1001);
+            AppMenu("menuButtonOpen").PerformClick();
+            App.Idle();
+            Assert.Equal(new CGSize(100, 80), PictureSize);
+            Assert.False(Modified);
+            Assert.Equal(new[] { "first.png", "second.png" }, Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName));
+        }
+
+        // Quits from the app menu while the main loop runs, as a user does; tells whether the loop went on to
+        // the work queued after it.
+        static bool QuitKeepsRunning()
+        {
+            var ranOn = false;
+            NSOperationQueue.MainQueue.AddOperation(() => AppMenu("menuButtonQuit").PerformClick());
+            NSOperationQueue.MainQueue.AddOperation(() => ranOn = true);
+            NSApplication.SharedApplication.RunModalForWindow(new NSWindow());
+            var keptRunning = ranOn;
+            App.Idle();
+            return keptRunning;
+        }
+
+        [Fact]
+        public void QuitAsksAboutUnsavedWorkAndQuitsOnlyWhenItIsDropped()
+        {
+            OpenAndEdit(App.Picture(App.NewFolder(), "quit.png", 200, 150));
+
+            NSAlert.QueueAnswer(1002);
+            Assert.True(QuitKeepsRunning());
+            Assert.True(Modified);
+            Assert.False(OnHome);
+
+            NSAlert.QueueAnswer(1001);
+            Assert.False(QuitKeepsRunning());
+            Assert.False(Modified);
+        }
+
+        [Fact]
+        public void ThePanelTogglesHideAndShowThePanelsAndTheScrollerTakesTheRoom()
+        {
+            Open(App.Picture(App.NewFolder(), "panels.png", 200, 150));
+            var scroller = App.Get<NSView>(Editor, "middlePanelScroller");
+            var right = App.Get<NSView>(Editor, "rightPanel");
+            var bottom = App.Get<NSView>(Editor, "bottomPanel");
+            var frame = scroller.Frame;
+            var (rightWidth, bottomHeight) = (right.Frame.Width, bottom.Frame.Height);
+
+            Click(Editor, "toggleRightPanelViewBtn");
+            App.Idle();
+            Assert.True(right.Hidden);
+            Assert.Equal(NSCellStateValue.Off, App.Get<NSButton>(Editor, "toggleRightPanelViewBtn").State);
+            Assert.Equal(new CGRect(frame.X, frame.Y, frame.Width + rightWidth, frame.Height), scroller.Frame);
+
+            Click(Editor, "toggleBottomPanelViewBtn");
+            App.Idle();
+            Assert.True(bottom.Hidden);
+            Assert.Equal(new CGRect(frame.X, 0, frame.Width + rightWidth, frame.Height + bottomHeight), scroller.Frame);
+
+            Click(Editor, "toggleRightPanelViewBtn");
+            Click(Editor, "toggleBottomPanelViewBtn");
+            App.Idle();
+            Assert.False(right.Hidden || bottom.Hidden);
+            Assert.Equal(frame, scroller.Frame);
         }
     }
 }

@@ -247,6 +247,7 @@ namespace PhotoEraser.Tests
             var before = Pixels();
             StartCloning();
             CloneSlider("SliderBrushSize", 8);
+            CloneSlider("SliderFeather", 1);
             Drag(CloneCursor, (50, 40));
             App.Get<NSButton>(App.Get<PERSwitchButtonInternalController>(App.Get<PERSwitchButton>(ClonePanel, "ButtonSourcePoint"), "_internalButtonController"), "button").PerformClick(null);
             Drag(CloneCursor, (33, 23));

@@ -379,24 +379,40 @@ namespace PhotoEraser.Tests
         }
 
         [Fact]
-        public void TheBrushSizeSetInTheSelectPanelComesBackAfterARestart()
+        public void TheBrushSizesFeatherAndAlignedSetInThePanelsComeBackAfterARestart()
         {
             Open(App.Picture(folder, "a.png"));
-            var slider = App.Get<NSSlider>(App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController"), "SliderBrushSize");
-            int before = slider.IntValue;
+            var clonePanel = App.Get<PERCloneSubpanelViewController>(Editor, "_cloneSubpanelController");
+            var sliders = new[] {
+                App.Get<NSSlider>(App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController"), "SliderBrushSize"),
+                App.Get<NSSlider>(clonePanel, "SliderBrushSize"),
+                App.Get<NSSlider>(clonePanel, "SliderFeather") };
+            var aligned = App.Get<NSButton>(clonePanel, "CheckBoxAligned");
+            var before = sliders.Select(slider => slider.IntValue).ToArray();
             try
             {
-                slider.IntValue = before == 42 ? 43 : 42;
-                slider.PerformClick(null);
+                foreach (var slider in sliders)
+                {
+                    slider.IntValue = slider.IntValue == 42 ? 43 : 42;
+                    slider.PerformClick(null);
+                }
+                aligned.PerformClick(null);
 
                 var restarted = new PERSettings();
                 restarted.AddPERSettingVariablesIfNotExists();
-                Assert.Equal(slider.IntValue, (int)restarted.IntForKey(restarted.BrushSliderValueKey));
+                Assert.Equal(sliders[0].IntValue, (int)restarted.IntForKey(restarted.BrushSliderValueKey));
+                Assert.Equal(sliders[1].IntValue, (int)restarted.IntForKey(restarted.CloneBrushSliderValueKey));
+                Assert.Equal(sliders[2].IntValue, (int)restarted.IntForKey(restarted.CloneFeatherSliderValueKey));
+                Assert.Equal(aligned.State == NSCellStateValue.On, restarted.BoolForKey(restarted.CloneIsAlignedValueKey));
             }
             finally
             {
-                slider.IntValue = before;
-                slider.PerformClick(null);
+                for (int i = 0; i < sliders.Length; i++)
+                {
+                    sliders[i].IntValue = before[i];
+                    sliders[i].PerformClick(null);
+                }
+                aligned.PerformClick(null);
             }
         }
     }
