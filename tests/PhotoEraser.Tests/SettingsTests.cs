@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Foundation;
@@ -20,7 +21,8 @@ namespace PhotoEraser.Tests
         readonly string previousPath = NSUserDefaults.StandInFilePath;
         readonly string folder = Path.Combine(Path.GetTempPath(), "PERSettingsTests-" + Guid.NewGuid().ToString("N"));
 
-        public SettingsTests() => NSUserDefaults.StandInFilePath = Path.Combine(folder, "settings.plist");
+        // The file that the program keeps its settings in under the config folder XDG_CONFIG_HOME names.
+        public SettingsTests() => NSUserDefaults.StandInFilePath = Path.Combine(folder, NSBundle.MainBundle.InfoDictionary.ObjectForKey(new NSString("CFBundleIdentifier")) + ".plist");
 
         public void Dispose()
         {
@@ -41,8 +43,15 @@ namespace PhotoEraser.Tests
             settings.Synchronize();
             Assert.True(File.Exists(NSUserDefaults.StandInFilePath));
 
-            // A new instance loads the file from disk, as the program's next start does; its own
-            // AddPERSettingVariablesIfNotExists must keep the stored values.
+            // The program starts again in a process of its own on the same settings file: its start
+            // (AddPERSettingVariablesIfNotExists) must keep the stored values, which are read back here.
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PhotoEraser.Mac.dll")) { RedirectStandardOutput = true };
+            start.Environment["XDG_CONFIG_HOME"] = folder;
+            using (var program = Process.Start(start))
+            {
+                Assert.Contains("window shown: SolneVo Photo Eraser", program.StandardOutput.ReadToEnd());
+                program.WaitForExit();
+            }
             var restarted = new PERSettings();
             restarted.AddPERSettingVariablesIfNotExists();
             Assert.Equal(42, (int)restarted.IntForKey(restarted.BrushSliderValueKey));
