@@ -4,6 +4,3 @@ namespace CoreImage { internal static class NamespaceMarker { } }
 namespace CoreFoundation { internal static class NamespaceMarker { } }
 namespace AVFoundation { internal static class NamespaceMarker { } }
 namespace CoreText { internal static class NamespaceMarker { } }
-namespace ObjCRuntime { internal static class NamespaceMarker { } }
-namespace ImageIO { internal static class NamespaceMarker { } }
-namespace MobileCoreServices { internal static class NamespaceMarker { } }

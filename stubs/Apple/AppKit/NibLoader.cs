@@ -1,4 +1,4 @@
-// Stand-in for Apple's AppKit nib loading: reads NAME.xib (Interface Builder XML, the subset in xibformat.md) from
+// Stand-in for Apple's AppKit nib loading: reads NAME.xib (Interface Builder XML, the elements the program's nibs use) from
 // the main bundle's resources, creates its objects, connects outlets, actions and bindings, then sends awakeFromNib
 // to every object in document order and last to the File's Owner. Re-entrant: a nib object may load its own nib.
 using System;
