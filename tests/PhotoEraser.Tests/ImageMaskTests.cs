@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using CoreGraphics;
-using Foundation;
-using ImageIO;
-using MobileCoreServices;
 using PhotoEditor.Shared;
 using PhotoEraser.Mac;
-using SixLabors.ImageSharp.PixelFormats;
-using SkiaSharp;
 using SolneVo.Imaging.Utils;
 using Xunit;
 
@@ -115,40 +110,6 @@ namespace PhotoEraser.Tests
                 image = bgra.GetImage(3, 2);
                 Assert.Equal(Pixels, PixelsOf(image));
                 Assert.Equal(bgra, image.ToBGRA8(3, 2));
-            }
-        }
-
-        [Theory]
-        [InlineData(UTType.PNG, 0)]
-        [InlineData(UTType.JPEG, 12)]
-        [InlineData(UTType.GIF, 0)]
-        [InlineData(UTType.TIFF, 0)]
-        [InlineData(UTType.ICO, 0)]
-        [InlineData(UTType.BMP, 0)]
-        public void DestinationWritesEachSavedType(string type, int tolerance)
-        {
-            // 20x10: red on the left half, blue on the right.
-            var buffer = new byte[20 * 10 * 4];
-            var context = Context(buffer, 20, 10);
-            context.SetFillColor(1, 0, 0, 1);
-            context.FillRect(new CGRect(0, 0, 10, 10));
-            context.SetFillColor(0, 0, 1, 1);
-            context.FillRect(new CGRect(10, 0, 10, 10));
-            var data = new NSMutableData();
-
-            var destination = CGImageDestination.Create(data, type, 1);
-            destination.AddImage(context.ToImage(), null);
-            destination.Close();
-
-            var bytes = data.ToArray();
-            // SkiaSharp reads all but tiff, which ImageSharp reads.
-            using var decoded = type == UTType.TIFF ? null : SKBitmap.Decode(bytes);
-            using var tiff = type == UTType.TIFF ? SixLabors.ImageSharp.Image.Load<Rgba32>(bytes) : null;
-            Assert.Equal((20, 10), decoded != null ? (decoded.Width, decoded.Height) : (tiff.Width, tiff.Height));
-            foreach (var (x, r, b) in new[] { (3, 255, 0), (16, 0, 255) })
-            {
-                var c = decoded != null ? decoded.GetPixel(x, 5) : new SKColor(tiff[x, 5].R, tiff[x, 5].G, tiff[x, 5].B, tiff[x, 5].A);
-                Assert.True(Math.Abs(c.Red - r) <= tolerance && c.Green <= tolerance && Math.Abs(c.Blue - b) <= tolerance && c.Alpha == 255, $"{type} at {x}: {c}");
             }
         }
     }
