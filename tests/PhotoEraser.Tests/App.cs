@@ -45,6 +45,16 @@ namespace PhotoEraser.Tests
 
         public static void Idle() => NSRunLoop.Main.RunUntilIdle();
 
+        // The home screen's Open tab, with the open panel answered by this path (null cancels it).
+        public static void Open(string path)
+        {
+            var home = Get<PERHomeScreen>(Window, "_homeScreenContentView");
+            if (path != null)
+                NSOpenPanel.QueueAnswer(path);
+            Get<NSButton>(Get<HomeMenuInternalButtonController>(Get<HomeMenuButton>(home, "openTabBtn"), "_internalButtonController"), "button").PerformClick(null);
+            Idle();
+        }
+
         public static string NewFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "PhotoEraser.Tests-" + Guid.NewGuid().ToString("N"));

@@ -33,14 +33,6 @@ namespace PhotoEraser.Tests
             App.Idle();
         }
 
-        static void Open(string path)
-        {
-            var home = App.Get<PERHomeScreen>(App.Window, "_homeScreenContentView");
-            NSOpenPanel.QueueAnswer(path);
-            Click(App.Get<HomeMenuInternalButtonController>(App.Get<HomeMenuButton>(home, "openTabBtn"), "_internalButtonController"), "button");
-            App.Idle();
-        }
-
         // Opens the crop panel afresh (a panel left open by an earlier visit is closed first).
         static void CropTool()
         {
@@ -64,7 +56,7 @@ namespace PhotoEraser.Tests
         // An edit that leaves unsaved work: the picture cropped to a square.
         static void OpenAndEdit(string path)
         {
-            Open(path);
+            App.Open(path);
             CropTool();
             Format("1:1");
             Crop();
@@ -110,7 +102,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void CropGivesThePictureTheChosenRatio()
         {
-            Open(App.Picture(App.NewFolder(), "crop.png", 400, 300));
+            App.Open(App.Picture(App.NewFolder(), "crop.png", 400, 300));
             CropTool();
             Format("3:4");
             // The switch that is already on ignores the click, so the chosen format stays.
@@ -137,7 +129,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheAngleSliderStepperAndRotateHandleTurnThePictureThroughTheModel()
         {
-            Open(App.Picture(App.NewFolder(), "turn.png", 400, 300));
+            App.Open(App.Picture(App.NewFolder(), "turn.png", 400, 300));
             CropTool();
             Angle(10);
             Assert.Equal(10, DisplayingImageModel.Instance.Angle);
@@ -162,7 +154,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void ACropBoxWhoseCornerLeavesTheTurnedPictureIsPulledBackOntoIt()
         {
-            Open(App.Picture(App.NewFolder(), "corner.png", 400, 300));
+            App.Open(App.Picture(App.NewFolder(), "corner.png", 400, 300));
             CropTool();
             Format("Custom");
             var view = CropBox.View.Bounds.Size;
@@ -235,7 +227,7 @@ namespace PhotoEraser.Tests
 
             // The written file opens again in the editor.
             AppMenu("menuButtonHome").PerformClick();
-            Open(Path.Combine(folder, "button.jpg"));
+            App.Open(Path.Combine(folder, "button.jpg"));
             Assert.Equal(new CGSize(150, 150), PictureSize);
         }
 
@@ -254,7 +246,7 @@ namespace PhotoEraser.Tests
             // A file that cannot be read leaves the editor without a picture: Save shows no panel.
             var broken = Path.Combine(folder, "broken.png");
             File.WriteAllText(broken, "not a picture");
-            Open(broken);
+            App.Open(broken);
             Assert.False(OnHome);
             var console = Console.Out;
             var printed = new StringWriter();
@@ -350,7 +342,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void ThePanelTogglesHideAndShowThePanelsAndTheScrollerTakesTheRoom()
         {
-            Open(App.Picture(App.NewFolder(), "panels.png", 200, 150));
+            App.Open(App.Picture(App.NewFolder(), "panels.png", 200, 150));
             var scroller = App.Get<NSView>(Editor, "middlePanelScroller");
             var right = App.Get<NSView>(Editor, "rightPanel");
             var bottom = App.Get<NSView>(Editor, "bottomPanel");

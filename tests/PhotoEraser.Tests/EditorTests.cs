@@ -47,17 +47,6 @@ namespace PhotoEraser.Tests
 
         ImageDrawingView DrawingView => App.Get<ImageDrawingView>(editor, "imageDrawingView");
 
-        void Open(string path)
-        {
-            var home = App.Get<PERHomeScreen>(App.Window, "_homeScreenContentView");
-            var tab = App.Get<HomeMenuButton>(home, "openTabBtn");
-            var button = App.Get<NSButton>(App.Get<HomeMenuInternalButtonController>(tab, "_internalButtonController"), "button");
-            if (path != null)
-                NSOpenPanel.QueueAnswer(path);
-            button.PerformClick(null);
-            App.Idle();
-        }
-
         PERSelectEraseSubpanelViewController SelectPanel => App.Get<PERSelectEraseSubpanelViewController>(editor, "_selectEraseSubpanelController");
         NSButton EraseButton => App.Get<NSButton>(SelectPanel, "ButtonErase");
         NSButton UndoButton => App.Get<NSButton>(editor, "imageUndoActionBtn");
@@ -124,7 +113,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void OpenShowsThePictureInTheEditorAndPutsItFirstInTheRecentList()
         {
-            Open(picture);
+            App.Open(picture);
 
             Assert.True(App.Get<NSView>(App.Window, "_homeScreenContentView").Hidden);
             Assert.Equal(new CGSize(64, 48), DrawingView.ImageSize);
@@ -139,7 +128,7 @@ namespace PhotoEraser.Tests
         {
             var recent = PERRecentFileBrowserController.sharedObject().RecentFilePathsArray.Count;
 
-            Open(null);
+            App.Open(null);
 
             Assert.False(App.Get<NSView>(App.Window, "_homeScreenContentView").Hidden);
             Assert.Equal(recent, PERRecentFileBrowserController.sharedObject().RecentFilePathsArray.Count);
@@ -154,7 +143,7 @@ namespace PhotoEraser.Tests
         [InlineData("ButtonCurveSelect")]
         public void EachMarkingToolErasesTheDarkSquareAndNothingOutsideTheMark(string tool)
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             Tool(tool);
             if (tool == "ButtonRectangleSelect")
@@ -188,7 +177,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheBrushMarksAtTheSizeThePanelShows()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             var size = App.Get<PERStepper>(SelectPanel, "StepperBrushSize").Value;
             Tool("ButtonBrushSelect");
@@ -209,7 +198,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheEraseBrushTakesBackTheMarkItPassesOver()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             Tool("ButtonRectangleSelect");
             Drag(SelectCursor, (27, 17), (39, 29));
@@ -230,7 +219,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void EraseStaysDisabledWithNothingMarked()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
 
             EraseButton.PerformClick(null);
@@ -243,7 +232,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheCloneStampCopiesTheSourceUnderABrushOfThePanelsSize()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             StartCloning();
             CloneSlider("SliderBrushSize", 8);
@@ -266,7 +255,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void FeatherFromThePanelSoftensTheStampsEdge()
         {
-            Open(picture);
+            App.Open(picture);
             StartCloning();
             CloneSlider("SliderBrushSize", 12);
             CloneSlider("SliderFeather", 100);
@@ -284,7 +273,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheAlignedCheckboxDecidesWhereTheNextStrokeTakesFrom()
         {
-            Open(picture);
+            App.Open(picture);
             StartCloning();
             CloneSlider("SliderBrushSize", 8);
             Drag(CloneCursor, (33, 23));
@@ -309,7 +298,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void AStrokeBeforeAnySourceIsSetOnlyPicksTheSource()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             StartCloning();
 
@@ -323,7 +312,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void UndoGivesBackThePictureFromBeforeTheEraseAndRedoTheErasedOne()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             Tool("ButtonRectangleSelect");
             Drag(SelectCursor, (28, 10), (38, 27));
@@ -341,7 +330,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void UndoTakesBackAMarkAndRedoPutsItBackForErasing()
         {
-            Open(picture);
+            App.Open(picture);
             Tool("ButtonRectangleSelect");
             Drag(SelectCursor, (28, 10), (38, 27));
 
@@ -358,14 +347,14 @@ namespace PhotoEraser.Tests
         [Fact]
         public void OpeningAnotherPictureLeavesNothingToUndo()
         {
-            Open(picture);
+            App.Open(picture);
             Tool("ButtonRectangleSelect");
             Drag(SelectCursor, (28, 10), (38, 27));
             EraseButton.PerformClick(null);
             Assert.True(UndoButton.Enabled);
 
             NSAlert.QueueAnswer(1001);
-            Open(App.Picture(folder, "other.png"));
+            App.Open(App.Picture(folder, "other.png"));
 
             Assert.False(UndoButton.Enabled);
             Assert.True(Pixels()[33, 23].R < 15);
@@ -374,7 +363,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void UndoAndRedoTakeBackAndRepeatACloneStroke()
         {
-            Open(picture);
+            App.Open(picture);
             var before = Pixels();
             StartCloning();
             Drag(CloneCursor, (33, 23));
@@ -392,7 +381,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void ACropUndoneAndRedoneFromSelectAndEraseComesBackCropped()
         {
-            Open(picture);
+            App.Open(picture);
             App.Get<NSButton>(editor, "subpanelCrop").PerformClick(null);
             var crop = App.Get<PERCropSubpanelViewController>(editor, "_cropSubpanelController");
             var format = App.Get<NSPopUpButton>(crop, "FormatMenu");
@@ -414,7 +403,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheZoomSliderAndStepperZoomThePictureAndItsOverlays()
         {
-            Open(picture);
+            App.Open(picture);
             var slider = App.Get<NSSlider>(editor, "imageZoomSlider");
             Assert.Equal(400, slider.IntValue);
             AssertZoom(4f);
@@ -439,7 +428,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheZoomMovesByFortyAtMostPerSliderEventAndNotPastTheLargest()
         {
-            Open(picture);
+            App.Open(picture);
             StepperArrow("stepperArrowUp");
             AssertZoom(4f);
 

@@ -53,13 +53,6 @@ namespace PhotoEraser.Tests
         NSButton Tab(string outlet) =>
             App.Get<NSButton>(App.Get<HomeMenuInternalButtonController>(App.Get<HomeMenuButton>(Home, outlet), "_internalButtonController"), "button");
 
-        void Open(string path)
-        {
-            NSOpenPanel.QueueAnswer(path);
-            Tab("openTabBtn").PerformClick(null);
-            App.Idle();
-        }
-
         // The file browser's own Open button, from the editor.
         void OpenFromBrowser(string path)
         {
@@ -149,7 +142,7 @@ namespace PhotoEraser.Tests
             Tab("openTabBtn").PerformClick(null);
             Assert.False(Home.Hidden);
 
-            Open(picture);
+            App.Open(picture);
             Assert.True(Home.Hidden);
             Assert.Equal(picture, Current);
             GoHome();
@@ -164,9 +157,9 @@ namespace PhotoEraser.Tests
         public void ChoosingARecentItemOpensItAndOneWhoseFileHasGoneIsReportedAndDropped()
         {
             string a = App.Picture(folder, "a.png"), b = App.Picture(folder, "b.png");
-            Open(a);
+            App.Open(a);
             GoHome();
-            Open(b);
+            App.Open(b);
             GoHome();
 
             Choose(RecentList, a);
@@ -191,10 +184,10 @@ namespace PhotoEraser.Tests
             var pictures = Enumerable.Range(0, limit + 1).Select(i => App.Picture(folder, $"p{i}.png")).ToArray();
             foreach (var picture in pictures)
             {
-                Open(picture);
+                App.Open(picture);
                 GoHome();
             }
-            Open(pictures[3]);
+            App.Open(pictures[3]);
             GoHome();
 
             var expected = pictures.Reverse().Take(limit).Where(p => p != pictures[3]).Prepend(pictures[3]).ToArray();
@@ -207,7 +200,7 @@ namespace PhotoEraser.Tests
         public void TheRemoveButtonOfARecentItemTakesItOutOfTheListTheMenuAndTheSettings()
         {
             var picture = App.Picture(folder, "my picture.png");
-            Open(picture);
+            App.Open(picture);
             GoHome();
             int index = Array.FindIndex(RecentList.Content, m => ((FileBrowserModel)m).fileName == "my picture.png");
 
@@ -228,7 +221,7 @@ namespace PhotoEraser.Tests
             string a = App.Picture(folder, "a.png"), b = App.Picture(folder, "b.png");
             App.Picture(folder, ".hidden.png");
             File.WriteAllText(Path.Combine(folder, "notes.txt"), "not a picture");
-            Open(a);
+            App.Open(a);
             Assert.Equal(folder, PathField.StringValue);
             Assert.Equal(new[] { "a.png", "b.png" }, Listed);
 
@@ -246,7 +239,7 @@ namespace PhotoEraser.Tests
         {
             var sub = Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName;
             string a = App.Picture(folder, "a.png"), b = App.Picture(sub, "b.png");
-            Open(a);
+            App.Open(a);
             OpenFromBrowser(b);
             OpenFromBrowser(a);
 
@@ -273,7 +266,7 @@ namespace PhotoEraser.Tests
             var other = App.NewFolder();
             try
             {
-                Open(App.Picture(folder, "a.png"));
+                App.Open(App.Picture(folder, "a.png"));
                 TypePath("/no/such/folder");
                 Assert.Equal(folder, PathField.StringValue);
                 Assert.Equal(new[] { "a.png" }, Listed);
@@ -295,7 +288,7 @@ namespace PhotoEraser.Tests
             var other = App.NewFolder();
             try
             {
-                Open(App.Picture(folder, "a.png"));
+                App.Open(App.Picture(folder, "a.png"));
                 var toggle = BrowserButton("addToFavButton");
                 var menu = App.Get<NSPopUpButton>(Browser, "favoriteListButton").Menu;
                 Assert.Equal(NSCellStateValue.Off, toggle.State);
@@ -353,7 +346,7 @@ namespace PhotoEraser.Tests
             Assert.Equal(1, Count(Printed(() => MenuItem("menuButtonHomePage").PerformClick()), Homepage));
 
             // Quit asks about unsaved work first; Cancel keeps the program and the work.
-            Open(picture);
+            App.Open(picture);
             Assert.True(Home.Hidden);
             var select = App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController");
             App.Get<NSButton>(App.Get<PERSwitchButtonInternalController>(App.Get<PERSwitchButton>(select, "ButtonRectangleSelect"), "_internalButtonController"), "button").PerformClick(null);
@@ -381,7 +374,7 @@ namespace PhotoEraser.Tests
         [Fact]
         public void TheBrushSizesFeatherAndAlignedSetInThePanelsComeBackAfterARestart()
         {
-            Open(App.Picture(folder, "a.png"));
+            App.Open(App.Picture(folder, "a.png"));
             var clonePanel = App.Get<PERCloneSubpanelViewController>(Editor, "_cloneSubpanelController");
             var sliders = new[] {
                 App.Get<NSSlider>(App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController"), "SliderBrushSize"),
