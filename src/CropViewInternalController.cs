@@ -488,6 +488,9 @@ namespace PhotoEraser.Mac
 			}
 
 			CropRect = new CGRect(Left, Top, Width, Height);
+
+			// A box placed while the picture is turned is fitted onto it as a turn fits it.
+			ApplyRotationAngle();
 		}
 
 		void UpdateCropSizeLabelValue()
@@ -930,22 +933,25 @@ namespace PhotoEraser.Mac
 
 
 
-			// The closure captures this local, so each rotation drag is measured from the angle
-			// read when the mouse went down.
+			// The closure captures these locals, so each rotation drag is measured from the angle
+			// read when the mouse went down, by the steps added up since then.
 			int startAngle = Angle;
+			CGPoint dragOffset = CGPoint.Empty;
 
 			rotateTl.Cursor = ImageResource.SharedInstance().CURSOR_ROTATE_DL;
 			rotateTl.OnDown += (s, e) =>
 			{
 				startAngle = Angle;
+				dragOffset = CGPoint.Empty;
 			};
 			rotateTl.OnDragOffset += (sender, e) =>
 			{
 				nfloat width = rotateTl.Frame.Width;
 				nfloat height = rotateTl.Frame.Height;
 
-				int newOffsetX = (int)e.X;
-				int newOffsetY = (int)e.Y;
+				dragOffset = new CGPoint(dragOffset.X + e.X, dragOffset.Y + e.Y);
+				int newOffsetX = (int)dragOffset.X;
+				int newOffsetY = (int)dragOffset.Y;
 
 				// The drag is measured as a fraction of the handle size, and a full handle length
 				// equals 90 degrees. Example: 20 pt across a 40 pt wide handle gives 45 degrees,
@@ -1241,9 +1247,28 @@ namespace PhotoEraser.Mac
 				(nfloat)Math.Min(_4th.Y, _3rd.Y)
 			);
 
+			// A box of a fixed format keeps its ratio: each corner is turned back by the angle, and
+			// the box shrinks about the centre by the smallest factor that brings all four onto the
+			// outline, which is the view turned and scaled by scale.
+			if (Format != CropFormat.Custom)
+			{
+				var factor = 1.0;
+				foreach (var corner in new[] { tl, tr, br, bl })
+				{
+					var back = MathExtentions.RotatePoint(corner, -angle, originalCenter);
+					factor = Math.Min(factor, Math.Min(scale * halfWidth / Math.Abs(back.X - halfWidth), scale * halfHeight / Math.Abs(back.Y - halfHeight)));
+				}
+
+				Left = (nfloat)(halfWidth - factor * (halfWidth - Left));
+				Right = (nfloat)(halfWidth - factor * (halfWidth - Right));
+				Top = (nfloat)(halfHeight - factor * (halfHeight - Top));
+				Bottom = (nfloat)(halfHeight - factor * (halfHeight - Bottom));
+
+				CropRect = new CGRect(Left, Top, Width, Height);
+			}
 			// Only the first corner found outside the outline is handled. The insets are moved
 			// along the crossing outline edges so that corner lands on them.
-			if (!ContainsRect(points, new[] { tl, tr, br, bl }))
+			else if (!ContainsRect(points, new[] { tl, tr, br, bl }))
 			{
 				if (!ContainsPoint(points, tl))
 				{

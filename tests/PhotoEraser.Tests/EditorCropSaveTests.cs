@@ -89,13 +89,18 @@ namespace PhotoEraser.Tests
 
         static int Brightness(Bgra8 p) => p.R + p.G + p.B;
 
-        // Presses in the middle of the view and drags by (dx, dy) in window coordinates.
-        static void Drag(NSView view, double dx, double dy)
+        // Presses in the middle of the view and drags through each of these offsets from there, in window
+        // coordinates.
+        static void Drag(NSView view, params (double X, double Y)[] offsets)
         {
             var start = view.ConvertPointToView(new CGPoint(view.Bounds.GetMidX(), view.Bounds.GetMidY()), null);
-            var end = new CGPoint(start.X + dx, start.Y + dy);
+            var end = start;
             view.MouseDown(Mouse(NSEventType.LeftMouseDown, start));
-            view.MouseDragged(Mouse(NSEventType.LeftMouseDragged, end));
+            foreach (var offset in offsets)
+            {
+                end = new CGPoint(start.X + offset.X, start.Y + offset.Y);
+                view.MouseDragged(Mouse(NSEventType.LeftMouseDragged, end));
+            }
             view.MouseUp(Mouse(NSEventType.LeftMouseUp, end));
         }
 
@@ -140,9 +145,14 @@ namespace PhotoEraser.Tests
             Assert.Equal(11, DisplayingImageModel.Instance.Angle);
             Assert.Equal(11, Picture.Angle);
 
-            // A full handle's width dragged to the left is 90 degrees back: 6 points of 60 are 9.
-            Drag(App.Get<CursorView>(CropBox, "rotateTl"), -6, 0);
+            // A full handle's width dragged to the left is 90 degrees back: 6 points of 60 are 9, in one move
+            // or in three.
+            var handle = App.Get<CursorView>(CropBox, "rotateTl");
+            Drag(handle, (-6, 0));
             Assert.Equal(2, DisplayingImageModel.Instance.Angle);
+            Drag(handle, (-2, 0), (-4, 0), (-6, 0));
+            Assert.Equal(-7, DisplayingImageModel.Instance.Angle);
+            Angle(2);
             Assert.Equal(2, Picture.Angle);
             Assert.Equal(2, stepper.Value);
             Assert.Equal(2, App.Get<PERSlider>(CropPanel, "angleSlider").IntValue);
@@ -161,8 +171,8 @@ namespace PhotoEraser.Tests
             Assert.Equal(new CGSize(440, 330), new CGSize(Math.Round((double)view.Width), Math.Round((double)view.Height)));
             // Boxes whose bottom-right corner alone is off the picture once it is turned: one in the lower
             // right turned by 10 degrees, one below the middle turned back by 30.
-            Drag(App.Get<CursorView>(CropBox, "cornerTl"), 200, -80);
-            Drag(App.Get<CursorView>(CropBox, "cornerBr"), -30, 30);
+            Drag(App.Get<CursorView>(CropBox, "cornerTl"), (200, -80));
+            Drag(App.Get<CursorView>(CropBox, "cornerBr"), (-30, 30));
             Assert.Equal(new CGRect(200, 80, 210, 220), CropBox.CropRect);
             Assert.False(OnPicture(CropBox.CropRect, view, 10));
             Angle(10);
@@ -172,29 +182,62 @@ namespace PhotoEraser.Tests
             Angle(0);
             Format("Original");
             Format("Custom");
-            Drag(App.Get<CursorView>(CropBox, "cornerTl"), 100, -120);
-            Drag(App.Get<CursorView>(CropBox, "cornerBr"), -100, 100);
+            Drag(App.Get<CursorView>(CropBox, "cornerTl"), (100, -120));
+            Drag(App.Get<CursorView>(CropBox, "cornerBr"), (-100, 100));
             Assert.Equal(new CGRect(100, 120, 240, 110), CropBox.CropRect);
             Assert.False(OnPicture(CropBox.CropRect, view, -30));
             Angle(-30);
             Assert.True(OnPicture(CropBox.CropRect, view, -30));
             Assert.True(CropBox.CropRect.Width > 200 && CropBox.CropRect.Height == 110);
 
-            // The turned picture is drawn on a red canvas before the box is cut out: at most the pixel or two
-            // where a corner meets the picture's edge may show it.
             Crop();
             var size = PictureSize;
-            var pixels = Picture.Image.CGImage.ToBGRA8((int)size.Width, (int)size.Height);
-            for (int x = 0; x < size.Width; x++)
-                for (int y = 0; y < size.Height; y++)
-                    if (pixels[x, y].R == 255 && pixels[x, y].G == 0 && pixels[x, y].B == 0)
-                        Assert.True(Math.Min(x, size.Width - 1 - x) < 3 && Math.Min(y, size.Height - 1 - y) < 3, $"canvas at {x},{y}");
+            var pixels = CroppedWithoutCanvas();
             // Green follows the picture's rows; along a row of the cut-out it changes, as the picture was turned.
             int row = (int)size.Height / 2, least = 255, most = 0;
             for (int x = 0; x < size.Width; x++)
                 (least, most) = (Math.Min(least, pixels[x, row].G), Math.Max(most, pixels[x, row].G));
             Assert.True(most - least > 50);
             Assert.Equal(0, DisplayingImageModel.Instance.Angle);
+        }
+
+        // The turned picture is drawn on a red canvas before the box is cut out: at most the pixel or two
+        // where a corner meets the picture's edge may show it.
+        static Bgra8[,] CroppedWithoutCanvas()
+        {
+            var size = PictureSize;
+            var pixels = Picture.Image.CGImage.ToBGRA8((int)size.Width, (int)size.Height);
+            for (int x = 0; x < size.Width; x++)
+                for (int y = 0; y < size.Height; y++)
+                    if (pixels[x, y].R == 255 && pixels[x, y].G == 0 && pixels[x, y].B == 0)
+                        Assert.True(Math.Min(x, size.Width - 1 - x) < 3 && Math.Min(y, size.Height - 1 - y) < 3, $"canvas at {x},{y}");
+            return pixels;
+        }
+
+        [Fact]
+        public void ABoxOfAFormatShrinksAboutItsCentreOntoTheTurnedPicture()
+        {
+            // The box as Crop starts it (Original), turned by the slider in five steps; then 3:4 chosen while the
+            // picture is already turned.
+            foreach (var (angle, format, width, height) in new[] { (15, null, 143, 86), (-20, null, 133, 80), (-12, "3:4", 80, 106) })
+            {
+                App.Open(App.Picture(App.NewFolder(), "format.png", 200, 120));
+                CropTool();
+                for (int step = 1; step <= 5; step++)
+                    Angle(angle * step / 5);
+                if (format != null)
+                {
+                    Switch("switchLandscapeOrientation");
+                    Switch("switchPortraitOrientation");
+                    Format(format);
+                }
+                Assert.True(OnPicture(CropBox.CropRect, CropBox.View.Bounds.Size, angle));
+                Crop();
+                Assert.InRange((double)PictureSize.Width, width - 1, width + 1);
+                Assert.InRange((double)PictureSize.Height, height - 1, height + 1);
+                CroppedWithoutCanvas();
+                Dispose();
+            }
         }
 
         [Fact]
