@@ -108,15 +108,11 @@ namespace PhotoEraser.Mac
 
 			SliderBrushSize.MinValue = StepperBrushSize.Value = StepperBrushSize.MinValue = 1; 	
 			SliderBrushSize.MaxValue = StepperBrushSize.MaxValue = 250; 
-			StepperBrushSize.Value = (int)PERSettings.SharedInstance.IntForKey (PERSettings.SharedInstance.CloneBrushSliderValueKey);
+			StepperBrushSize.Value = 30;
 
 			SliderFeather.MinValue = StepperFeather.Value = StepperFeather.MinValue = 1; 	
 			SliderFeather.MaxValue = StepperFeather.MaxValue = 100; 
-			StepperFeather.Value = (int)PERSettings.SharedInstance.IntForKey (PERSettings.SharedInstance.CloneFeatherSliderValueKey);
-			CheckBoxAligned.State = PERSettings.SharedInstance.BoolForKey (PERSettings.SharedInstance.CloneIsAlignedValueKey) ? NSCellStateValue.On : NSCellStateValue.Off;
-			// The panel keeps its values in PERSettings, so they come back after a restart.
-			BrushSizeChanged += (sender, e) => PERSettings.SharedInstance.SetInt (e, PERSettings.SharedInstance.CloneBrushSliderValueKey);
-			FeatherChanged += (sender, e) => PERSettings.SharedInstance.SetInt (e, PERSettings.SharedInstance.CloneFeatherSliderValueKey);
+			StepperFeather.Value = 1;
 
 			ButtonSourcePoint.IsOn = false;
 			ButtonSourcePoint.Switched += ActivateOriginModeDefiningMode;
@@ -149,7 +145,6 @@ namespace PhotoEraser.Mac
 		}
 		void CheckBoxAligned_Activated (object sender, EventArgs e)
 		{
-			PERSettings.SharedInstance.SetBool (((NSButton)sender).State == NSCellStateValue.On, PERSettings.SharedInstance.CloneIsAlignedValueKey);
 			CheckBoxAlignedActivated (sender, EventArgs.Empty);
 		}
 

@@ -266,6 +266,8 @@ namespace PhotoEraser.Mac {
 				updateButtons (folderPath);
 			}
 
+			// The listed folder is the current one, which a path that does not exist restores.
+			_folderPath = folderPath;
 			pathLabel.StringValue = folderPath;
 
 			// Both cases of each extension are listed because EndsWith here is case-sensitive; a

@@ -502,8 +502,8 @@ namespace PhotoEraser.Mac
 
             _cloneSubpanelController.CheckBoxAlignedActivated+= OnCheckBoxAlignedActivated;
 
-            // The aligned mode starts as the checkbox does, from the saved setting.
-            this.cloneView.IsAligned = PERSettings.SharedInstance.BoolForKey(PERSettings.SharedInstance.CloneIsAlignedValueKey);
+            // The aligned mode starts on, to match the checkbox's initial state.
+            this.cloneView.IsAligned = true;
 
             _selectEraseSubpanelController.DoneActivated += OnDoneActivated;
             _cropSubpanelController.DoneActivated += OnDoneActivated;
@@ -576,9 +576,9 @@ namespace PhotoEraser.Mac
                         {
                             CGImage controllerObjectImage = controllerObject?.Image;
                             OpenImage(new NSImage(controllerObjectImage, new CGSize(controllerObjectImage.Width, controllerObjectImage.Height)));
-                            // Undoing a crop or any other whole-image step marks the picture as
-                            // unmodified.
-                            CurrentImageModified = false;
+                            // After undoing a crop or any other whole-image step, the picture
+                            // stays modified while an edit remains to undo.
+                            CurrentImageModified = PERUndoRedoController.sharedObject().CanUndo();
                         }
                     }
                     else if (controllerObject.Tool == EditorTool.Clone)
@@ -629,6 +629,7 @@ namespace PhotoEraser.Mac
                         {
                             CGImage controllerObjectImage = controllerObject?.Image;
                             OpenImage(new NSImage(controllerObjectImage, new CGSize(controllerObjectImage.Width, controllerObjectImage.Height)));
+                            CurrentImageModified = true;
                         }
                     }
                     else if (controllerObject.Tool == EditorTool.Clone)

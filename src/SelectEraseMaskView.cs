@@ -156,9 +156,14 @@ namespace PhotoEraser.Mac
                 return _selectedTool;
             }
             // Each tool keeps its own in-progress geometry; switching tools discards that state so
-            // no half-finished shape from an earlier use is drawn.
+            // no half-finished shape from an earlier use is drawn. Brush strokes live only in their
+            // paths, so leaving a brush tool first flattens them into the base image.
             set
             {
+                if (_selectedTool == SelectEraseInternalViewController.SelectEraseTool.BrushSelect || _selectedTool == SelectEraseInternalViewController.SelectEraseTool.BrushErase)
+                {
+                    _selectingImage = GetImage();
+                }
                 UpdateSelectionImage();
                 switch (value)
                 {

@@ -150,8 +150,12 @@ namespace PhotoEraser.Tests
                 Drag(SelectCursor, (28, 10), (33, 20), (38, 27));
             else if (tool == "ButtonBrushSelect")
             {
+                // The brush marks the square's upper rows and the rectangle chosen after it the lower ones:
+                // the brush's mark outlives the change of tool.
                 BrushSize(7);
-                Drag(SelectCursor, (33, 12), (33, 18), (33, 23));
+                Drag(SelectCursor, (33, 12), (33, 16), (33, 20));
+                Tool("ButtonRectangleSelect");
+                Drag(SelectCursor, (28, 23), (38, 27));
             }
             else if (tool == "ButtonPolygonSelect")
                 Drag(SelectCursor, (27, 8), (39, 8), (39, 27), (27, 27));
@@ -377,11 +381,9 @@ namespace PhotoEraser.Tests
             Assert.Equal(stamped, Pixels());
         }
 
-        // The undo entry of a crop keeps its own tool when it is undone and redone from another tool.
-        [Fact]
-        public void ACropUndoneAndRedoneFromSelectAndEraseComesBackCropped()
+        // A square crop, then back to Select & Erase.
+        void CropToASquare()
         {
-            App.Open(picture);
             App.Get<NSButton>(editor, "subpanelCrop").PerformClick(null);
             var crop = App.Get<PERCropSubpanelViewController>(editor, "_cropSubpanelController");
             var format = App.Get<NSPopUpButton>(crop, "FormatMenu");
@@ -389,15 +391,36 @@ namespace PhotoEraser.Tests
             format.PerformClick(null);
             App.Get<NSButton>(crop, "buttonDone").PerformClick(null);
             Assert.Equal(new CGSize(48, 48), DrawingView.ImageSize);
-            var cropped = Pixels();
             App.Get<NSButton>(editor, "subpanelSelect").PerformClick(null);
+        }
+
+        // The undo entry of a crop keeps its own tool when it is undone and redone from another tool, and the
+        // picture counts as modified while an edit is left in it.
+        [Fact]
+        public void ACropUndoneAndRedoneFromSelectAndEraseComesBackCropped()
+        {
+            App.Open(picture);
+            CropToASquare();
+            var cropped = Pixels();
 
             UndoButton.PerformClick(null);
             Assert.Equal(new CGSize(64, 48), DrawingView.ImageSize);
+            Assert.False(PERImageDrawingView.sharedObject().IsModified);
 
             RedoButton.PerformClick(null);
             Assert.Equal(new CGSize(48, 48), DrawingView.ImageSize);
             Assert.Equal(cropped, Pixels());
+            Assert.True(PERImageDrawingView.sharedObject().IsModified);
+
+            // An erase before the crop stays when the crop is undone.
+            UndoButton.PerformClick(null);
+            Tool("ButtonRectangleSelect");
+            Drag(SelectCursor, (28, 10), (38, 27));
+            EraseButton.PerformClick(null);
+            CropToASquare();
+            UndoButton.PerformClick(null);
+            Assert.True(Pixels()[33, 23].R > 60);
+            Assert.True(PERImageDrawingView.sharedObject().IsModified);
         }
 
         [Fact]

@@ -275,6 +275,10 @@ namespace PhotoEraser.Tests
                 TypePath(other);
                 Assert.Equal(other, PathField.StringValue);
                 Assert.Equal(new[] { "c.png" }, Listed);
+
+                // The current folder is the one listed, not the one of the picture opened last.
+                TypePath("/no/such/folder");
+                Assert.Equal(other, PathField.StringValue);
             }
             finally
             {
@@ -372,40 +376,24 @@ namespace PhotoEraser.Tests
         }
 
         [Fact]
-        public void TheBrushSizesFeatherAndAlignedSetInThePanelsComeBackAfterARestart()
+        public void TheBrushSizeSetInTheSelectAndErasePanelComesBackAfterARestart()
         {
             App.Open(App.Picture(folder, "a.png"));
-            var clonePanel = App.Get<PERCloneSubpanelViewController>(Editor, "_cloneSubpanelController");
-            var sliders = new[] {
-                App.Get<NSSlider>(App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController"), "SliderBrushSize"),
-                App.Get<NSSlider>(clonePanel, "SliderBrushSize"),
-                App.Get<NSSlider>(clonePanel, "SliderFeather") };
-            var aligned = App.Get<NSButton>(clonePanel, "CheckBoxAligned");
-            var before = sliders.Select(slider => slider.IntValue).ToArray();
+            var slider = App.Get<NSSlider>(App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController"), "SliderBrushSize");
+            var before = slider.IntValue;
             try
             {
-                foreach (var slider in sliders)
-                {
-                    slider.IntValue = slider.IntValue == 42 ? 43 : 42;
-                    slider.PerformClick(null);
-                }
-                aligned.PerformClick(null);
+                slider.IntValue = before == 42 ? 43 : 42;
+                slider.PerformClick(null);
 
                 var restarted = new PERSettings();
                 restarted.AddPERSettingVariablesIfNotExists();
-                Assert.Equal(sliders[0].IntValue, (int)restarted.IntForKey(restarted.BrushSliderValueKey));
-                Assert.Equal(sliders[1].IntValue, (int)restarted.IntForKey(restarted.CloneBrushSliderValueKey));
-                Assert.Equal(sliders[2].IntValue, (int)restarted.IntForKey(restarted.CloneFeatherSliderValueKey));
-                Assert.Equal(aligned.State == NSCellStateValue.On, restarted.BoolForKey(restarted.CloneIsAlignedValueKey));
+                Assert.Equal(slider.IntValue, (int)restarted.IntForKey(restarted.BrushSliderValueKey));
             }
             finally
             {
-                for (int i = 0; i < sliders.Length; i++)
-                {
-                    sliders[i].IntValue = before[i];
-                    sliders[i].PerformClick(null);
-                }
-                aligned.PerformClick(null);
+                slider.IntValue = before;
+                slider.PerformClick(null);
             }
         }
     }

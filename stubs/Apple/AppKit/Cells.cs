@@ -15,6 +15,7 @@ namespace AppKit
 	public partial class NSCell
 	{
 		object value;
+		NSAttributedString attributedValue;
 
 		public virtual NSView ControlView { get; set; }
 		public virtual string StringValue {
@@ -25,9 +26,13 @@ namespace AppKit
 			get => value is double d ? d : double.TryParse (value as string, NumberStyles.Float, CultureInfo.InvariantCulture, out var p) ? p : 0;
 			set => this.value = value;
 		}
+		// the attributed string keeps its attributes (a link, say) until the text is set otherwise
 		public virtual NSAttributedString AttributedStringValue {
-			get => new NSAttributedString (StringValue);
-			set => StringValue = value?.Value;
+			get => attributedValue != null && attributedValue.Value == StringValue ? attributedValue : new NSAttributedString (StringValue);
+			set {
+				StringValue = value?.Value;
+				attributedValue = value;
+			}
 		}
 		public virtual string Title { get => StringValue; set => StringValue = value; }
 		public virtual NSImage Image { get; set; }

@@ -148,6 +148,17 @@ namespace AppKit
 
 		public override bool AcceptsFirstResponder () => Editable || Selectable;
 
+		// a press on a link in a selectable field that allows editing text attributes opens it, as AppKit does;
+		// no text is laid out here, so a press in the field is on the first link of its text
+		public override void MouseDown (NSEvent theEvent)
+		{
+			if (!Selectable || !AllowsEditingTextAttributes)
+				return;
+			var link = Cell.AttributedStringValue.Runs.Select (r => r.Attributes.ObjectForKey (new NSString ("NSLink"))).OfType<NSUrl> ().FirstOrDefault ();
+			if (link != null)
+				NSWorkspace.SharedWorkspace.OpenUrl (link);
+		}
+
 		// editing goes through a field editor: typing updates StringValue, Return ends editing and sends the action
 		public virtual void SelectText (NSObject sender)
 		{
@@ -239,6 +250,9 @@ namespace AppKit
 
 		public virtual NSImage Image { get => Cell.Image; set => Cell.Image = value; }
 		public virtual NSImageScale ImageScaling { get; set; }
+
+		// an image view that is not editable, as none is here, passes a press on to its next responder
+		public override void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
 	}
 
 	public partial class NSSlider

@@ -107,7 +107,7 @@ namespace AppKit
 			var pixels = new SKRect ((float)(part.X * kx), (float)((Size.Height - part.GetMaxY ()) * ky), (float)(part.GetMaxX () * kx), (float)((Size.Height - part.Y) * ky));
 			var quality = context.InterpolationQuality;
 			var sampling = quality == CGInterpolationQuality.None ? new SKSamplingOptions (SKFilterMode.Nearest)
-				: quality == CGInterpolationQuality.High ? new SKSamplingOptions (SKCubicResampler.Mitchell) : new SKSamplingOptions (SKFilterMode.Linear);
+				: quality == CGInterpolationQuality.High ? new SKSamplingOptions (SKFilterMode.Linear, SKMipmapMode.Linear) : new SKSamplingOptions (SKFilterMode.Linear);
 			var canvas = context.Canvas;
 			canvas.Save ();
 			canvas.Translate (dst.Left, dst.Bottom);

@@ -226,8 +226,9 @@ namespace CoreGraphics
 		}
 		#endregion
 
+		// High is trilinear (linear within and between mipmap levels): smooth when shrinking, and an aligned 1:1 copy stays exact.
 		SKSamplingOptions Sampling => state.Quality == CGInterpolationQuality.None ? new SKSamplingOptions (SKFilterMode.Nearest)
-			: state.Quality == CGInterpolationQuality.High ? new SKSamplingOptions (SKCubicResampler.Mitchell)
+			: state.Quality == CGInterpolationQuality.High ? new SKSamplingOptions (SKFilterMode.Linear, SKMipmapMode.Linear)
 			: new SKSamplingOptions (SKFilterMode.Linear);
 
 		SKPaint Paint (SKColor color, bool stroke)
