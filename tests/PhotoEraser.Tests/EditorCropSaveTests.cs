@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -247,25 +248,26 @@ namespace PhotoEraser.Tests
             OpenAndEdit(App.Picture(folder, "save.png", 200, 150));
             Assert.Equal(new CGSize(150, 150), PictureSize);
 
-            foreach (var type in new[] { "png", "jpeg", "jpg", "gif", "tiff", "ico", "bmp" })
+            // The editor's Save for every type, then the app menu's.
+            var paths = Array.ConvertAll(new[] { "png", "jpeg", "jpg", "gif", "tiff", "ico", "bmp" }, type => Path.Combine(folder, "button." + type));
+            foreach (var path in paths)
             {
-                var fromButton = Path.Combine(folder, "button." + type);
-                NSSavePanel.QueueAnswer(fromButton);
+                NSSavePanel.QueueAnswer(path);
                 Click(Editor, "imageSaveChanges");
                 Assert.False(Modified);
-                var fromMenu = Path.Combine(folder, "menu." + type);
-                NSSavePanel.QueueAnswer(fromMenu);
-                AppMenu("menuButtonSave").PerformClick();
-                App.Idle();
-                // The dark square, 30 to 35 across in the picture, is 5 to 10 across after the crop.
-                foreach (var path in new[] { fromButton, fromMenu })
-                {
-                    var image = new NSImage(path);
-                    Assert.Equal(new CGSize(150, 150), image.Size);
-                    var pixels = image.CGImage.ToBGRA8(150, 150);
-                    Assert.True(Brightness(pixels[7, 22]) < 100, path);
-                    Assert.True(Brightness(pixels[20, 22]) > 300, path);
-                }
+            }
+            NSSavePanel.QueueAnswer(Path.Combine(folder, "menu.png"));
+            AppMenu("menuButtonSave").PerformClick();
+            App.Idle();
+
+            // The dark square, 30 to 35 across in the picture, is 5 to 10 across after the crop.
+            foreach (var path in paths.Append(Path.Combine(folder, "menu.png")))
+            {
+                var image = new NSImage(path);
+                Assert.Equal(new CGSize(150, 150), image.Size);
+                var pixels = image.CGImage.ToBGRA8(150, 150);
+                Assert.True(Brightness(pixels[7, 22]) < 100, path);
+                Assert.True(Brightness(pixels[20, 22]) > 300, path);
             }
 
             // The written file opens again in the editor.

@@ -111,19 +111,6 @@ namespace PhotoEraser.Tests
         }
 
         [Fact]
-        public void OpenShowsThePictureInTheEditorAndPutsItFirstInTheRecentList()
-        {
-            App.Open(picture);
-
-            Assert.True(App.Get<NSView>(App.Window, "_homeScreenContentView").Hidden);
-            Assert.Equal(new CGSize(64, 48), DrawingView.ImageSize);
-            Assert.Equal(64, (int)DrawingView.Image.CGImage.Width);
-            Assert.Equal(64, (int)PERImageDrawingView.sharedObject().ImageWidth);
-            Assert.Equal(picture, (string)PERRecentFileBrowserController.sharedObject().RecentFilePathsArray.GetItem<NSString>(0));
-            Assert.False(PERImageDrawingView.sharedObject().IsModified);
-        }
-
-        [Fact]
         public void ACancelledOpenPanelStaysOnTheHomeScreen()
         {
             var recent = PERRecentFileBrowserController.sharedObject().RecentFilePathsArray.Count;
@@ -177,13 +164,17 @@ namespace PhotoEraser.Tests
             Assert.True(PERImageDrawingView.sharedObject().IsModified);
         }
 
-        // The brush marks at the size the panel shows, which at the start is the saved one.
+        // The brush marks at the size the panel shows, set by its slider and then its stepper's arrow.
         [Fact]
         public void TheBrushMarksAtTheSizeThePanelShows()
         {
             App.Open(picture);
             var before = Pixels();
-            var size = App.Get<PERStepper>(SelectPanel, "StepperBrushSize").Value;
+            BrushSize(8);
+            var stepper = App.Get<PERStepper>(SelectPanel, "StepperBrushSize");
+            App.Get<NSButton>(App.Get<PERStepperInternalController>(stepper, "_internalStepperController"), "stepperArrowUp").PerformClick(null);
+            var size = stepper.Value;
+            Assert.Equal(9, size);
             Tool("ButtonBrushSelect");
             Drag(SelectCursor, (33, 6), (33, 23), (33, 40));
 
@@ -194,7 +185,8 @@ namespace PhotoEraser.Tests
             for (int y = 0; y < 48; y++)
             {
                 Assert.Equal(before[33 - size / 2 - 2, y], after[33 - size / 2 - 2, y]);
-                marked += before[33, y].Equals(after[33, y]) ? 0 : 1;
+                Assert.Equal(before[33 + size / 2 + 2, y], after[33 + size / 2 + 2, y]);
+                marked += before[33 - size / 2 + 1, y].Equals(after[33 - size / 2 + 1, y]) ? 0 : 1;
             }
             Assert.True(marked > 0);
         }

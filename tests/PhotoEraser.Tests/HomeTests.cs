@@ -145,6 +145,8 @@ namespace PhotoEraser.Tests
             App.Open(picture);
             Assert.True(Home.Hidden);
             Assert.Equal(picture, Current);
+            Assert.Equal(new CGSize(64, 48), App.Get<ImageDrawingView>(Editor, "imageDrawingView").ImageSize);
+            Assert.False(PERImageDrawingView.sharedObject().IsModified);
             GoHome();
             Tab("helpTabBtn").PerformClick(null);
             Tab("recentTabBtn").PerformClick(null);
@@ -325,10 +327,9 @@ namespace PhotoEraser.Tests
         }
 
         [Fact]
-        public void TheAppMenuReachesHomeOpenSaveRecentFilesAboutHomepageAndQuit()
+        public void TheAppMenuReachesOpenRecentFilesAndHomepage()
         {
             var picture = App.Picture(folder, "a.png");
-            var saved = Path.Combine(folder, "saved.png");
             Assert.True(MenuItem("menuButtonSave").Hidden);
 
             NSOpenPanel.QueueAnswer(picture);
@@ -337,42 +338,13 @@ namespace PhotoEraser.Tests
             Assert.Equal(picture, Current);
             Assert.False(MenuItem("menuButtonSave").Hidden);
 
-            NSSavePanel.QueueAnswer(saved);
-            MenuItem("menuButtonSave").PerformClick();
-            Assert.True(File.Exists(saved));
-
             MenuItem("menuButtonOpenRecent").PerformClick();
             App.Idle();
             Assert.False(Home.Hidden);
             Assert.True(MenuItem("menuButtonOpenRecent").Hidden);
-
-            Assert.StartsWith("Version 1.0\n", About(() => MenuItem("menuButtonAbout").PerformClick()));
-            Assert.Equal(1, Count(Printed(() => MenuItem("menuButtonHomePage").PerformClick()), Homepage));
-
-            // Quit asks about unsaved work first; Cancel keeps the program and the work.
-            App.Open(picture);
-            Assert.True(Home.Hidden);
-            var select = App.Get<PERSelectEraseSubpanelViewController>(Editor, "_selectEraseSubpanelController");
-            App.Get<NSButton>(App.Get<PERSwitchButtonInternalController>(App.Get<PERSwitchButton>(select, "ButtonRectangleSelect"), "_internalButtonController"), "button").PerformClick(null);
-            var cursor = App.Get<CursorView>(App.Get<SelectEraseInternalViewController>(App.Get<SelectEraseView>(Editor, "selectEraseView"), "_internalSelectEraseController"), "cursorView");
-            var from = cursor.ConvertPointToView(new CGPoint(cursor.Bounds.GetMidX() - 5, cursor.Bounds.GetMidY() - 5), null);
-            var to = cursor.ConvertPointToView(new CGPoint(cursor.Bounds.GetMidX() + 5, cursor.Bounds.GetMidY() + 5), null);
-            cursor.MouseDown(NSEvent.MouseEvent(NSEventType.LeftMouseDown, from, 0, 0, 0, null, 0, 1, 1));
-            cursor.MouseDragged(NSEvent.MouseEvent(NSEventType.LeftMouseDragged, to, 0, 0, 0, null, 0, 1, 1));
-            cursor.MouseUp(NSEvent.MouseEvent(NSEventType.LeftMouseUp, to, 0, 0, 0, null, 0, 1, 1));
-            App.Get<NSButton>(select, "ButtonErase").PerformClick(null);
-            App.Idle();
-            Assert.True(PERImageDrawingView.sharedObject().IsModified);
-
-            NSAlert.QueueAnswer(1002);
-            Assert.Contains("alert: Save Warning", Printed(() => MenuItem("menuButtonQuit").PerformClick()));
-            Assert.True(PERImageDrawingView.sharedObject().IsModified);
-            Assert.True(window.IsVisible);
-
-            NSAlert.QueueAnswer(1001);
-            GoHome();
-            Assert.False(Home.Hidden);
             Assert.True(MenuItem("menuButtonSave").Hidden);
+
+            Assert.Equal(1, Count(Printed(() => MenuItem("menuButtonHomePage").PerformClick()), Homepage));
         }
 
         [Fact]

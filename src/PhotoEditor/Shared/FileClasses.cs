@@ -58,16 +58,16 @@ namespace PhotoEditor.Shared
 				for (int i = 0; i < width; i++) {
 					// The buffer is premultiplied while GetImage takes straight colour, so divide by alpha.
 					byte a = _bitmapData [iPixel + 3];
-					myImageData [i, j].R = unpremultiply (_bitmapData [iPixel++], a);
-					myImageData [i, j].G = unpremultiply (_bitmapData [iPixel++], a);
-					myImageData [i, j].B = unpremultiply (_bitmapData [iPixel++], a);
+					myImageData [i, j].R = Unpremultiply (_bitmapData [iPixel++], a);
+					myImageData [i, j].G = Unpremultiply (_bitmapData [iPixel++], a);
+					myImageData [i, j].B = Unpremultiply (_bitmapData [iPixel++], a);
 					myImageData [i, j].A = _bitmapData [iPixel++];
 				}
 			}
 			return myImageData;
 		}
 
-		static byte unpremultiply(byte c, byte a){
+		static byte Unpremultiply(byte c, byte a){
 			return a == 0 ? c : (byte)((c * 255 + a / 2) / a);
 		}
 
