@@ -33,12 +33,16 @@ namespace SolneVo.Imaging.ContentAware
             var output = (Bgra8[,])input.Image.Clone();
             Target = new MaskedImage(output, new bool[input.Width, input.Height]);
             if (input.HoleDepth() == 0)
+            {
                 return;
+            }
 
             var pyramid = new List<MaskedImage> { input };
             int side = 2 * _radius + 1;
             for (var level = input; level.HoleDepth() > Math.Max(_radius, 1) && Math.Min(level.Width, level.Height) >= 4 * side;)
+            {
                 pyramid.Add(level = level.Downsample());
+            }
 
             Offset[,] field = null;
             Bgra8[,] estimate = null;
@@ -60,7 +64,9 @@ namespace SolneVo.Imaging.ContentAware
                 for (int x = 0; x < input.Width; x++)
                 {
                     if (!input.Mask[x, y])
+                    {
                         continue;
+                    }
                     output[x, y] = _estimate[x, y];
                     output[x, y].A = 255;
                 }
@@ -73,8 +79,12 @@ namespace SolneVo.Imaging.ContentAware
             int w = level.Width, h = level.Height, r = _radius;
             var sum = new int[w + 1, h + 1];
             for (int y = 0; y < h; y++)
+            {
                 for (int x = 0; x < w; x++)
+                {
                     sum[x + 1, y + 1] = sum[x, y + 1] + sum[x + 1, y] - sum[x, y] + (level.Mask[x, y] ? 1 : 0);
+                }
+            }
 
             _active = new bool[w, h];
             _valid = new bool[w, h];
@@ -93,32 +103,50 @@ namespace SolneVo.Imaging.ContentAware
                         _activeList.Add(x + y * w);
                     }
                     else if (x >= r && y >= r && x + r < w && y + r < h)
+                    {
                         _sources.Add(x + y * w);
+                    }
                     else
+                    {
                         loose.Add(x + y * w);
+                    }
                 }
             }
             // Patches cut by the border serve only when no whole patch is free of the mask.
             if (_sources.Count == 0)
+            {
                 _sources = loose;
+            }
             foreach (int s in _sources)
+            {
                 _valid[s % w, s / w] = true;
+            }
 
             _estimate = (Bgra8[,])level.Image.Clone();
             if (coarseEstimate == null)
+            {
                 FillFromBorder();
+            }
             else
             {
                 for (int y = 0; y < h; y++)
+                {
                     for (int x = 0; x < w; x++)
+                    {
                         if (level.Mask[x, y])
+                        {
                             _estimate[x, y] = coarseEstimate[Math.Min(x / 2, coarseEstimate.GetLength(0) - 1), Math.Min(y / 2, coarseEstimate.GetLength(1) - 1)];
+                        }
+                    }
+                }
             }
 
             _field = new Offset[w, h];
             _distance = new double[w, h];
             if (_sources.Count == 0)
+            {
                 return;
+            }
             foreach (int p in _activeList)
             {
                 int x = p % w, y = p / w;
@@ -137,7 +165,9 @@ namespace SolneVo.Imaging.ContentAware
             }
             // A finer level starts from the coarser field voted with its own sharper pixels.
             if (coarseField != null)
+            {
                 Vote();
+            }
         }
 
         /// <summary>
@@ -150,9 +180,15 @@ namespace SolneVo.Imaging.ContentAware
             var known = new bool[w, h];
             var pending = new List<int>();
             for (int y = 0; y < h; y++)
+            {
                 for (int x = 0; x < w; x++)
+                {
                     if (!(known[x, y] = !_level.Mask[x, y]))
+                    {
                         pending.Add(x + y * w);
+                    }
+                }
+            }
 
             while (pending.Count > 0)
             {
@@ -166,18 +202,29 @@ namespace SolneVo.Imaging.ContentAware
                         for (int nx = Math.Max(x - 1, 0); nx <= Math.Min(x + 1, w - 1); nx++)
                         {
                             if (!known[nx, ny])
+                            {
                                 continue;
+                            }
                             var c = _estimate[nx, ny];
-                            r += c.R; g += c.G; b += c.B; n++;
+                            r += c.R;
+                            g += c.G;
+                            b += c.B;
+                            n++;
                         }
                     }
                     if (n == 0)
+                    {
                         rest.Add(p);
+                    }
                     else
+                    {
                         ring.Add((p, new Bgra8 { R = (byte)(r / n), G = (byte)(g / n), B = (byte)(b / n), A = 255 }));
+                    }
                 }
                 if (ring.Count == 0)
+                {
                     return;
+                }
                 foreach (var (p, c) in ring)
                 {
                     _estimate[p % w, p / w] = c;
@@ -205,12 +252,16 @@ namespace SolneVo.Imaging.ContentAware
             {
                 int ty = py + dy, uy = sy + dy;
                 if (ty < 0 || uy < 0 || ty >= h || uy >= h)
+                {
                     continue;
+                }
                 for (int dx = -r; dx <= r; dx++)
                 {
                     int tx = px + dx, ux = sx + dx;
                     if (tx < 0 || ux < 0 || tx >= w || ux >= w)
+                    {
                         continue;
+                    }
                     var a = _estimate[tx, ty];
                     var b = source[ux, uy];
                     int dr = a.R - b.R, dg = a.G - b.G, db = a.B - b.B;
@@ -241,9 +292,13 @@ namespace SolneVo.Imaging.ContentAware
                     int x = _activeList[i] % w, y = _activeList[i] / w;
                     int nx = x - step, ny = y - step;
                     if (nx >= 0 && nx < w && _active[nx, y])
+                    {
                         Try(x, y, _field[nx, y]);
+                    }
                     if (ny >= 0 && ny < h && _active[x, ny])
+                    {
                         Try(x, y, _field[x, ny]);
+                    }
                     for (int span = Math.Max(w, h); span >= 1; span /= 2)
                     {
                         var best = _field[x, y];
@@ -257,7 +312,9 @@ namespace SolneVo.Imaging.ContentAware
         {
             int sx = x + o.U, sy = y + o.V;
             if (!IsSource(sx, sy))
+            {
                 return;
+            }
             double d = Distance(x, y, sx, sy);
             if (d < _distance[x, y])
             {
@@ -278,7 +335,9 @@ namespace SolneVo.Imaging.ContentAware
             {
                 int x = p % w, y = p / w;
                 if (!_level.Mask[x, y])
+                {
                     continue;
+                }
                 double r0 = 0, g0 = 0, b0 = 0, total = 0;
                 for (int py = Math.Max(y - r, 0); py <= Math.Min(y + r, h - 1); py++)
                 {
@@ -286,14 +345,21 @@ namespace SolneVo.Imaging.ContentAware
                     {
                         int sx = x + _field[px, py].U, sy = y + _field[px, py].V;
                         if (sx < 0 || sy < 0 || sx >= w || sy >= h)
+                        {
                             continue;
+                        }
                         double weight = Math.Exp(-_distance[px, py] / Spread);
                         var c = source[sx, sy];
-                        r0 += weight * c.R; g0 += weight * c.G; b0 += weight * c.B; total += weight;
+                        r0 += weight * c.R;
+                        g0 += weight * c.G;
+                        b0 += weight * c.B;
+                        total += weight;
                     }
                 }
                 if (total > 0)
+                {
                     _estimate[x, y] = new Bgra8 { R = (byte)(r0 / total + 0.5), G = (byte)(g0 / total + 0.5), B = (byte)(b0 / total + 0.5), A = 255 };
+                }
             }
         }
     }

@@ -40,9 +40,15 @@ namespace SolneVo.Imaging.ContentAware
                         for (int fx = 2 * x; fx < Math.Min(2 * x + 2, Width); fx++)
                         {
                             if (Mask[fx, fy])
+                            {
                                 continue;
+                            }
                             var p = Image[fx, fy];
-                            r += p.R; g += p.G; b += p.B; a += p.A; n++;
+                            r += p.R;
+                            g += p.G;
+                            b += p.B;
+                            a += p.A;
+                            n++;
                         }
                     }
                     if (n == 0)
@@ -69,14 +75,25 @@ namespace SolneVo.Imaging.ContentAware
                 for (int x = 0; x < Width; x++)
                 {
                     if (!Mask[x, y])
+                    {
                         continue;
+                    }
                     int m = far;
-                    if (x > 0) m = Math.Min(m, d[x - 1, y] + 1);
+                    if (x > 0)
+                    {
+                        m = Math.Min(m, d[x - 1, y] + 1);
+                    }
                     if (y > 0)
                     {
                         m = Math.Min(m, d[x, y - 1] + 1);
-                        if (x > 0) m = Math.Min(m, d[x - 1, y - 1] + 1);
-                        if (x < Width - 1) m = Math.Min(m, d[x + 1, y - 1] + 1);
+                        if (x > 0)
+                        {
+                            m = Math.Min(m, d[x - 1, y - 1] + 1);
+                        }
+                        if (x < Width - 1)
+                        {
+                            m = Math.Min(m, d[x + 1, y - 1] + 1);
+                        }
                     }
                     d[x, y] = m;
                 }
@@ -86,14 +103,25 @@ namespace SolneVo.Imaging.ContentAware
                 for (int x = Width - 1; x >= 0; x--)
                 {
                     if (!Mask[x, y])
+                    {
                         continue;
+                    }
                     int m = d[x, y];
-                    if (x < Width - 1) m = Math.Min(m, d[x + 1, y] + 1);
+                    if (x < Width - 1)
+                    {
+                        m = Math.Min(m, d[x + 1, y] + 1);
+                    }
                     if (y < Height - 1)
                     {
                         m = Math.Min(m, d[x, y + 1] + 1);
-                        if (x < Width - 1) m = Math.Min(m, d[x + 1, y + 1] + 1);
-                        if (x > 0) m = Math.Min(m, d[x - 1, y + 1] + 1);
+                        if (x < Width - 1)
+                        {
+                            m = Math.Min(m, d[x + 1, y + 1] + 1);
+                        }
+                        if (x > 0)
+                        {
+                            m = Math.Min(m, d[x - 1, y + 1] + 1);
+                        }
                     }
                     d[x, y] = m;
                     depth = Math.Max(depth, m);
