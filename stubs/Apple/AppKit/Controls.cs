@@ -53,8 +53,6 @@ namespace AppKit
 
 		public event EventHandler Activated;
 
-		public override bool AcceptsFirstResponder () => Enabled;
-
 		// a click on an enabled control: Activated, then the action to the target (or up the responder chain)
 		public virtual void PerformClick (NSObject sender)
 		{
@@ -112,15 +110,6 @@ namespace AppKit
 
 		// a press inside the button clicks it, as a tracked mouse-up inside does on a Mac
 		public override void MouseDown (NSEvent theEvent) => PerformClick (this);
-
-		public override bool PerformKeyEquivalent (NSEvent theEvent)
-		{
-			const NSEventModifierMask keys = NSEventModifierMask.ShiftKeyMask | NSEventModifierMask.ControlKeyMask | NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.CommandKeyMask;
-			if (!Enabled || string.IsNullOrEmpty (KeyEquivalent) || theEvent.CharactersIgnoringModifiers != KeyEquivalent || (theEvent.ModifierFlags & keys) != (KeyEquivalentModifierMask & keys))
-				return base.PerformKeyEquivalent (theEvent);
-			PerformClick (this);
-			return true;
-		}
 	}
 
 	public partial class NSTextField
@@ -159,7 +148,7 @@ namespace AppKit
 				NSWorkspace.SharedWorkspace.OpenUrl (link);
 		}
 
-		// editing goes through a field editor: typing updates StringValue, Return ends editing and sends the action
+		// editing goes through a field editor: text inserted there updates StringValue
 		public virtual void SelectText (NSObject sender)
 		{
 			if (!AcceptsFirstResponder ())
@@ -174,41 +163,8 @@ namespace AppKit
 					}
 					Changed?.Invoke (this, EventArgs.Empty);
 				};
-				editor.EndEditing = byReturn => {
-					EndEditing ();
-					if (byReturn)
-						PerformClick (this);
-				};
 			}
 			editor.SelectAll (this);
-		}
-
-		public override bool BecomeFirstResponder ()
-		{
-			SelectText (this);
-			return true;
-		}
-
-		public override bool ResignFirstResponder ()
-		{
-			EndEditing ();
-			return true;
-		}
-
-		void EndEditing ()
-		{
-			if (editor == null)
-				return;
-			editor = null;
-			began = false;
-			EditingEnded?.Invoke (this, EventArgs.Empty);
-		}
-
-		public override void KeyDown (NSEvent theEvent)
-		{
-			if (editor == null)
-				SelectText (this);
-			editor?.KeyDown (theEvent);
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for Apple's AppKit NSEvent, NSTrackingArea and NSCursor: plain objects; NSEvent has the
-// factories a caller uses to hand a mouse, key, scroll or enter/exit event to a view.
+// factory a caller uses to hand a mouse event to a view.
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -32,49 +32,19 @@ namespace AppKit
 		public NSEventType Type { get; private set; }
 		public CGPoint LocationInWindow { get; private set; }
 		public NSEventModifierMask ModifierFlags { get; private set; }
-		public double Timestamp { get; private set; }
-		public nint WindowNumber { get; private set; }
-		public nint ClickCount { get; private set; }
-		public float Pressure { get; private set; }
-		public string Characters { get; private set; }
-		public string CharactersIgnoringModifiers { get; private set; }
-		public bool IsARepeat { get; private set; }
 		public ushort KeyCode { get; private set; }
-		public nfloat DeltaX { get; private set; }
-		public nfloat DeltaY { get; private set; }
-		public nfloat ScrollingDeltaY => DeltaY;
-		public nfloat Magnification { get; private set; }
+		public nfloat ScrollingDeltaY { get; private set; }
 		public NSTrackingArea TrackingArea { get; private set; }
 		public IntPtr UserData => Runtime.HandleOf (TrackingArea?.UserInfo);
 
 		public static NSEvent MouseEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, nint eNum, nint cCount, float pressure)
-			=> new NSEvent { Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum, ClickCount = cCount, Pressure = pressure };
-
-		public static NSEvent KeyEvent (NSEventType type, CGPoint location, NSEventModifierMask flags, double time, nint wNum, NSGraphicsContext context, string characters, string charactersIgnoringModifiers, bool isARepeat, ushort code)
-			=> new NSEvent { Type = type, LocationInWindow = location, ModifierFlags = flags, Timestamp = time, WindowNumber = wNum, Characters = characters, CharactersIgnoringModifiers = charactersIgnoringModifiers, IsARepeat = isARepeat, KeyCode = code };
-
-		// Stand-in only: an enter/exit/moved event coming from a tracking area (Apple builds these itself).
-		public static NSEvent EnterExitEvent (NSEventType type, CGPoint location, NSTrackingArea trackingArea)
-			=> new NSEvent { Type = type, LocationInWindow = location, TrackingArea = trackingArea };
-
-		// Stand-in only: a scroll-wheel or magnify gesture event.
-		public static NSEvent GestureEvent (NSEventType type, CGPoint location, nfloat deltaX, nfloat deltaY, nfloat magnification)
-			=> new NSEvent { Type = type, LocationInWindow = location, DeltaX = deltaX, DeltaY = deltaY, Magnification = magnification };
+			=> new NSEvent { Type = type, LocationInWindow = location, ModifierFlags = flags };
 	}
 
 	public partial class NSTrackingArea
 	{
-		public NSTrackingArea (CGRect rect, NSTrackingAreaOptions options, NSObject owner, NSDictionary userInfo)
-		{
-			Rect = rect;
-			Options = options;
-			Owner = owner;
-			UserInfo = userInfo;
-		}
+		public NSTrackingArea (CGRect rect, NSTrackingAreaOptions options, NSObject owner, NSDictionary userInfo) { UserInfo = userInfo; }
 
-		public CGRect Rect { get; }
-		public NSTrackingAreaOptions Options { get; }
-		public NSObject Owner { get; }
 		public NSDictionary UserInfo { get; }
 	}
 
@@ -84,10 +54,8 @@ namespace AppKit
 		static NSCursor arrow;
 
 		public NSCursor () { }
-		public NSCursor (NSImage newImage, CGPoint aPoint) { Image = newImage; HotSpot = aPoint; }
+		public NSCursor (NSImage newImage, CGPoint aPoint) { }
 
-		public NSImage Image { get; }
-		public CGPoint HotSpot { get; }
 		public static NSCursor CurrentCursor { get; private set; }
 
 		public static NSCursor ArrowCursor => arrow ??= new NSCursor ();

@@ -14,18 +14,13 @@ namespace AppKit
 		public virtual NSMenu Menu { get; set; }
 		public virtual bool AcceptsFirstResponder () => false;
 		public virtual bool BecomeFirstResponder () => true;
-		public virtual bool ResignFirstResponder () => true;
 		public virtual void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
 		public virtual void MouseUp (NSEvent theEvent) => NextResponder?.MouseUp (theEvent);
 		public virtual void MouseDragged (NSEvent theEvent) => NextResponder?.MouseDragged (theEvent);
 		public virtual void MouseMoved (NSEvent theEvent) => NextResponder?.MouseMoved (theEvent);
 		public virtual void MouseEntered (NSEvent theEvent) => NextResponder?.MouseEntered (theEvent);
 		public virtual void MouseExited (NSEvent theEvent) => NextResponder?.MouseExited (theEvent);
-		public virtual void RightMouseDown (NSEvent theEvent) => NextResponder?.RightMouseDown (theEvent);
-		public virtual void KeyDown (NSEvent theEvent) => NextResponder?.KeyDown (theEvent);
-		public virtual void KeyUp (NSEvent theEvent) => NextResponder?.KeyUp (theEvent);
 		public virtual void ScrollWheel (NSEvent theEvent) => NextResponder?.ScrollWheel (theEvent);
-		public virtual void MagnifyWithEvent (NSEvent theEvent) => NextResponder?.MagnifyWithEvent (theEvent);
 	}
 
 	public enum NSViewLayerContentsRedrawPolicy : long { Never, OnSetNeedsDisplay, DuringViewResize, BeforeViewResize, Crossfade }
@@ -53,8 +48,6 @@ namespace AppKit
 				MovedToWindow ();
 			}
 		}
-		readonly List<NSTrackingArea> trackingAreas = new List<NSTrackingArea> ();
-		internal readonly List<(CGRect Rect, NSCursor Cursor)> cursorRects = new List<(CGRect, NSCursor)> ();
 		CALayer layer;
 		bool wantsLayer, needsDisplay, displayQueued;
 
@@ -127,13 +120,7 @@ namespace AppKit
 				size = (nfloat)Math.Max (0, (double)(size + d / n));
 		}
 
-		public virtual bool PerformKeyEquivalent (NSEvent theEvent)
-		{
-			foreach (var v in subviews)
-				if (v.PerformKeyEquivalent (theEvent))
-					return true;
-			return false;
-		}
+		public virtual bool PerformKeyEquivalent (NSEvent theEvent) => false;
 
 		public virtual void AddSubview (NSView aView, NSWindowOrderingMode place, NSView otherView)
 		{
@@ -239,12 +226,11 @@ namespace AppKit
 		#endregion
 
 		#region Tracking areas and cursor rects
-		public virtual NSTrackingArea[] TrackingAreas () => trackingAreas.ToArray ();
-		public virtual void AddTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Add (trackingArea);
-		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Remove (trackingArea);
+		public virtual void AddTrackingArea (NSTrackingArea trackingArea) { }
+		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) { }
 		public virtual void UpdateTrackingAreas () { }
-		public virtual void AddCursorRect (CGRect aRect, NSCursor cursor) => cursorRects.Add ((aRect, cursor));
-		public virtual void DiscardCursorRects () => cursorRects.Clear ();
+		public virtual void AddCursorRect (CGRect aRect, NSCursor cursor) { }
+		public virtual void DiscardCursorRects () { }
 		public virtual void ResetCursorRects () { }
 		#endregion
 

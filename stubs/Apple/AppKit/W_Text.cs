@@ -33,18 +33,7 @@ namespace AppKit
 		public virtual string Value { get; set; } = "";
 		public virtual NSRange SelectedRange { get; set; }
 		public virtual bool Editable { get; set; } = true;
-		public virtual bool Selectable { get; set; } = true;
 		internal Action<string> TextChanged;
-		// the field editor tells its text field that editing ended: true by Return (send the action)
-		internal Action<bool> EndEditing;
-
-		public override bool AcceptsFirstResponder () => Selectable;
-
-		public override bool ResignFirstResponder ()
-		{
-			EndEditing?.Invoke (false);
-			return true;
-		}
 
 		string Selected => Value.Substring ((int)SelectedRange.Location, (int)SelectedRange.Length);
 
@@ -74,20 +63,6 @@ namespace AppKit
 		}
 
 		public virtual void Paste (NSObject sender) => InsertText (new NSString (pasteboard));
-
-		// typing: Return or Enter ends editing, Delete removes the selection or the character before it
-		public override void KeyDown (NSEvent theEvent)
-		{
-			var chars = theEvent.Characters ?? "";
-			if (chars == "\r" || chars == "\n" || chars == "\u0003")
-				EndEditing?.Invoke (true);
-			else if (chars == "\u007f" && Editable) {
-				if (SelectedRange.Length == 0 && SelectedRange.Location > 0)
-					SelectedRange = new NSRange (SelectedRange.Location - 1, 1);
-				InsertText (new NSString (""));
-			} else if (chars.Length > 0)
-				InsertText (new NSString (chars));
-		}
 	}
 }
 

@@ -24,7 +24,6 @@ namespace AppKit
 		// The stand-in keeps no title bar: the frame is the content rect.
 		CGRect frame;
 		NSView contentView;
-		NSResponder firstResponder;
 
 		public NSWindow () { ContentView = new NSView (); }
 		public NSWindow (IntPtr handle) : base (handle) { ContentView = new NSView (); }
@@ -40,7 +39,7 @@ namespace AppKit
 		public virtual bool CanBecomeMainWindow => true;
 		public virtual NSScreen Screen => NSScreen.Main;
 		public virtual CGRect Frame => frame;
-		public virtual NSResponder FirstResponder => firstResponder ?? this;
+		public virtual NSResponder FirstResponder => this;
 
 		public virtual NSView ContentView {
 			get => contentView;
@@ -69,18 +68,6 @@ namespace AppKit
 		{
 			var s = Screen.VisibleFrame;
 			SetFrameOrigin (new CGPoint (s.X + (s.Width - frame.Width) / 2, s.Y + (s.Height - frame.Height) * 2 / 3));
-		}
-
-		public virtual bool MakeFirstResponder (NSResponder aResponder)
-		{
-			if (firstResponder == aResponder)
-				return true;
-			if (firstResponder != null && !firstResponder.ResignFirstResponder ())
-				return false;
-			if (aResponder != null && !aResponder.BecomeFirstResponder ())
-				return false;
-			firstResponder = aResponder;
-			return true;
 		}
 
 		public virtual void InvalidateCursorRectsForView (NSView aView) { }
