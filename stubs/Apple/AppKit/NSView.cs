@@ -15,7 +15,6 @@ namespace AppKit
 		public NSView () { }
 		public NSView (IntPtr handle) : base (handle) { }
 		public NSView (NSCoder coder) : base (coder) { }
-		public NSView (NSObjectFlag flag) : base (flag) { }
 		public NSView (CGRect frameRect) { frame = frameRect; }
 
 		public virtual CGRect Frame {

@@ -344,7 +344,7 @@ namespace AppKit
 			}
 		}
 
-		// the property named by [Outlet]/[Connect]/[Export] or by its own name (then ignoring case), most derived
+		// the property named by [Outlet]/[Export] or by its own name (then ignoring case), most derived
 		// first, skipping read-only ones (a subclass's typed `new Window { get; }` leaves the base one)
 		static void SetOutlet (NSObject obj, string name, NSObject value)
 		{

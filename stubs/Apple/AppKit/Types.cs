@@ -9,7 +9,6 @@ namespace AppKit
 		public NSResponder () { }
 		public NSResponder (IntPtr handle) : base (handle) { }
 		public NSResponder (NSCoder coder) { }
-		public NSResponder (NSObjectFlag flag) : base (flag) { }
 	}
 	public partial class NSView : NSResponder { }
 	public partial class NSControl : NSView { }

@@ -6,11 +6,8 @@ namespace Foundation
 	[AttributeUsage (AttributeTargets.Class | AttributeTargets.Interface)]
 	public sealed class RegisterAttribute : Attribute
 	{
-		public RegisterAttribute () { }
 		public RegisterAttribute (string name) { Name = name; }
-		public RegisterAttribute (string name, bool isWrapper) { Name = name; IsWrapper = isWrapper; }
 		public string Name { get; set; }
-		public bool IsWrapper { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
@@ -31,14 +28,6 @@ namespace Foundation
 	[AttributeUsage (AttributeTargets.Method)]
 	public sealed class ActionAttribute : ExportAttribute
 	{
-		public ActionAttribute () { }
 		public ActionAttribute (string selector) : base (selector) { }
-	}
-
-	[AttributeUsage (AttributeTargets.Property)]
-	public sealed class ConnectAttribute : ExportAttribute
-	{
-		public ConnectAttribute () { }
-		public ConnectAttribute (string name) : base (name) { }
 	}
 }

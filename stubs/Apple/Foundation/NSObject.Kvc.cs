@@ -42,7 +42,7 @@ namespace Foundation
 		static readonly ConcurrentDictionary<(Type, string), MemberInfo> exports = new ConcurrentDictionary<(Type, string), MemberInfo> ();
 		List<Observation> observations;
 
-		// The property or method whose [Export] (or [Outlet], [Connect], [Action]) selector is the given one.
+		// The property or method whose [Export] (or [Outlet], [Action]) selector is the given one.
 		static MemberInfo FindExport (Type type, string selector) => exports.GetOrAdd ((type, selector), k => {
 			for (var t = k.Item1; t != null; t = t.BaseType)
 				foreach (var m in t.GetMembers (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

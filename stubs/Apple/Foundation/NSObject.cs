@@ -8,9 +8,6 @@ namespace Foundation
 	{
 		public NSObject () { }
 		public NSObject (IntPtr handle) { }
-		public NSObject (NSObjectFlag flag) { }
-
-		public IntPtr Handle => IntPtr.Zero;
 
 		public virtual void AwakeFromNib () { }
 
@@ -22,8 +19,6 @@ namespace Foundation
 
 		protected virtual void Dispose (bool disposing) { }
 	}
-
-	public enum NSObjectFlag { Empty }
 
 	public partial class NSCoder : NSObject { }
 }

@@ -20,7 +20,6 @@ namespace Foundation
 	public partial class NSOperation : NSObject { }
 	public partial class NSBlockOperation : NSOperation { }
 	public partial class NSOperationQueue : NSObject { }
-	public partial class NSTimer : NSObject { }
 	public partial class NSKeyedArchiver : NSCoder { }
 	public partial class NSKeyedUnarchiver : NSCoder { }
 	public partial class NSError : NSObject { }
