@@ -68,7 +68,7 @@ namespace AppKit
 			terminated = loops > 0;
 		}
 
-		// Shows the window and runs the main loop until StopModal/AbortModal. When nothing is left to run,
+		// Shows the window and runs the main loop until StopModal. When nothing is left to run,
 		// nobody is here to answer: the window is closed as a user would dismiss it, and the session ends.
 		public nint RunModalForWindow (NSWindow theWindow)
 		{
@@ -85,8 +85,6 @@ namespace AppKit
 		}
 
 		public void StopModal () => StopModalWithCode (ModalStop);
-
-		public void AbortModal () => StopModalWithCode (ModalAbort);
 
 		public void StopModalWithCode (nint returnCode)
 		{

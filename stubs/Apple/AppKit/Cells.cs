@@ -34,7 +34,6 @@ namespace AppKit
 				attributedValue = value;
 			}
 		}
-		public virtual string Title { get => StringValue; set => StringValue = value; }
 		public virtual NSImage Image { get; set; }
 		public virtual NSCellStateValue State { get; set; }
 		public virtual bool Enabled { get; set; } = true;
@@ -54,9 +53,9 @@ namespace AppKit
 	public partial class NSButtonCell
 	{
 		string title = "";
-		NSAttributedString attributedTitle, attributedAlternateTitle;
+		NSAttributedString attributedTitle;
 
-		public override string Title {
+		public virtual string Title {
 			get => title;
 			set { title = value ?? ""; attributedTitle = null; }
 		}
@@ -64,11 +63,7 @@ namespace AppKit
 			get => attributedTitle ?? new NSAttributedString (title);
 			set { title = value?.Value ?? ""; attributedTitle = value; }
 		}
-		public virtual string AlternateTitle { get; set; } = "";
-		public virtual NSAttributedString AttributedAlternateTitle {
-			get => attributedAlternateTitle ?? new NSAttributedString (AlternateTitle);
-			set { AlternateTitle = value?.Value ?? ""; attributedAlternateTitle = value; }
-		}
+		public virtual NSAttributedString AttributedAlternateTitle { get; set; }
 		// a button's value is its state
 		public override string StringValue { get => ((long)State).ToString (); set => DoubleValue = double.TryParse (value, out var d) ? d : 0; }
 		public override double DoubleValue { get => (long)State; set => State = value > 0 ? NSCellStateValue.On : value < 0 ? NSCellStateValue.Mixed : NSCellStateValue.Off; }

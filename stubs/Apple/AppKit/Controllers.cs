@@ -11,7 +11,6 @@ namespace AppKit
 		NSWindow window;
 		bool loaded;
 
-		public NSWindowController () { }
 		public NSWindowController (IntPtr handle) : base (handle) { }
 		public NSWindowController (NSCoder coder) : base (coder) { }
 		public NSWindowController (string windowNibName) { this.windowNibName = windowNibName; }

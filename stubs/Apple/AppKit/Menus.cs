@@ -16,7 +16,6 @@ namespace AppKit
 
 		public virtual string Title { get; set; } = "";
 		internal NSPopUpButton PopUp { get; set; }
-		public NSMenuItem[] Items => items.ToArray ();
 		public nint Count => items.Count;
 
 		public NSMenuItem ItemAt (nint index) => index >= 0 && index < items.Count ? items [(int)index] : null;
@@ -87,7 +86,6 @@ namespace AppKit
 
 		public virtual bool Visible { get; set; } = true;
 		public virtual bool AllowsUserCustomization { get; set; }
-		public virtual NSToolbarItem[] Items => items.ToArray ();
 
 		public virtual void RemoveItem (nint index) => items.RemoveAt ((int)index);
 		// Stand-in only: how the nib loader puts an item it built into the toolbar.

@@ -107,7 +107,7 @@ namespace AppKit
 		public NSButton AddButton (string title)
 		{
 			buttonTitles.Add (title);
-			return new NSButton { Title = title, Tag = 999 + buttonTitles.Count };
+			return new NSButton { Title = title };
 		}
 
 		public nint RunModal ()

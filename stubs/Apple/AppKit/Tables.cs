@@ -167,9 +167,7 @@ namespace AppKit
 
 	public partial class NSTableColumn
 	{
-		public NSTableColumn (string identifier) { Identifier = identifier; }
-
-		public string Identifier { get; set; }
+		public NSTableColumn (string identifier) { }
 	}
 
 	public partial class NSTableView

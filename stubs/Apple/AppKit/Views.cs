@@ -31,8 +31,7 @@ namespace AppKit
 	public partial class NSAppearance
 	{
 		public static readonly NSString NameVibrantDark = new NSString ("NSAppearanceNameVibrantDark");
-		public string Name { get; private set; }
-		public static NSAppearance GetAppearance (NSString name) => new NSAppearance { Name = name.ToString () };
+		public static NSAppearance GetAppearance (NSString name) => new NSAppearance ();
 	}
 
 	public partial class NSView
@@ -62,7 +61,6 @@ namespace AppKit
 		public virtual NSViewResizingMask AutoresizingMask { get; set; }
 		public virtual NSViewLayerContentsRedrawPolicy LayerContentsRedrawPolicy { get; set; }
 		public virtual string ToolTip { get; set; }
-		public virtual nint Tag { get; set; }
 
 		public virtual void SetFrameSize (CGSize newSize)
 		{

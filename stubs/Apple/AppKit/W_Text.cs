@@ -15,10 +15,7 @@ namespace AppKit
 
 	public partial class NSFont
 	{
-		public string FontName { get; private set; }
-		public nfloat PointSize { get; private set; }
-
-		public static NSFont FromFontName (string fontName, nfloat fontSize) => new NSFont { FontName = fontName, PointSize = fontSize };
+		public static NSFont FromFontName (string fontName, nfloat fontSize) => new NSFont ();
 	}
 
 	public partial class NSParagraphStyle

@@ -101,8 +101,6 @@ namespace AppKit
 	public partial class NSPanel
 	{
 		public NSPanel () { }
-		public NSPanel (IntPtr handle) : base (handle) { }
-		public NSPanel (NSCoder coder) : base (coder) { }
 
 		public override bool CanBecomeMainWindow => false;
 		public virtual bool FloatingPanel { get; set; }

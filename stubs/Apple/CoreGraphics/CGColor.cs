@@ -23,8 +23,6 @@ namespace CoreGraphics
 		public CGColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) { Components = new [] { red, green, blue, alpha }; }
 		public CGColor (nfloat gray, nfloat alpha) { Components = new [] { gray, alpha }; }
 
-		public nfloat Alpha => Components [Components.Length - 1];
-
 		internal SKColor SKColor {
 			get {
 				var c = Components;

@@ -35,8 +35,6 @@ namespace CoreGraphics
 		public CGSize (double width, double height) { Width = (nfloat)width; Height = (nfloat)height; }
 		public CGSize (float width, float height) { Width = width; Height = height; }
 
-		public bool IsEmpty => Width == 0 && Height == 0;
-
 		public static bool operator == (CGSize a, CGSize b) => a.Width == b.Width && a.Height == b.Height;
 		public static bool operator != (CGSize a, CGSize b) => !(a == b);
 		public bool Equals (CGSize other) => this == other;

@@ -161,9 +161,8 @@ namespace Foundation
 
 	public partial class NSNotification
 	{
-		public NSNotification (string name, NSObject obj) { Name = name; Object = obj; }
+		public NSNotification (string name, NSObject obj) { Object = obj; }
 
-		public string Name { get; }
 		public NSObject Object { get; }
 	}
 

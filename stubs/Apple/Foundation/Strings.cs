@@ -107,7 +107,6 @@ namespace Foundation
 	public partial class NSMutableAttributedString
 	{
 		public NSMutableAttributedString () { }
-		public NSMutableAttributedString (string str) : base (str) { }
 		public NSMutableAttributedString (NSAttributedString other) : base (other) { }
 
 		public void Append (NSAttributedString attrString) => Runs.AddRange (attrString.Runs.ToList ());
