@@ -234,7 +234,6 @@ namespace AppKit
 
 		public virtual double MinValue { get => minValue; set { minValue = value; DoubleValue = DoubleValue; } }
 		public virtual double MaxValue { get => maxValue; set { maxValue = value; DoubleValue = DoubleValue; } }
-		public virtual double Increment { get; set; } = 1;
 		public virtual bool ValueWraps { get; set; } = true;
 
 		public override double DoubleValue {
@@ -256,7 +255,7 @@ namespace AppKit
 		public new NSPopUpButtonCell Cell { get => (NSPopUpButtonCell)base.Cell; set => base.Cell = value; }
 		public virtual bool PullsDown { get; set; }
 
-		public override NSMenu Menu {
+		public virtual NSMenu Menu {
 			get => menu ?? (Menu = new NSMenu ());
 			set {
 				if (menu != null)
@@ -314,8 +313,6 @@ namespace AppKit
 
 	public partial class NSBox
 	{
-		NSView contentView;
-
 		public NSBox () { }
 		public NSBox (IntPtr handle) : base (handle) { }
 		public NSBox (NSCoder coder) : base (coder) { }
@@ -326,15 +323,5 @@ namespace AppKit
 		public virtual NSTitlePosition TitlePosition { get; set; }
 		public virtual NSColor BorderColor { get; set; }
 		public virtual NSColor FillColor { get; set; }
-
-		public virtual NSView ContentView {
-			get => contentView;
-			set {
-				contentView?.RemoveFromSuperview ();
-				contentView = value;
-				if (value != null)
-					AddSubview (value);
-			}
-		}
 	}
 }

@@ -60,7 +60,6 @@ namespace AppKit
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
 		public virtual NSMenu Menu { get; internal set; }
-		public virtual NSMenu Submenu { get; set; }
 
 		public event EventHandler Activated;
 
@@ -90,14 +89,5 @@ namespace AppKit
 		public virtual void RemoveItem (nint index) => items.RemoveAt ((int)index);
 		// Stand-in only: how the nib loader puts an item it built into the toolbar.
 		internal void AddItem (NSToolbarItem item) => items.Add (item);
-	}
-
-	public partial class NSToolbarItem
-	{
-		public string Identifier { get; internal set; }
-		public virtual string Label { get; set; } = "";
-		public virtual NSView View { get; set; }
-		public virtual NSObject Target { get; set; }
-		public virtual Selector Action { get; set; }
 	}
 }

@@ -22,14 +22,12 @@ namespace AppKit
 		static readonly Dictionary<string, Type> elementClasses = new Dictionary<string, Type> {
 			["customView"] = typeof (NSView), ["view"] = typeof (NSView), ["button"] = typeof (NSButton),
 			["textField"] = typeof (NSTextField), ["imageView"] = typeof (NSImageView), ["slider"] = typeof (NSSlider),
-			["stepper"] = typeof (NSStepper), ["popUpButton"] = typeof (NSPopUpButton), ["comboBox"] = typeof (NSComboBox),
-			["box"] = typeof (NSBox), ["scrollView"] = typeof (NSScrollView), ["clipView"] = typeof (NSClipView),
-			["collectionView"] = typeof (NSCollectionView), ["outlineView"] = typeof (NSOutlineView),
-			["tableView"] = typeof (NSTableView), ["textView"] = typeof (NSTextView),
-			["progressIndicator"] = typeof (NSProgressIndicator), ["window"] = typeof (NSWindow), ["menu"] = typeof (NSMenu),
+			["popUpButton"] = typeof (NSPopUpButton), ["box"] = typeof (NSBox), ["scrollView"] = typeof (NSScrollView),
+			["clipView"] = typeof (NSClipView), ["collectionView"] = typeof (NSCollectionView),
+			["window"] = typeof (NSWindow), ["menu"] = typeof (NSMenu),
 			["menuItem"] = typeof (NSMenuItem), ["toolbar"] = typeof (NSToolbar), ["toolbarItem"] = typeof (NSToolbarItem),
 			["arrayController"] = typeof (NSArrayController), ["customObject"] = typeof (NSObject),
-			["tableColumn"] = typeof (NSTableColumn), ["collectionViewItem"] = typeof (NSCollectionViewItem),
+			["collectionViewItem"] = typeof (NSCollectionViewItem),
 		};
 		static Dictionary<string, Type> registered;
 
@@ -215,11 +213,6 @@ namespace AppKit
 				if ((string)e.Attribute ("keyEquivalent") is string k)
 					mi.KeyEquivalent = k;
 				break;
-			case NSToolbarItem ti:
-				ti.Identifier = (string)e.Attribute ("implicitItemIdentifier") ?? (string)e.Attribute ("id");
-				if ((string)e.Attribute ("label") is string label)
-					ti.Label = label;
-				break;
 			}
 		}
 
@@ -245,14 +238,12 @@ namespace AppKit
 					b.Title = t;
 				if ((string)cell.Attribute ("state") == "on")
 					b.State = NSCellStateValue.On;
-				// as Interface Builder sets the button type: check boxes, radio buttons, and buttons whose
-				// behavior shows their state (toggle, on/off, push on/push off) keep a state that a click flips
+				// as Interface Builder sets the button type: check boxes and buttons whose behavior shows
+				// their state (toggle, on/off, push on/push off) keep a state that a click flips
 				var type = (string)cell.Attribute ("type");
 				var behavior = cell.Element ("behavior");
 				if (type == "check")
 					b.SetButtonType (NSButtonType.Switch);
-				else if (type == "radio")
-					b.SetButtonType (NSButtonType.Radio);
 				else if (behavior != null && new [] { "changeContents", "changeBackground", "changeGray" }.Any (a => (string)behavior.Attribute (a) == "YES"))
 					b.SetButtonType (NSButtonType.Toggle);
 				break;
@@ -267,12 +258,6 @@ namespace AppKit
 				s.MaxValue = Number (cell, "maxValue", s.MaxValue);
 				s.DoubleValue = Number (cell, "doubleValue", s.DoubleValue);
 				break;
-			case NSStepper st:
-				st.MinValue = Number (cell, "minValue", st.MinValue);
-				st.MaxValue = Number (cell, "maxValue", st.MaxValue);
-				st.Increment = Number (cell, "increment", st.Increment);
-				st.DoubleValue = Number (cell, "doubleValue", st.DoubleValue);
-				break;
 			}
 		}
 
@@ -283,12 +268,7 @@ namespace AppKit
 			case (NSWindow w, "toolbar"): w.Toolbar = (NSToolbar)child; break;
 			case (NSScrollView s, "contentView"): s.ContentView = (NSClipView)child; break;
 			case (NSScrollView s, "documentView"): s.DocumentView = (NSView)child; break;
-			case (NSClipView c, "documentView"): c.DocumentView = (NSView)child; break;
-			case (NSBox b, "contentView"): b.ContentView = (NSView)child; break;
-			case (NSToolbarItem t, "view"): t.View = (NSView)child; break;
-			case (NSMenuItem m, "submenu"): m.Submenu = (NSMenu)child; break;
 			case (NSPopUpButton p, "menu"): p.Menu = (NSMenu)child; break;
-			case (NSView v, "menu"): v.Menu = (NSMenu)child; break;
 			}
 		}
 
@@ -312,8 +292,6 @@ namespace AppKit
 		{
 			var value = (string)a.Attribute ("value");
 			switch ((string)a.Attribute ("type")) {
-			case "boolean": return new NSNumber (value == "YES");
-			case "number": return new NSNumber (Number (value != null ? a : a.Elements ().First (), "value"));
 			case "image": return new NSImage (value);
 			default: return new NSString (value ?? "");
 			}
@@ -380,7 +358,6 @@ namespace AppKit
 			switch (obj) {
 			case NSControl c: c.Target = target; c.Action = action; break;
 			case NSMenuItem m: m.Target = target; m.Action = action; break;
-			case NSToolbarItem t: t.Target = target; t.Action = action; break;
 			}
 		}
 

@@ -11,7 +11,6 @@ namespace AppKit
 	public partial class NSResponder
 	{
 		public virtual NSResponder NextResponder { get; set; }
-		public virtual NSMenu Menu { get; set; }
 		public virtual bool AcceptsFirstResponder () => false;
 		public virtual bool BecomeFirstResponder () => true;
 		public virtual void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
