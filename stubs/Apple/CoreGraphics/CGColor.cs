@@ -16,7 +16,7 @@ namespace CoreGraphics
 		public void Dispose () { }
 	}
 
-	public partial class CGColor : IDisposable
+	public partial class CGColor
 	{
 		public nfloat[] Components { get; }
 
@@ -31,7 +31,5 @@ namespace CoreGraphics
 		}
 
 		static byte Byte (nfloat v) => (byte)Math.Round (Math.Clamp ((double)v, 0, 1) * 255);
-
-		public void Dispose () { }
 	}
 }

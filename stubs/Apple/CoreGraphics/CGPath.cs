@@ -1,11 +1,10 @@
 // Stand-in for Apple's CoreGraphics: CGPath and CGGradient, kept as SkiaSharp paths and colour stops.
-using System;
 using System.Linq;
 using SkiaSharp;
 
 namespace CoreGraphics
 {
-	public partial class CGPath : IDisposable
+	public partial class CGPath
 	{
 		internal SKPath Path { get; } = new SKPath ();
 
@@ -24,11 +23,9 @@ namespace CoreGraphics
 					AddLineToPoint (points [i]);
 			}
 		}
-
-		public void Dispose () { }
 	}
 
-	public partial class CGGradient : IDisposable
+	public partial class CGGradient
 	{
 		internal SKColor[] Colors { get; }
 		internal float[] Locations { get; }
@@ -38,7 +35,5 @@ namespace CoreGraphics
 			Colors = colors.Select (c => c.SKColor).ToArray ();
 			Locations = locations?.Select (l => (float)l).ToArray ();
 		}
-
-		public void Dispose () { }
 	}
 }

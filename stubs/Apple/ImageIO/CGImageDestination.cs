@@ -19,7 +19,7 @@ namespace ImageIO
 	{
 	}
 
-	public partial class CGImageDestination : IDisposable
+	public partial class CGImageDestination
 	{
 		readonly NSMutableData data;
 		readonly string type;
@@ -46,8 +46,6 @@ namespace ImageIO
 			data.AppendBytes (Encode (image, type));
 			return true;
 		}
-
-		public void Dispose () { }
 
 		static byte[] Encode (CGImage image, string type)
 		{
