@@ -13,20 +13,23 @@ namespace PhotoEraser.Tests
         // Every test in this assembly keeps its settings in a temporary folder, never the user's own.
         [ModuleInitializer]
         internal static void Init() =>
-            NSUserDefaults.StandInFilePath = Path.Combine(Path.GetTempPath(), "PhotoEraser.Tests-" + Environment.ProcessId, "settings.plist");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "PhotoEraser.Tests-" + Environment.ProcessId));
     }
 
     public class SettingsTests : IDisposable
     {
-        readonly string previousPath = NSUserDefaults.StandInFilePath;
+        readonly string previousFolder = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         readonly string folder = Path.Combine(Path.GetTempPath(), "PERSettingsTests-" + Guid.NewGuid().ToString("N"));
 
+        // Settings made from now on keep their file in this class's own config folder.
+        public SettingsTests() => Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+
         // The file that the program keeps its settings in under the config folder XDG_CONFIG_HOME names.
-        public SettingsTests() => NSUserDefaults.StandInFilePath = Path.Combine(folder, NSBundle.MainBundle.InfoDictionary.ObjectForKey(new NSString("CFBundleIdentifier")) + ".plist");
+        string SettingsFile => Path.Combine(folder, NSBundle.MainBundle.InfoDictionary.ObjectForKey(new NSString("CFBundleIdentifier")) + ".plist");
 
         public void Dispose()
         {
-            NSUserDefaults.StandInFilePath = previousPath;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previousFolder);
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
         }
@@ -41,7 +44,7 @@ namespace PhotoEraser.Tests
             settings.removeFavoritePath("/photos/holiday");
             settings.SetInt(42, settings.BrushSliderValueKey);
             settings.Synchronize();
-            Assert.True(File.Exists(NSUserDefaults.StandInFilePath));
+            Assert.True(File.Exists(SettingsFile));
 
             // The program starts again in a process of its own on the same settings file: its start
             // (AddPERSettingVariablesIfNotExists) must keep the stored values, which are read back here.

@@ -12,14 +12,8 @@ namespace Foundation
 		readonly NSMutableDictionary values;
 		readonly string path = FilePath;
 
-		/// <summary>Stand-in only: the file the defaults live in; tests point it at a temporary folder.</summary>
-		public static string StandInFilePath { get; set; }
-
-		static string FilePath => StandInFilePath ?? Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
+		static string FilePath => Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
 			(NSBundle.MainBundle.InfoDictionary.ObjectForKey (new NSString ("CFBundleIdentifier"))?.ToString () ?? "NSGlobalDomain") + ".plist");
-
-		static NSUserDefaults standard;
-		public static NSUserDefaults StandardUserDefaults => standard ??= new NSUserDefaults ();
 
 		public NSUserDefaults ()
 		{
