@@ -229,7 +229,6 @@ namespace AppKit
 	{
 		double minValue, maxValue = 59;
 
-		public NSStepper () { }
 		public NSStepper (CGRect frameRect) : base (frameRect) { }
 
 		public virtual double MinValue { get => minValue; set { minValue = value; DoubleValue = DoubleValue; } }
