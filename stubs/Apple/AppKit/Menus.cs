@@ -16,7 +16,6 @@ namespace AppKit
 
 		public virtual string Title { get; set; } = "";
 		internal NSPopUpButton PopUp { get; set; }
-		public NSMenuItem[] Items => items.ToArray ();
 		public nint Count => items.Count;
 
 		public NSMenuItem ItemAt (nint index) => index >= 0 && index < items.Count ? items [(int)index] : null;
@@ -61,7 +60,6 @@ namespace AppKit
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
 		public virtual NSMenu Menu { get; internal set; }
-		public virtual NSMenu Submenu { get; set; }
 
 		public event EventHandler Activated;
 
@@ -87,19 +85,9 @@ namespace AppKit
 
 		public virtual bool Visible { get; set; } = true;
 		public virtual bool AllowsUserCustomization { get; set; }
-		public virtual NSToolbarItem[] Items => items.ToArray ();
 
 		public virtual void RemoveItem (nint index) => items.RemoveAt ((int)index);
 		// Stand-in only: how the nib loader puts an item it built into the toolbar.
 		internal void AddItem (NSToolbarItem item) => items.Add (item);
-	}
-
-	public partial class NSToolbarItem
-	{
-		public string Identifier { get; internal set; }
-		public virtual string Label { get; set; } = "";
-		public virtual NSView View { get; set; }
-		public virtual NSObject Target { get; set; }
-		public virtual Selector Action { get; set; }
 	}
 }

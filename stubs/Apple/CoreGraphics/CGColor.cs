@@ -16,14 +16,12 @@ namespace CoreGraphics
 		public void Dispose () { }
 	}
 
-	public partial class CGColor : IDisposable
+	public partial class CGColor
 	{
 		public nfloat[] Components { get; }
 
 		public CGColor (nfloat red, nfloat green, nfloat blue, nfloat alpha) { Components = new [] { red, green, blue, alpha }; }
 		public CGColor (nfloat gray, nfloat alpha) { Components = new [] { gray, alpha }; }
-
-		public nfloat Alpha => Components [Components.Length - 1];
 
 		internal SKColor SKColor {
 			get {
@@ -33,7 +31,5 @@ namespace CoreGraphics
 		}
 
 		static byte Byte (nfloat v) => (byte)Math.Round (Math.Clamp ((double)v, 0, 1) * 255);
-
-		public void Dispose () { }
 	}
 }
