@@ -77,6 +77,7 @@ namespace PhotoEraser.Mac
             // Runs first so that repeated coordinate groups after L or C become separate tokens.
             // The draw methods need this because they accept exactly one group per token.
             modifyVectorIfNeeded(ref attr);
+            localTokensCount=0;
             // Holds at most maxPathComplexity chunks; a longer path throws
             // IndexOutOfRangeException.
             string[] chunks = new string[maxPathComplexity];
@@ -144,6 +145,7 @@ namespace PhotoEraser.Mac
                         token.addValue(f);
                     }
                     else{
+                        localTokensCount=0;
                         return null;
                     }
                 }
@@ -156,10 +158,10 @@ namespace PhotoEraser.Mac
 
         /// <summary>
         /// Inserts a repeated command letter where an absolute L or C carries more than one
-        /// coordinate group. Example: "L1 2 3 4" becomes "L1 2L 3 4". On the third number j exceeds
-        /// 2, and the letter goes in at k - length - 1, the space before that number. k is not
-        /// advanced, so scanning resumes on the same number, now counted as the first of a new
-        /// group. Lowercase l and c and the other commands are left as they are.
+        /// coordinate group. Example: "L1 2 3 4" becomes "L1 2 L3 4". On the third number j exceeds
+        /// 2, and the letter goes in at k - length, where that number starts. k is not advanced,
+        /// so scanning resumes on the last character of that number, now counted as the first of
+        /// a new group. Lowercase l and c and the other commands are left as they are.
         /// </summary>
         void modifyVectorIfNeeded (ref string attr)
         {
@@ -197,10 +199,10 @@ namespace PhotoEraser.Mac
                     }
 
                     if (latestCommand == 'L' && j > 2) {
-                        attr = attr.Insert (k - charString.Length - 1, latestCommand.ToString());
+                        attr = attr.Insert (k - charString.Length, latestCommand.ToString());
                         j = 0;
                     } else if (latestCommand == 'C' && j > 6) {
-                        attr = attr.Insert (k - charString.Length - 1, latestCommand.ToString());
+                        attr = attr.Insert (k - charString.Length, latestCommand.ToString());
                         j = 0;
                     }
                 }
@@ -391,8 +393,8 @@ namespace PhotoEraser.Mac
                         }
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)lastControlPoint.X : (float)lastPoint.X;
-                        y2 = conditional ? (float)lastControlPoint.Y : (float)lastPoint.Y;
+                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'T':
                         if (!token.doesValenceMatch (2)) {
@@ -402,8 +404,8 @@ namespace PhotoEraser.Mac
                         
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)lastControlPoint.X : (float)lastPoint.X;
-                        y2 = conditional ? (float)lastControlPoint.Y : (float)lastPoint.Y;
+                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'q':
                         x = (float)lastPoint.X;
@@ -448,8 +450,8 @@ namespace PhotoEraser.Mac
                 bezier.CurveTo (lastPoint,
                                               new CGPoint (lastPointCopy.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPointCopy.X),
                                                                                     lastPointCopy.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPointCopy.Y)),                                   
-                                              new CGPoint (lastPointCopy.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPoint.X),
-                                                                                    lastPointCopy.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPoint.Y)));
+                                              new CGPoint (lastPoint.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPoint.X),
+                                                                                    lastPoint.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPoint.Y)));
             }
         }
     
@@ -550,12 +552,12 @@ namespace PhotoEraser.Mac
         /// Letters that start a token. A and a are included, though only the letters handled in
         /// genarateTokens are drawn.
         /// </summary>
-        NSCharacterSet commandSet = NSCharacterSet.FromString("FCcMmLlHhVvZzqQaAsS");
+        NSCharacterSet commandSet = NSCharacterSet.FromString("FCcMmLlHhVvZzqQtTaAsS");
      /// <summary>
      /// Chunk boundaries are space, comma, minus and every command letter. The minus lets "10-5"
      /// split into 10 and -5.
      /// </summary>
-     NSCharacterSet separatorSet = NSCharacterSet.FromString(" -, FCcMmLlHhVvZzqQaAsS");
+     NSCharacterSet separatorSet = NSCharacterSet.FromString(" -, FCcMmLlHhVvZzqQtTaAsS");
 
         #endregion
 
