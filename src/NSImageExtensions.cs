@@ -24,7 +24,8 @@ namespace PhotoEraser.Mac
             ctx.RotateCTM (radians);
             ctx.DrawImage (new CGRect(0,0,(nfloat)cgimg.Width, (nfloat)cgimg.Height), cgimg);
 
-            ctx.ToImage ();
-            return new NSImage (ctx.ToImage(), new CGSize((nfloat)cgimg.Width,(nfloat)cgimg.Height));        }
+            CGImage rotated = ctx.ToImage ();
+            ctx.Dispose ();
+            return new NSImage (rotated, new CGSize((nfloat)cgimg.Width,(nfloat)cgimg.Height));        }
     }
 }
