@@ -206,7 +206,8 @@ namespace PhotoEraser.Mac {
 		void fileRefreshPressed (object sender, EventArgs e)
 		{
 			string pathString = pathLabel.StringValue;
-			showFilesForPath (pathString);
+			// A typed path that does not exist lists the current folder again, which puts it back.
+			showFilesForPath (Directory.Exists (pathString) ? pathString : _folderPath);
 		}
 		
 		void fileBackPressed (object sender, EventArgs e)
@@ -235,8 +236,9 @@ namespace PhotoEraser.Mac {
 
 		void fileUpPressed (object sender, EventArgs e)
 		{
-			// Skips empty paths and the root, where GetParent has nothing useful to return.
-			if (pathLabel.StringValue.Trim () != "" && pathLabel.StringValue != "/") {
+			// Skips empty paths, the root, where GetParent has nothing useful to return, and a
+			// typed path that does not exist.
+			if (pathLabel.StringValue.Trim () != "" && pathLabel.StringValue != "/" && Directory.Exists (pathLabel.StringValue)) {
 				DirectoryInfo parentDirectory = Directory.GetParent (pathLabel.StringValue);
 				navigationBackList.Add (parentDirectory.FullName);
 				updateButtons (parentDirectory.FullName);

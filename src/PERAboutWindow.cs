@@ -11,6 +11,8 @@ namespace PhotoEraser.Mac
 	[Register("PERAboutWindow")]
 	public class PERAboutWindow : NSWindow
 	{
+		NSObject willCloseObserver;
+
 		// OUTLETS
 		#region outlets
 		[Outlet]
@@ -55,9 +57,9 @@ namespace PhotoEraser.Mac
 			configureApplicationName();
 			configureApplicationInfoLabel();
 			configureBottomView();
-			// Any window posting WillClose ends the modal session, so closing with the title bar
+			// This window posting WillClose ends the modal session, so closing with the title bar
 			// button also returns control to the caller of RunModalForWindow.
-			NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, willClose);
+			willCloseObserver = NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, willClose, this);
 			// Selecting the link text and then collapsing the selection to its end puts the field
 			// editor in place, which lets the attributed link stay clickable, while leaving no
 			// text highlighted.
@@ -111,6 +113,7 @@ namespace PhotoEraser.Mac
 
 		void willClose(NSNotification notification)
 		{
+			NSNotificationCenter.DefaultCenter.RemoveObserver(willCloseObserver);
 			NSApplication.SharedApplication.StopModal();
 		}
 

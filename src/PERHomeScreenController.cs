@@ -36,15 +36,21 @@ namespace PhotoEraser.Mac
 		{
 		}
 		#endregion
+		bool _uiUpdated;
+
 		//strongly typed view accessor
 		public new PERHomeScreen View
 		{
 			get 
 			{
-				// updateUI runs on every read of View, so each access attaches its tab handlers
-				// again and resets the screen to Recent Files.
+				// updateUI runs on the first read of View only, so its tab handlers are attached
+				// once and later reads leave the shown tab as it is.
 				PERHomeScreen phsView = (PERHomeScreen)base.View;
-				phsView.updateUI();
+				if (!_uiUpdated)
+				{
+					_uiUpdated = true;
+					phsView.updateUI();
+				}
 				return phsView; 
 			}
 		}

@@ -50,8 +50,8 @@ namespace PhotoEraser.Tests
         NSTextField PathField => App.Get<NSTextField>(Browser, "pathLabel");
         string[] Listed => Browser.View.fileArrayController.ArrangedObjects().Select(m => ((FileBrowserModel)m).fileName).OrderBy(n => n).ToArray();
 
-        NSButton Tab(string outlet) =>
-            App.Get<NSButton>(App.Get<HomeMenuInternalButtonController>(App.Get<HomeMenuButton>(Home, outlet), "_internalButtonController"), "button");
+        NSButton Tab(string outlet, PERHomeScreen home = null) =>
+            App.Get<NSButton>(App.Get<HomeMenuInternalButtonController>(App.Get<HomeMenuButton>(home ?? Home, outlet), "_internalButtonController"), "button");
 
         // The file browser's own Open button, from the editor.
         void OpenFromBrowser(string path)
@@ -133,6 +133,25 @@ namespace PhotoEraser.Tests
             Assert.Equal(1, Count(Printed(() => App.Get<NSButton>(Home, "homePageBtn").PerformClick(null)), Homepage));
             var shown = Printed(() => Assert.StartsWith("Version 1.0\n", About(() => App.Get<NSButton>(Home, "aboutBtn").PerformClick(null))));
             Assert.Equal(1, Count(shown, "window shown: About Window Title"));
+        }
+
+        [Fact]
+        public void ReadingTheHomeScreensViewAgainKeepsTheTabShown()
+        {
+            var controller = new PERHomeScreenController();
+            var home = controller.View;
+            Tab("helpTabBtn", home).PerformClick(null);
+
+            Assert.Same(home, controller.View);
+            Assert.Equal(new[] { App.Get<NSView>(home, "helpView") }, App.Get<NSView>(home, "bottomContentView").Subviews);
+        }
+
+        [Fact]
+        public void AboutChosenWhileTheSplashShowsStaysOpenWhenTheSplashCloses()
+        {
+            var splash = App.Get<PERSplashWindowController>(Delegate, "splashWindowController").Window;
+            NSRunLoop.Main.Post(() => splash.Close());
+            Assert.StartsWith("Version 1.0\n", About(() => MenuItem("menuButtonAbout").PerformClick()));
         }
 
         [Fact]
@@ -285,6 +304,19 @@ namespace PhotoEraser.Tests
             finally
             {
                 Directory.Delete(other, true);
+            }
+        }
+
+        [Fact]
+        public void RefreshOrUpWithATypedFolderThatDoesNotExistKeepsTheCurrentFolder()
+        {
+            App.Open(App.Picture(folder, "a.png"));
+            foreach (var button in new[] { "folderRefreshButton", "fileUpButton" })
+            {
+                PathField.StringValue = "/no/such/folder";
+                BrowserButton(button).PerformClick(null);
+                App.Idle();
+                Assert.Equal(new[] { "a.png" }, Listed);
             }
         }
 

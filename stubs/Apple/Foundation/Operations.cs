@@ -180,6 +180,12 @@ namespace Foundation
 			return token;
 		}
 
+		public void RemoveObserver (NSObject observer)
+		{
+			lock (observers)
+				observers.RemoveAll (o => o.Token == observer);
+		}
+
 		// Observers are called at once on the posting thread, in the order they were added.
 		public void PostNotificationName (string aName, NSObject anObject)
 		{
