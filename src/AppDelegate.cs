@@ -102,7 +102,8 @@ namespace PhotoEraser.Mac
 					splashWindowController.Window.Close();
 
 					// mainWindowController stays null until this runs, about one second after
-					// launch. Reopen, quit or menu actions before then would dereference null.
+					// launch. Reopen or menu actions before then would dereference null; quitting
+					// then has no unsaved work to ask about.
 					mainWindowController = new MainWindowController ();
 
 					mainWindowController.Window.Appearance = NSAppearance.GetAppearance (NSAppearance.NameVibrantDark);
@@ -161,7 +162,7 @@ namespace PhotoEraser.Mac
 		{
 			// Quitting stops on Cancel or a failed save, so unsaved work is not lost. It goes
 			// ahead after a save or when the user declines to save.
-			switch (mainWindowController.Window.ShouldSaveModifiedImage()) {
+			switch (mainWindowController?.Window.ShouldSaveModifiedImage()) {
 			case MainWindow.ShouldSaveResult.CanceledSave:
 			case MainWindow.ShouldSaveResult.FailedToSave:
 				return NSApplicationTerminateReply.Cancel;
@@ -170,7 +171,7 @@ namespace PhotoEraser.Mac
 				return NSApplicationTerminateReply.Now;
 			}
 
-			// Any result not listed above lets the app quit.
+			// Any result not listed above, or no main window yet, lets the app quit.
 			return NSApplicationTerminateReply.Now;
 		}
 

@@ -80,7 +80,7 @@ namespace PhotoEraser.Mac
 
 			if (folderBrowsePaths != null) {
 				foreach (NSString path in folderBrowsePaths) {
-					if (fileURL.Path.Contains (path.ToString ())) {
+					if ((fileURL.Path + "/").StartsWith (path.ToString ().TrimEnd ('/') + "/", StringComparison.Ordinal)) {
 						existingPath = true;
 						break;
 					}
@@ -101,7 +101,7 @@ namespace PhotoEraser.Mac
 					}
 
 					foreach (NSString _pathKey in newPaths) {
-						if (_pathKey.ToString ().Contains (fileURL.Path)) {
+						if ((_pathKey + "/").StartsWith (fileURL.Path.TrimEnd ('/') + "/", StringComparison.Ordinal)) {
 							keysToDelete.Add (_pathKey);
 						}
 					}
@@ -116,7 +116,7 @@ namespace PhotoEraser.Mac
 					userDefaults.Synchronize ();
 
 					foreach (NSString key in _bookmarkURLs.Keys) {
-						if (key.ToString ().Contains (fileURL.Path)) {
+						if ((key + "/").StartsWith (fileURL.Path.TrimEnd ('/') + "/", StringComparison.Ordinal)) {
 							keysToDelete.Add (key);
 						}
 					}
@@ -153,7 +153,7 @@ namespace PhotoEraser.Mac
 
 			var path = new NSString (filePath);
 			foreach (NSString key in _bookmarkURLs.Keys) {
-				if (path.DeleteLastPathComponent ().Contains (key)) {
+				if ((path.DeleteLastPathComponent () + "/").StartsWith (key.ToString ().TrimEnd ('/') + "/", StringComparison.Ordinal)) {
 					return true;
 				}
 			}

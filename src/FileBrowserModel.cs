@@ -68,7 +68,7 @@ namespace PhotoEraser.Mac {
 					// Draws the image into a 45 by 45 square so it fills it, cropping the longer
 					// side; a 90 by 45 image is drawn 90 wide at x = -22.5.
 					int maxPixelSize = 45;
-					CGBitmapContext context = CGBitmapContextExtensions.CreateRgbaBitmapContext(maxPixelSize, maxPixelSize); // Create Bitmap Context
+					using CGBitmapContext context = CGBitmapContextExtensions.CreateRgbaBitmapContext(maxPixelSize, maxPixelSize); // Create Bitmap Context
 					nfloat width, height, x, y;
 					
 					// The two ratios use the image's size; a zero-sized image gives an infinite or
@@ -120,9 +120,8 @@ namespace PhotoEraser.Mac {
 					// "PNG image".
 					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (Path.GetExtension (_fileName).Remove (0, 1).ToUpper () + " image\n", fontSize, color, NSTextAlignment.Left, "Helvetica Neue Light"));
 					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (LocalizationExtensions.ForKey ("Dimensions: "), fontSize, color, NSTextAlignment.Left, "Helvetica Neue Regular"));
-					// The size comes from the image's size in points, formatted to at most two
-					// decimals.
-					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (icon.Size.Width.ToString (".##") + " x " + icon.Size.Height.ToString (".##") + "px \n", fontSize, color, NSTextAlignment.Left, "Helvetica Neue Light"));
+					// The size comes from the image's bitmap, in pixels, not from its size in points.
+					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (icon.CGImage.Width.ToString () + " x " + icon.CGImage.Height.ToString () + "px \n", fontSize, color, NSTextAlignment.Left, "Helvetica Neue Light"));
 					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (LocalizationExtensions.ForKey ("File Size: "), fontSize, color, NSTextAlignment.Left, "Helvetica Neue Regular"));
 					str.Append (PERConstants.sharedObject ().getAttrStringButtonTitleWhite (NSByteCountFormatter.Format ((long)NSFileManager.DefaultManager.GetAttributes (_fileName).Size.Value, NSByteCountFormatterCountStyle.File), fontSize, color, NSTextAlignment.Left, "Helvetica Neue Light"));
 				} catch (Exception e) {

@@ -337,9 +337,10 @@ namespace PhotoEraser.Mac
 					NSColor.FromCGColor(PERConstants.sharedObject().HOME_SCREEN_TEXT_SELECTION_COLOR),
 					NSTextAlignment.Left)
 			};
-			// The tracking areas are made each time the help view loads and are never removed, so
-			// each reload adds another area per button. Their rectangles are each button's own
-			// bounds.
+			// The tracking areas are made each time the help view loads, and the ones from the last
+			// load are removed first, so each button keeps one. Their rectangles are each button's
+			// own bounds.
+			if (homePageBtnTrackingArea != null) homePageBtn.RemoveTrackingArea(homePageBtnTrackingArea);
 			homePageBtnTrackingArea = new NSTrackingArea(homePageBtn.Bounds,(NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways), this, null);
 			homePageBtn.AddTrackingArea(homePageBtnTrackingArea);
 			// Making the button a toggle lets the On state set by MouseEntered show the alternate
@@ -364,6 +365,7 @@ namespace PhotoEraser.Mac
 					NSColor.FromCGColor(PERConstants.sharedObject().HOME_SCREEN_TEXT_SELECTION_COLOR),
 					NSTextAlignment.Left)
 			};
+			if (checkUpdateBtnTrackingArea != null) checkForUpdatesBtn.RemoveTrackingArea(checkUpdateBtnTrackingArea);
 			checkUpdateBtnTrackingArea = new NSTrackingArea(checkForUpdatesBtn.Bounds, (NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways), this, null);
 			checkForUpdatesBtn.AddTrackingArea(checkUpdateBtnTrackingArea);
 			checkForUpdatesBtn.SetButtonType(NSButtonType.Toggle);
@@ -385,6 +387,7 @@ namespace PhotoEraser.Mac
 					NSColor.FromCGColor(PERConstants.sharedObject().HOME_SCREEN_TEXT_SELECTION_COLOR),
 					NSTextAlignment.Left)
 			};
+			if (optionsBtnTrackingArea != null) optionsBtn.RemoveTrackingArea(optionsBtnTrackingArea);
 			optionsBtnTrackingArea = new NSTrackingArea(optionsBtn.Bounds, (NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways), this, null);
 			optionsBtn.AddTrackingArea(optionsBtnTrackingArea);
 			optionsBtn.SetButtonType(NSButtonType.Toggle);
@@ -406,6 +409,7 @@ namespace PhotoEraser.Mac
 					NSColor.FromCGColor(PERConstants.sharedObject().HOME_SCREEN_TEXT_SELECTION_COLOR),
 					NSTextAlignment.Left)
 			};
+			if (aboutBtnTrackingArea != null) aboutBtn.RemoveTrackingArea(aboutBtnTrackingArea);
 			aboutBtnTrackingArea = new NSTrackingArea(aboutBtn.Bounds, (NSTrackingAreaOptions.MouseEnteredAndExited | NSTrackingAreaOptions.ActiveAlways), this, null);
 			aboutBtn.AddTrackingArea(aboutBtnTrackingArea);
 			aboutBtn.SetButtonType(NSButtonType.Toggle);
