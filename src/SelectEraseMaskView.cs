@@ -205,11 +205,11 @@ namespace PhotoEraser.Mac
             // stays at the old size and only later strokes use the new one.
             set
             {
-                _brushSize = value;
                 if (SelectedTool != SelectEraseInternalViewController.SelectEraseTool.None)
                 {
                     _selectingImage = GetImage();
                 }
+                _brushSize = value;
                 UpdateSelectionImage();
             }
         }

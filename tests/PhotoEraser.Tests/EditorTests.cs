@@ -191,6 +191,25 @@ namespace PhotoEraser.Tests
             Assert.True(marked > 0);
         }
 
+        // A brush stroke already drawn keeps its width when the size changes after it.
+        [Fact]
+        public void ABrushStrokeKeepsItsSizeWhenTheSizeChangesAfterIt()
+        {
+            App.Open(picture);
+            var before = Pixels();
+            BrushSize(7);
+            Tool("ButtonBrushSelect");
+            Drag(SelectCursor, (33, 6), (33, 23), (33, 40));
+            BrushSize(30);
+
+            EraseButton.PerformClick(null);
+
+            var after = Pixels();
+            Assert.True(after[33, 23].R > 60);
+            for (int y = 0; y < 48; y++)
+                Assert.True(before[27, y].Equals(after[27, y]) && before[39, y].Equals(after[39, y]), $"row {y} erased past the stroke");
+        }
+
         [Fact]
         public void TheEraseBrushTakesBackTheMarkItPassesOver()
         {
