@@ -292,13 +292,14 @@ namespace PhotoEraser.Mac
             _brushSubView.TranslatesAutoresizingMaskIntoConstraints = false;
             View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _lineImageSubView, NSLayoutAttribute.Bottom, 1, 16));
             View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, View, NSLayoutAttribute.Leading, 1, 16));
-			View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, View, NSLayoutAttribute.Trailing, 1, 16));
-			View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, 44));
+			View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, View, NSLayoutAttribute.Trailing, 1, -16));
+			View.AddConstraint(NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Height, NSLayoutRelation.LessThanOrEqual, null, NSLayoutAttribute.NoAttribute, 0, brushSubViewHeightConstant));
 
             // This is the height that setUIForButtonSelection switches: 0 for free lasso, 55 for
-            // brush and fix. The fixed 44-point height above is a separate constraint on the same
-            // view.
+            // brush and fix. The height above is a separate constraint on the same view that only
+            // caps it.
             _brushSubViewHeightConstraint = NSLayoutConstraint.Create(_brushSubView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, brushSubViewHeightConstant);
+            _brushSubView.AddConstraint(_brushSubViewHeightConstraint);
             
             _brushSizeLabel = new NSTextField(new CGRect(0, 0, 60, 25));
             var attrString = PERConstants.sharedObject().getAttrStringButtonTitleWhite("Brush Size".ForKey(), PERConstants.sharedObject().RIGHT_PANEL_SUBVIEW_FONT_SIZE, NSColor.White, NSTextAlignment.Right, "Helvetica Neue Light");
@@ -345,14 +346,16 @@ namespace PhotoEraser.Mac
             _brushSizeStepper.ValueWraps = false;
             _brushSizeStepper.Activated += brushStepperValueChanged;
             _brushSubView.AddSubview(stepperSubview);
+            _brushSubView.AddSubview(_brushSizeStepperTextField);
+            _brushSubView.AddSubview(_brushSizeStepper);
             stepperSubview.TranslatesAutoresizingMaskIntoConstraints = false;
             _brushSubView.AddConstraint(NSLayoutConstraint.Create(stepperSubview, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, _brushSubView, NSLayoutAttribute.CenterY, 1, 0));
             _brushSubView.AddConstraint(NSLayoutConstraint.Create(stepperSubview, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, _brushSizeSlider, NSLayoutAttribute.Trailing, 1, 16));
         }
 
         /// <summary>
-        /// The box is pinned 16 points under the brush row and centred horizontally. Its size
-        /// constraints are added to the erase button.
+        /// The box is pinned 16 points under the brush row and centred horizontally, and holds
+        /// the erase button as its content. Its size constraints are added to the box itself.
         /// </summary>
         private void configureEraseButton(){
             _eraseNowButton = new NSButton(new CGRect(5, 50, 250, 64));
@@ -367,13 +370,14 @@ namespace PhotoEraser.Mac
                 BorderColor = NSColor.Red,
                 FillColor = NSColor.Green,
             };
+            box.ContentView = _eraseNowButton;
             View.AddSubview(box);
             box.TranslatesAutoresizingMaskIntoConstraints = false;
             View.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _brushSubView, NSLayoutAttribute.Bottom, 1, 16));
-            View.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, View, NSLayoutAttribute.Bottom, 1, 16));
+            View.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, View, NSLayoutAttribute.Bottom, 1, -16));
             View.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.CenterX, NSLayoutRelation.Equal, View, NSLayoutAttribute.CenterX, 1, 0));
-            _eraseNowButton.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, 95));
-            _eraseNowButton.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Height, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, 64));
+            box.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, 95));
+            box.AddConstraint(NSLayoutConstraint.Create(box, NSLayoutAttribute.Height, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0, 64));
         }
 
 		private void registerObservers(){
@@ -543,11 +547,10 @@ namespace PhotoEraser.Mac
 				text = _brushSizeStepperTextField.StringValue.Remove(_brushSizeStepperTextField.StringValue.Length - 2);
             }
 
-            // A leading sign is removed from the untrimmed field text. With a sign present, this
-            // result replaces the trimmed one above.
+            // A leading sign is then removed from the trimmed text, so "+42px" is checked as "42".
             if (_brushSizeStepperTextField.StringValue.StartsWith("-") || _brushSizeStepperTextField.StringValue.StartsWith("+"))
             {
-                text = _brushSizeStepperTextField.StringValue.Remove(0, 1);
+                text = text.Remove(0, 1);
             }
 
             // Only the characters 0 to 9 count as numbers. Any other character makes the input
@@ -571,7 +574,7 @@ namespace PhotoEraser.Mac
             {
                 _brushSizeStepperTextField.StringValue = _brushSizeSlider.StringValue;
             }
-			else if (_brushSizeStepperTextField.StringValue == string.Empty)
+			else if (text == string.Empty)
 			{
 				_brushSizeStepperTextField.StringValue = _brushSizeSlider.MinValue.ToString();
 			}
@@ -579,8 +582,13 @@ namespace PhotoEraser.Mac
 			{
 				_brushSizeStepperTextField.StringValue = _brushSizeSlider.MaxValue.ToString();
 			}
+			else if (containsOnlyNumbers)
+			{
+				_brushSizeStepperTextField.StringValue = text;
+			}
 
-			// Whatever passed the checks is parsed from the field, not from text. The slider, the
+			// Whatever passed the checks is parsed from the field, which now holds the bounded
+			// value or the bare digits of text. The slider, the
 			// tool's brush size, the saved setting and the stepper are all updated together, so
 			// they stay equal.
 			if (containsOnlyNumbers)

@@ -312,6 +312,8 @@ namespace AppKit
 
 	public partial class NSBox
 	{
+		NSView contentView;
+
 		public NSBox () { }
 		public NSBox (IntPtr handle) : base (handle) { }
 		public NSBox (NSCoder coder) : base (coder) { }
@@ -322,5 +324,25 @@ namespace AppKit
 		public virtual NSTitlePosition TitlePosition { get; set; }
 		public virtual NSColor BorderColor { get; set; }
 		public virtual NSColor FillColor { get; set; }
+
+		public virtual NSView ContentView {
+			get => contentView;
+			set {
+				contentView?.RemoveFromSuperview ();
+				contentView = value;
+				if (value != null) {
+					value.Frame = Bounds;
+					AddSubview (value);
+				}
+			}
+		}
+
+		// the content view fills the box
+		public override void SetFrameSize (CGSize newSize)
+		{
+			base.SetFrameSize (newSize);
+			if (contentView != null)
+				contentView.Frame = new CGRect (CGPoint.Empty, newSize);
+		}
 	}
 }
