@@ -191,9 +191,10 @@ namespace PhotoEraser.Mac
 			_cloneOriginPoint = null;
 			_firstPoint = CGPoint.Empty;
 			// Puts the view back in its first state: no image, no source, and waiting for a new
-			// source point. The current point is moved far off-view so no cursor ring is drawn.
+			// source point; the brush keeps its size. The current point is moved far off-view so
+			// no cursor ring is drawn.
 			_isFirstPointClicked = true;
-			_cloneOriginOvalSize = CGSize.Empty;
+			_cloneOriginOvalSize = new CGSize(BrushSize, BrushSize);
 			_currentCloneOriginPoint = null;
 			_currentRelativeCloneOriginPoint = null;
 			_cloneOriginPointRelative = null;

@@ -100,7 +100,7 @@ namespace PhotoEraser.Mac
 
             Image.GetSize(ref Width, ref Height);
 
-			CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(Width, Height);
+			using CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(Width, Height);
             CGRect TargetRectForFullImage = CGRect.FromLTRB(0, 0, Width, Height);
             // The current image is drawn first, and the patch is then drawn over it, so only the
             // patch area changes.
@@ -188,9 +188,9 @@ namespace PhotoEraser.Mac
                     ScaledBrushSize = ImageSize;
                 }
 
-                // This compares the unscaled feathered size with the scaled brush width, and the
-                // result decides which size the cursor canvas uses.
-                if (_feathredBrushSize < ScaledBrushSize.Width)
+                // The larger of the scaled feathered size and the scaled brush width sizes the
+                // cursor canvas.
+                if (ScaledFeatherBrushSize.Width < ScaledBrushSize.Width)
                 {
                     Center = new CGPoint(ScaledBrushSize.Width / 2, ScaledBrushSize.Height / 2);
                     CursorSize = ScaledBrushSize;
@@ -266,7 +266,7 @@ namespace PhotoEraser.Mac
             
             this.Image.GetSize(ref Width, ref Height);
             
-            CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(Width, Height);
+            using CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(Width, Height);
             CGRect TargetRect = CGRect.FromLTRB(0, 0, Width, Height);
             // The mask must be set before the image is drawn, so that the drawing is faded by the
             // gradient.
@@ -293,12 +293,13 @@ namespace PhotoEraser.Mac
 		{
             byte[] RawData = null;
 
-            CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(imageWidth, imageHeight, ref RawData);
+            using CGBitmapContext Context = CGBitmapContextExtensions.CreateRgbaBitmapContext(imageWidth, imageHeight, ref RawData);
             CGColor startColor = NSColor.FromRgba(1f, 1f, 1f, 1f).CGColor;
             CGColor endColor = NSColor.FromRgba(1f, 1f, 1f, 0f).CGColor;
             CGColor[] gradientColors = {startColor, endColor};
             nfloat[] gradientLocations = {0f, 1f};
-            CGGradient gradient = new CGGradient(CGColorSpace.CreateDeviceRGB(), gradientColors, gradientLocations);
+            using CGColorSpace colorSpace = CGColorSpace.CreateDeviceRGB();
+            using CGGradient gradient = new CGGradient(colorSpace, gradientColors, gradientLocations);
 
             CGPoint spot = new CGPoint(targetRect.GetMidX(), targetRect.GetMidY());
             CGPoint end = spot;

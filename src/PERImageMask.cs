@@ -68,7 +68,8 @@ namespace PhotoEraser.Mac
 
             CGRect rect = CGRect.FromLTRB(0, 0, _width, _height);
             // The grey mask image acts as alpha: 0 stays transparent, 255 is fully covered.
-            context.ClipToMask(rect, _maskcontext.ToImage());
+            using CGImage maskImage = _maskcontext.ToImage();
+            context.ClipToMask(rect, maskImage);
             context.FillRect(rect);
 
             CGImage rImage = context.AsBitmapContext().ToImage();
@@ -193,6 +194,8 @@ namespace PhotoEraser.Mac
             // Each MoveToPoint starts a new path, ending any stroke in progress.
             _bezierPath = new CGPath();
             _bezierPath.MoveToPoint(x, y);
+            // A zero-length segment, so that the round caps leave a dot where a lone point strokes nothing.
+            _bezierPath.AddLineToPoint(x, y);
             _maskcontext.AddPath(_bezierPath);
             _maskcontext.StrokePath();
         }

@@ -9,7 +9,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace CoreGraphics
 {
-	public partial class CGImage
+	public partial class CGImage : IDisposable
 	{
 		internal SKBitmap Bitmap { get; }
 
@@ -39,6 +39,9 @@ namespace CoreGraphics
 				return null;
 			return new CGImage (part.Copy ());
 		}
+
+		// Others may still hold this image, as they would hold a reference on Apple's.
+		public void Dispose () { }
 
 		// Straight RGBA bytes, top row first.
 		internal byte[] ToRgba ()
