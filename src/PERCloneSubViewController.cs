@@ -227,11 +227,11 @@ namespace PhotoEraser.Mac
 					}
 					valueString = valueString.Trim ();
 					// Only plain unsigned digits pass, so negatives, decimals and signs are
-					// rejected and the old value is kept. A digit string too long for int will
-					// still make int.Parse throw.
+					// rejected and the old value is kept. A digit string too long for int counts
+					// as the largest int, and so clamps to the maximum below.
 					if (Regex.IsMatch (valueString, @"^\d+$")) 
 					{
-						int newValue = int.Parse (valueString);
+						int newValue = int.TryParse (valueString, out int parsed) ? parsed : int.MaxValue;
 						// Out-of-range entries are clamped to the slider range rather than
 						// rejected; for example "0px" becomes 1 and "400px" becomes 250.
 						if (newValue < _brushSizeSlider.MinValue)
@@ -327,7 +327,7 @@ namespace PhotoEraser.Mac
 					valueString = valueString.Trim ();
 					if (Regex.IsMatch (valueString, @"^\d+$")) 
 					{
-						int newValue = int.Parse (valueString);
+						int newValue = int.TryParse (valueString, out int parsed) ? parsed : int.MaxValue;
 						// Feather entries are clamped to the slider's 0 to 100 range; "150%"
 						// becomes 100.
 						if (newValue < _featherSlider.MinValue)

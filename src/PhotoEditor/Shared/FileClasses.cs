@@ -26,8 +26,8 @@ namespace PhotoEditor.Shared
 
 			// read out the data
 			int iPixel = 0;
-			for (int i = 0; i < bitmapContext.Width; i++) {
-				for (int j = 0; j < bitmapContext.Height; j++) {
+			for (int j = 0; j < bitmapContext.Height; j++) {
+				for (int i = 0; i < bitmapContext.Width; i++) {
 					myImageData [i, j].R = data [iPixel++];
 					myImageData [i, j].G = data [iPixel++];
 					myImageData [i, j].B = data [iPixel++];
