@@ -336,13 +336,5 @@ namespace AppKit
 				}
 			}
 		}
-
-		// the content view fills the box
-		public override void SetFrameSize (CGSize newSize)
-		{
-			base.SetFrameSize (newSize);
-			if (contentView != null)
-				contentView.Frame = new CGRect (CGPoint.Empty, newSize);
-		}
 	}
 }
