@@ -744,8 +744,8 @@ namespace PhotoEraser.Mac
             var managedBitmapImage = new NSImage(newImageRect.Size);
             managedBitmapImage.LockFocus();
             // The canvas is filled first, so any corner of the bounding box that the rotated image
-            // does not cover keeps this fill colour in the output.
-            NSColor.Red.SetFill();
+            // does not cover stays transparent in the output.
+            NSColor.Clear.SetFill();
             NSGraphicsContext.CurrentContext.CGContext.FillRect(newImageRect);
             using (NSAffineTransform nsAffineTransform = new NSAffineTransform())
             {

@@ -202,17 +202,32 @@ namespace PhotoEraser.Tests
             Assert.Equal(0, DisplayingImageModel.Instance.Angle);
         }
 
-        // The turned picture is drawn on a red canvas before the box is cut out: at most the pixel or two
-        // where a corner meets the picture's edge may show it.
+        // The turned picture is drawn on a transparent canvas before the box is cut out: at most the pixel or
+        // two where a corner meets the picture's edge may show it.
         static Bgra8[,] CroppedWithoutCanvas()
         {
             var size = PictureSize;
             var pixels = Picture.Image.CGImage.ToBGRA8((int)size.Width, (int)size.Height);
             for (int x = 0; x < size.Width; x++)
                 for (int y = 0; y < size.Height; y++)
-                    if (pixels[x, y].R == 255 && pixels[x, y].G == 0 && pixels[x, y].B == 0)
+                    if (pixels[x, y].A == 0)
                         Assert.True(Math.Min(x, size.Width - 1 - x) < 3 && Math.Min(y, size.Height - 1 - y) < 3, $"canvas at {x},{y}");
             return pixels;
+        }
+
+        [Fact]
+        public void ACornerOfTheCanvasThatTheTurnedPictureLeavesIsCutOutTransparent()
+        {
+            App.Open(App.Picture(App.NewFolder(), "uncovered.png", 400, 300));
+            CropTool();
+            Format("Custom");
+            Angle(10);
+            // The box's top-left corner dragged back out to the view's, where the turned picture is not.
+            Drag(App.Get<CursorView>(CropBox, "cornerTl"), (-400, 400));
+            Crop();
+            var pixels = Picture.Image.CGImage.ToBGRA8((int)PictureSize.Width, (int)PictureSize.Height);
+            Assert.Equal(0, pixels[0, 0].A);
+            Assert.Equal(255, pixels[(int)PictureSize.Width / 2, (int)PictureSize.Height / 2].A);
         }
 
         [Fact]
