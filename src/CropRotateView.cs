@@ -307,11 +307,11 @@ namespace PhotoEraser.Mac
                 // This is the signed angle, in whole degrees, between the start and current points
                 // measured around the crop centre. A counter-clockwise drag gives a negative
                 // value.
-                int degree = (int)(((Math.Atan2(originPointSpace.Y, originPointSpace.X) - Math.Atan2(trackPointSpace.Y, trackPointSpace.X))) * 180 / Math.PI);
+                int degree = (int)(Math.IEEERemainder(Math.Atan2(originPointSpace.Y, originPointSpace.X) - Math.Atan2(trackPointSpace.Y, trackPointSpace.X), 2 * Math.PI) * 180 / Math.PI);
 
-                // The angle is kept in the range (-180, 180) by % 180, which keeps the sign.
-                // Setting it fires AngleChanged, so the overlay recomputes its corners.
-                DisplayingImageModel.Instance.Angle = (_angle + degree) % 180;
+                // The angle is kept in the range [-180, 180] by the remainder of a full turn, so 190
+                // becomes -170. Setting it fires AngleChanged, so the overlay recomputes its corners.
+                DisplayingImageModel.Instance.Angle = (int)Math.IEEERemainder(_angle + degree, 360);
             }
         }
     }

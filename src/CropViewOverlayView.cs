@@ -61,6 +61,16 @@ namespace PhotoEraser.Mac
             DisplayingImageModel.Instance.AngleChanged += OnImageRotated;
         }
 
+        /// <summary>
+        /// The shared model outlives the overlay, so the overlay leaves it when it is disposed.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                DisplayingImageModel.Instance.AngleChanged -= OnImageRotated;
+            base.Dispose(disposing);
+        }
+
         public CGPoint TopLeftPoint { get; private set; }
         public CGPoint TopRightPoint { get; private set; }
         public CGPoint BottomRightPoint { get; private set; }

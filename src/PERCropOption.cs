@@ -79,7 +79,11 @@ namespace PhotoEraser.Mac
 
 		public NSImage Image
 		{
-			get { return _image; }
+			get {
+				if (_image == null)
+					createImage ();
+				return _image;
+			}
 		}
 
 		public string Name

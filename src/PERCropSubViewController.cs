@@ -153,9 +153,9 @@ namespace PhotoEraser.Mac
 				}
 				else if (this._aspectRatioComboBox.Count - 1 == this._aspectRatioComboBox.SelectedIndex) {
                     var windowCtrl = new PERCustomCropWindowController();//call window component
-                    // Centers the dialog using only the widths and heights of the two windows,
-                    // taking half of each difference.
-                    windowCtrl.Window.SetFrameOrigin(new CGPoint((View.Window.Frame.Width/2) - (windowCtrl.Window.Frame.Width/2), (View.Window.Frame.Height/2) - (windowCtrl.Window.Frame.Height/2)));
+                    // Centers the dialog on the parent window, taking half of each difference in
+                    // width and height from the parent's origin.
+                    windowCtrl.Window.SetFrameOrigin(new CGPoint(View.Window.Frame.X + (View.Window.Frame.Width/2) - (windowCtrl.Window.Frame.Width/2), View.Window.Frame.Y + (View.Window.Frame.Height/2) - (windowCtrl.Window.Frame.Height/2)));
 					// Runs the custom-ratio window modally, so this handler does not return until
 					// the modal session ends.
 					NSApplication.SharedApplication.RunModalForWindow(windowCtrl.Window);

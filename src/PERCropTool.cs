@@ -184,10 +184,10 @@ namespace PhotoEraser.Mac
 				_origin.Y = 0;
 			}
 			if (_origin.X + _cropSize.Width > _imageSize.Width) {
-				_origin.X = _imageSize.Width - _cropSize.Width;
+				_origin.X = (nfloat)Math.Max (0, _imageSize.Width - _cropSize.Width);
 			}
 			if (_origin.Y + _cropSize.Height > _imageSize.Height) {
-				_origin.Y = _imageSize.Height - _cropSize.Height;
+				_origin.Y = (nfloat)Math.Max (0, _imageSize.Height - _cropSize.Height);
 			}
 			if (_cropSize.Width > _imageSize.Width) {
 				_cropSize.Width = _imageSize.Width;
@@ -320,7 +320,7 @@ namespace PhotoEraser.Mac
 
 			if (_lastPoint_ChangeFrameSize != CGPoint.Empty) {
 				if (isPointOnLeftEdgeOfCropRect (_lastPoint_ChangeFrameSize)) {
-					var deltaWidth = point.X - _lastPoint_ChangeFrameSize.X;
+					var deltaWidth = (nfloat)Math.Min (point.X - _lastPoint_ChangeFrameSize.X, _cropSize.Width - 1);
 					var newWidth = _cropSize.Width - deltaWidth;
 					// With a fixed ratio the height is scaled proportionally; in free mode only
 					// the width changes.
@@ -334,7 +334,7 @@ namespace PhotoEraser.Mac
 					}
 				}
 				if (isPointOnRightEdgeOfCropRect (_lastPoint_ChangeFrameSize)) {
-					var deltaWidth = _lastPoint_ChangeFrameSize.X - point.X;
+					var deltaWidth = (nfloat)Math.Min (_lastPoint_ChangeFrameSize.X - point.X, _cropSize.Width - 1);
 					var newWidth = _cropSize.Width - deltaWidth;
 					var newHeight = newWidth * _cropSize.Height / _cropSize.Width;
 					_cropSize.Width = newWidth;
@@ -343,7 +343,7 @@ namespace PhotoEraser.Mac
 					}
 				}
 				if (isPointOnTopEdgeOfCropRect (_lastPoint_ChangeFrameSize)) {
-					nfloat deltaHeight = point.Y - _lastPoint_ChangeFrameSize.Y;
+					nfloat deltaHeight = (nfloat)Math.Min (point.Y - _lastPoint_ChangeFrameSize.Y, _cropSize.Height - 1);
 					nfloat newHeight = _cropSize.Height - deltaHeight;
 					nfloat newWidth = newHeight * _cropSize.Width / _cropSize.Height;
 					_origin.Y += deltaHeight;
@@ -353,7 +353,7 @@ namespace PhotoEraser.Mac
 					}
 				}
 				if (isPointOnBottomEdgeOfCropRect (_lastPoint_ChangeFrameSize)) {
-					nfloat deltaHeight = _lastPoint_ChangeFrameSize.Y - point.Y;
+					nfloat deltaHeight = (nfloat)Math.Min (_lastPoint_ChangeFrameSize.Y - point.Y, _cropSize.Height - 1);
 					nfloat newHeight = _cropSize.Height - deltaHeight;
 					nfloat newWidth = newHeight * _cropSize.Width / _cropSize.Height;
 					_cropSize.Height = newHeight;

@@ -66,6 +66,8 @@ namespace PhotoEraser.Mac
 			// Runs on every keystroke, not only when editing ends.
 			widthTextField.Changed += WidthTextField_EditingEnded;
 			heightTextField.Changed += HeightTextField_EditingEnded;
+			// Closing by the title bar ends the modal session as OK and Cancel do.
+			NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, willClose, this);
 		}
 
 		#endregion

@@ -40,6 +40,7 @@ namespace PhotoEraser.Mac
 			BoxType = NSBoxType.Custom;
 			BorderType = NSBorderType.NoBorder;
 			var tile = new NSImage("crop_background.png");
+			FillColor = NSColor.FromPatternImage(tile);
 		}
 	}
 }
