@@ -761,14 +761,16 @@ namespace PhotoEraser.Mac
 
             managedBitmapImage.UnlockFocus();
 
-            // View points are turned into image pixels using the height ratio, on the assumption
-            // that the rotated image fills the view height. For example, a bounding height of 2000
-            // in a 500-point-high view gives 4, so a 100-point crop becomes 400 pixels.
-            double viewToImageSizeMultiplier = traslatedHeight / imageDrawingView.Bounds.Height;
+            // View points are turned into image pixels using the ratio of the side that the rotated
+            // image fills, the larger one. For example, a bounding height of 2000 in a
+            // 500-point-high view gives 4, so a 100-point crop becomes 400 pixels.
+            double viewToImageSizeMultiplier = Math.Max(traslatedHeight / imageDrawingView.Bounds.Height, traslatedWidth / imageDrawingView.Bounds.Width);
             // This is the empty margin on each side when the scaled image is narrower than the
             // view. For example, a view 800 wide and an image 3000 wide at ratio 4 (750 points)
-            // give 25 points, which are taken off the crop X before it is scaled.
+            // give 25 points, which are taken off the crop X before it is scaled; the same holds
+            // for Y when the image is shorter than the view.
             double adjustmentOffset = ((imageDrawingView.Bounds.Width - (traslatedWidth / viewToImageSizeMultiplier)) / 2);
+            double adjustmentOffsetY = ((imageDrawingView.Bounds.Height - (traslatedHeight / viewToImageSizeMultiplier)) / 2);
 
             int adjustedCropWidth = (int)Math.Round(cropRect.Width * viewToImageSizeMultiplier);
             int adjustedCropHeight = (int)Math.Round(cropRect.Height * viewToImageSizeMultiplier);
@@ -786,7 +788,7 @@ namespace PhotoEraser.Mac
             }
             else
             {
-                var croppedImageRect = new CGRect((double)(cropRect.X - adjustmentOffset) * viewToImageSizeMultiplier, (double)(cropRect.Y) * viewToImageSizeMultiplier, (double)(adjustedCropWidth), (double)(adjustedCropHeight));
+                var croppedImageRect = new CGRect((double)(cropRect.X - adjustmentOffset) * viewToImageSizeMultiplier, (double)(cropRect.Y - adjustmentOffsetY) * viewToImageSizeMultiplier, (double)(adjustedCropWidth), (double)(adjustedCropHeight));
                 managedBitmapImage = new NSImage(managedBitmapImage.CGImage.WithImageInRect(croppedImageRect), croppedImageRect.Size);
                 // The undo entry holds the image from before the crop, so undo brings back the
                 // uncropped picture.

@@ -234,10 +234,10 @@ namespace PhotoEraser.Tests
         public void ABoxOfAFormatShrinksAboutItsCentreOntoTheTurnedPicture()
         {
             // The box as Crop starts it (Original), turned by the slider in five steps; then 3:4 chosen while the
-            // picture is already turned.
-            foreach (var (angle, format, width, height) in new[] { (15, null, 143, 86), (-20, null, 133, 80), (-12, "3:4", 80, 106) })
+            // picture is already turned; last a tall picture, which turned fills the view's width, not its height.
+            foreach (var (angle, format, width, height, tall) in new[] { (15, null, 143, 86, false), (-20, null, 133, 80, false), (-12, "3:4", 80, 106, false), (15, null, 86, 143, true) })
             {
-                App.Open(App.Picture(App.NewFolder(), "format.png", 200, 120));
+                App.Open(App.Picture(App.NewFolder(), "format.png", tall ? 120 : 200, tall ? 200 : 120));
                 CropTool();
                 for (int step = 1; step <= 5; step++)
                     Angle(angle * step / 5);
