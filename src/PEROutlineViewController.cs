@@ -143,10 +143,10 @@ namespace PhotoEraser.Mac
 					subView.Frame = new CGRect(0.0f,0.0f,PERConstants.sharedObject().RIGHT_PANEL_WIDTH,headerHeight);
 					((PERRightPanelheaderCell)subView).configureHeaderView (dataSource.headerTitle, dataSource.headerBackgroundImage,dataSource.isOpen);
 				} else if (item.GetType() == typeof(NSString)) {
-					// Children carry the header's localized title (see GetChild). These literal
-					// cases only match when the localized text equals the key.
+					// Children carry the header's localized title (see GetChild), so each case
+					// compares with its key's localized text.
 					switch ((string)(NSString)item) {
-					case "CROP":
+					case var title when title == LocalizationExtensions.ForKey("CROP"):
 						{
 
 							var subViewController = PERCropSubViewController.sharedObject ();
@@ -158,7 +158,7 @@ namespace PhotoEraser.Mac
 
 						}
 						break;
-					case "SELECT & ERASE":
+					case var title when title == LocalizationExtensions.ForKey("SELECT & ERASE"):
 						{
 
 							var subViewController = PERSelectEraseSubViewController.sharedObject ();
@@ -167,7 +167,7 @@ namespace PhotoEraser.Mac
 							PERImageDrawingView.sharedObject().SelectedTool = PERImageDrawingView.sharedObject().SelectAndEraseTool;
 						}
 						break;
-					case "CLONING TOOL":
+					case var title when title == LocalizationExtensions.ForKey("CLONING TOOL"):
 						{
 							var subViewController = PERCloneSubViewController.sharedObject();
 							subViewController.SetFrame (new CGRect(0.0f,0.0f,PERConstants.sharedObject().RIGHT_PANEL_WIDTH,clonningSubviewHeight));
@@ -203,6 +203,7 @@ namespace PhotoEraser.Mac
 
 					((HeaderDataSourceTemplate)outlineView.ItemAtRow (0)).isOpen = !open;
 					((HeaderDataSourceTemplate)outlineView.ItemAtRow (1)).isOpen = false;
+					((HeaderDataSourceTemplate)outlineView.ItemAtRow (2)).isOpen = false;
 
 					if (!open) {
 						outlineView.ExpandItem (outlineView.ItemAtRow (0));
@@ -315,13 +316,13 @@ namespace PhotoEraser.Mac
 				nfloat height = headerHeight;
 				if (item.GetType () == typeof(NSString)) {
 					switch ((string)(NSString)item) {
-					case "CROP":
+					case var title when title == LocalizationExtensions.ForKey("CROP"):
 						height = cropSubviewHeight;
 						break;
-					case "SELECT & ERASE":
+					case var title when title == LocalizationExtensions.ForKey("SELECT & ERASE"):
 						height = PERSelectEraseSubViewController.CurrentViewHeight;
 						break;
-					case "CLONING TOOL":
+					case var title when title == LocalizationExtensions.ForKey("CLONING TOOL"):
 						height = clonningSubviewHeight;
 						break;
 					}
@@ -369,9 +370,10 @@ namespace PhotoEraser.Mac
 				if (item == null) {
 					return headerDataSourceArray.GetItem<NSObject>((nuint)childIndex);
 				} else {
-					// The child is the header's title wrapped as an NSString. Row type and tool
-					// are both chosen from this string.
-					return NSObject.FromObject(((HeaderDataSourceTemplate)item).headerTitle);
+					// The child is the header's title as an NSString, kept by the header because
+					// the outline view does not retain its items. Row type and tool are both
+					// chosen from this string.
+					return ((HeaderDataSourceTemplate)item).headerChild;
 				}
 			}//GetChild.
 

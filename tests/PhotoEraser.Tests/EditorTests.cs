@@ -415,6 +415,22 @@ namespace PhotoEraser.Tests
             Assert.True(PERImageDrawingView.sharedObject().IsModified);
         }
 
+        // Each header of the right panel shows its picture shaded from black at the left edge to clear at the
+        // middle.
+        [Fact]
+        public void TheRightPanelsHeadersAreShadedFromTheLeftEdge()
+        {
+            var outline = App.Get<NSOutlineView>(App.Window.RightPanelViewController, "PERRightPanelOutlineView");
+            for (int row = 0; row < outline.RowCount; row++)
+                if (outline.ItemAtRow(row) is HeaderDataSourceTemplate header)
+                {
+                    var image = header.headerBackgroundImage.CGImage;
+                    var pixels = image.ToBGRA8((int)image.Width, (int)image.Height);
+                    Assert.True(pixels[0, 0].A > 128 && pixels[0, 0].R == 0, header.headerTitle);
+                    Assert.Equal(0, pixels[(int)image.Width - 1, 0].A);
+                }
+        }
+
         [Fact]
         public void TheZoomSliderAndStepperZoomThePictureAndItsOverlays()
         {

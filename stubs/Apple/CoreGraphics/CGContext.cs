@@ -120,6 +120,7 @@ namespace CoreGraphics
 		public void MoveTo (nfloat x, nfloat y) => path.MoveTo ((float)x, (float)y);
 		public void AddPath (CGPath p) => path.AddPath (p.Path);
 		public void AddEllipseInRect (CGRect rect) => path.AddOval (Rect (rect));
+		public void AddRect (CGRect rect) => path.AddRect (Rect (rect));
 
 		public void FillPath () => DrawPath (CGPathDrawingMode.Fill);
 		public void StrokePath () => DrawPath (CGPathDrawingMode.Stroke);

@@ -1,4 +1,5 @@
 // Stand-in for Apple's CoreGraphics: CGPath and CGGradient, kept as SkiaSharp paths and colour stops.
+using System;
 using System.Linq;
 using SkiaSharp;
 
@@ -25,7 +26,7 @@ namespace CoreGraphics
 		}
 	}
 
-	public partial class CGGradient
+	public partial class CGGradient : IDisposable
 	{
 		internal SKColor[] Colors { get; }
 		internal float[] Locations { get; }
@@ -35,5 +36,7 @@ namespace CoreGraphics
 			Colors = colors.Select (c => c.SKColor).ToArray ();
 			Locations = locations?.Select (l => (float)l).ToArray ();
 		}
+
+		public void Dispose () { }
 	}
 }
