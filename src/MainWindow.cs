@@ -448,6 +448,9 @@ namespace PhotoEraser.Mac
             // hierarchy in this method.
             _bottomPanelViewController = new FileBrowserViewController();
             _bottomPanelView = _bottomPanelViewController.View;
+            // Kept, like the right panel's width, so the hide and show code can change its constant.
+            _bottomPanelHeightConstraint = NSLayoutConstraint.Create (_bottomPanelView, NSLayoutAttribute.Height, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 0.0f, PERConstants.sharedObject().BOTTOM_PANEL_HEIGHT);
+            _bottomPanelView.AddConstraint (_bottomPanelHeightConstraint);
         }
 
 		void setupZoomControlPanel()
@@ -555,7 +558,7 @@ namespace PhotoEraser.Mac
         /// </summary>
         private void HideShowRightPanel (bool shouldHide)
         {
-            _rightPanelView.Hidden = !_rightPanelView.Hidden;
+            _rightPanelView.Hidden = shouldHide;
             if (shouldHide)
                 _rightPanelWidthConstraint.Constant = 0;
             else
