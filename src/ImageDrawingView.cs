@@ -185,10 +185,11 @@ namespace PhotoEraser.Mac
                 if (_image != null)
                 {
                     // The zoom is recalculated for each new image, so set ParentSize and
-                    // MinDisplaySize before Image.
-                    _zoom = CalculateOriginZoom(_image.Size);
+                    // MinDisplaySize before Image. Like Zoom, it is clamped and reported.
+                    _zoom = Math.Min(MaxZoom, Math.Max(MinZoom, CalculateOriginZoom(_image.Size)));
                     _imageSize = _image.Size;
                     DisplaySize = new CGSize(_imageSize.Width * _zoom, _imageSize.Height * _zoom);  
+                    ZoomChanged(this, _zoom);
                 }
             }
             get

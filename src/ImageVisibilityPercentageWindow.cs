@@ -37,7 +37,7 @@ namespace PhotoEraser.Mac {
 			constants = PERConstants.sharedObject ();
 
 			// The preview is built only when the shared drawing view already holds an image;
-			// otherwise zoomview stays null and sliderMoved would throw.
+			// otherwise zoomview stays null and sliderMoved does nothing.
 			var imgToDisplay = objects.Image;
 			if (imgToDisplay != null) {
 				zoomview = new PERZoomControlView (imgToDisplay);
@@ -65,8 +65,9 @@ namespace PhotoEraser.Mac {
 
 		public void sliderMoved ()
 		{
-			// Assumes AwakeFromNib found an image; with none, zoomview is null here.
-			zoomview.ZoomScale = percentageSlider.FloatValue;
+			// With no image when AwakeFromNib ran, zoomview is null and there is nothing to zoom.
+			if (zoomview != null)
+				zoomview.ZoomScale = percentageSlider.FloatValue;
 		}
 
 		/// <summary>

@@ -49,9 +49,8 @@ namespace PhotoEraser.Mac
 		}
 
 		public float ZoomScale { 
-			// The getter truncates the editor's scale to a whole number, while the setter passes
-			// the value through unchanged.
-			get { return (int)PERImageDrawingView.sharedObject ().ZoomScale; }
+			// The editor's scale is read and passed through unchanged.
+			get { return PERImageDrawingView.sharedObject ().ZoomScale; }
 			set {
 				PERImageDrawingView.sharedObject ().ZoomScale = value;
 				ImageVisibilityPercentageWindow.lastUpdatedSliderValue = value;
@@ -61,10 +60,8 @@ namespace PhotoEraser.Mac
 
 		public override void DrawRect (CGRect dirtyRect)
 		{
-			// The graphics context is fetched once and reused on later draws.
-			if (_context == null) {
-				_context = NSGraphicsContext.CurrentContext.GraphicsPort;
-			}
+			// The graphics context is fetched on every draw; the one of an earlier draw is stale.
+			_context = NSGraphicsContext.CurrentContext.GraphicsPort;
 			_context.ClearRect (dirtyRect);
 			CGRect rect = ImageRect ();
 
@@ -74,10 +71,10 @@ namespace PhotoEraser.Mac
 		CGImage ZoomMaskImage (CGRect rectToUpdate)
 		{
 			CGRect r = CGRect.FromLTRB (0, 0, rectToUpdate.Width, rectToUpdate.Height);
-			CGBitmapContext ctx = CGBitmapContextExtensions.CreateRgbaBitmapContext ((int)r.Width, (int)r.Height);
+			using CGBitmapContext ctx = CGBitmapContextExtensions.CreateRgbaBitmapContext ((int)r.Width, (int)r.Height);
 			ctx.ClearRect (r);
 			ctx.DrawImage (r, _image);
-			CGBitmapContext maskCtx = CGBitmapContextExtensions.CreateRgbaBitmapContext ((int)r.Width, (int)r.Height);
+			using CGBitmapContext maskCtx = CGBitmapContextExtensions.CreateRgbaBitmapContext ((int)r.Width, (int)r.Height);
 			maskCtx.ClearRect (r);
 			maskCtx.SetFillColor (0f, 0.3f);
 			maskCtx.FillRect (r);
@@ -116,7 +113,7 @@ namespace PhotoEraser.Mac
 
 			if (imgWidth > Frame.Width) {
 				if (imgHeight > Frame.Height) {
-					if (xDiff < yDiff) {
+					if (xDiff > yDiff) {
 						shouldScaleByWidth = true;
 					} else {
 						shouldScaleByHeight = true;
