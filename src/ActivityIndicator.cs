@@ -23,7 +23,9 @@ namespace PhotoEraser.Mac
 		public override void AwakeFromNib ()
 		{
 			base.AwakeFromNib ();
-			Initialize ();
+			// A view from a nib already has its spinner from the handle constructor.
+			if (progressIndicator == null)
+				Initialize ();
 		}
 
 		private void Initialize()

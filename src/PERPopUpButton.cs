@@ -69,8 +69,15 @@ namespace PhotoEraser.Mac
 		void Initialize()
 		{
 			// Replacing the cell is what applies the custom bezel; it must happen in every
-			// constructor.
+			// constructor. The menu, pull-down setting and selection of the cell it replaces (one
+			// decoded from a nib, or the frame constructor's) carry over to the new cell.
+			var menu = Menu;
+			var pullsDown = PullsDown;
+			var selectedItem = SelectedItem;
 			Cell = new PERPopUpButtonCell();
+			Menu = menu;
+			PullsDown = pullsDown;
+			SelectItem(selectedItem);
 		}
 	}
 }

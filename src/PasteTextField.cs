@@ -23,7 +23,7 @@ namespace PhotoEraser.Mac
 
 		public override bool PerformKeyEquivalent (NSEvent theEvent)
 		{
-			if (theEvent.Type == NSEventType.KeyDown && theEvent.ModifierFlags.HasFlag(NSEventModifierMask.CommandKeyMask)) {
+			if (theEvent.Type == NSEventType.KeyDown && theEvent.ModifierFlags.HasFlag(NSEventModifierMask.CommandKeyMask) && Window.FirstResponder is NSTextView) {
 				var firstResponser = (NSTextView)Window.FirstResponder;
 				var hasSelection = ((firstResponser.SelectedRange.Length>0)?true:false);
 				var performed = false;
