@@ -80,7 +80,7 @@ namespace PhotoEraser.Mac
 
 			if (folderBrowsePaths != null) {
 				foreach (NSString path in folderBrowsePaths) {
-					if ((fileURL.Path + "/").StartsWith (path.ToString ().TrimEnd ('/') + "/", StringComparison.Ordinal)) {
+					if (isInFolder (fileURL.Path, path.ToString ())) {
 						existingPath = true;
 						break;
 					}
@@ -101,7 +101,7 @@ namespace PhotoEraser.Mac
 					}
 
 					foreach (NSString _pathKey in newPaths) {
-						if ((_pathKey + "/").StartsWith (fileURL.Path.TrimEnd ('/') + "/", StringComparison.Ordinal)) {
+						if (isInFolder (_pathKey.ToString (), fileURL.Path)) {
 							keysToDelete.Add (_pathKey);
 						}
 					}
@@ -116,7 +116,7 @@ namespace PhotoEraser.Mac
 					userDefaults.Synchronize ();
 
 					foreach (NSString key in _bookmarkURLs.Keys) {
-						if ((key + "/").StartsWith (fileURL.Path.TrimEnd ('/') + "/", StringComparison.Ordinal)) {
+						if (isInFolder (key.ToString (), fileURL.Path)) {
 							keysToDelete.Add (key);
 						}
 					}
@@ -145,6 +145,13 @@ namespace PhotoEraser.Mac
 			}
 		}
 
+		// A path is in a folder when the folder is the path itself or one of its parent folders,
+		// compared by whole path components.
+		static bool isInFolder (string path, string folder)
+		{
+			return (path + "/").StartsWith (folder.TrimEnd ('/') + "/", StringComparison.Ordinal);
+		}
+
 		public bool shouldOpenBottomPanelWithFilePath(string filePath)
 		{
 			if (!PERConstants.sharedObject ().macAppStore) {
@@ -153,7 +160,7 @@ namespace PhotoEraser.Mac
 
 			var path = new NSString (filePath);
 			foreach (NSString key in _bookmarkURLs.Keys) {
-				if ((path.DeleteLastPathComponent () + "/").StartsWith (key.ToString ().TrimEnd ('/') + "/", StringComparison.Ordinal)) {
+				if (isInFolder (path.DeleteLastPathComponent ().ToString (), key.ToString ())) {
 					return true;
 				}
 			}
