@@ -12,7 +12,7 @@ namespace PhotoEraser.Mac
        /// <summary>
        /// Takes radians.
        /// </summary>
-       public static NSImage RotatedImageByDegreess(this NSImage imageToRotate, nfloat radians)
+       public static NSImage RotatedImageByRadians(this NSImage imageToRotate, nfloat radians)
         {
             CGImage cgimg = imageToRotate.CGImage;
             // The context copies the source's size, bytes per row, colour space and bitmap info,

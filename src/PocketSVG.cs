@@ -47,7 +47,7 @@ namespace PhotoEraser.Mac
             image.UnlockFocus ();
             // The angle is in radians; Math.PI turns the finished image half a turn.
             if (shouldFlipImage) {
-                return image.RotatedImageByDegreess((nfloat)(Math.PI));
+                return image.RotatedImageByRadians((nfloat)(Math.PI));
             }
             return image;
         }
