@@ -29,7 +29,7 @@ namespace PhotoEraser.Mac
 
         public NSImage GetNSImageForVector(Style style, string vector)
         {
-            // Besides returning tokens, parsing sets localTokensCount, which genarateTokens uses
+            // Besides returning tokens, parsing sets localTokensCount, which generateBezierPath uses
             // as the number of tokens to draw.
             Token[] inTokens = this.parseData(vector);
             var image = new NSImage (new CGSize ((nfloat)style.Width, (nfloat)style.Height));
@@ -38,7 +38,7 @@ namespace PhotoEraser.Mac
             image.LockFocus ();
             // Builds the path into the bezier field, so it has to run before the fill and stroke
             // that read it.
-            genarateTokens (inTokens);
+            generateBezierPath (inTokens);
             style.Color.SetStroke();
             style.Color.SetFill();
             // Fill goes first so the stroke, in the same colour, stays on top along the edge.
@@ -149,7 +149,7 @@ namespace PhotoEraser.Mac
                         return null;
                     }
                 }
-                // The count is kept in the field rather than returned, and genarateTokens loops
+                // The count is kept in the field rather than returned, and generateBezierPath loops
                 // over that many entries.
                 outTokens[localTokensCount++] = token;
             }
@@ -214,7 +214,7 @@ namespace PhotoEraser.Mac
         ///
         /// @param inTokens     commands defining graph
 
-        void genarateTokens(Token[] inTokens) 
+        void generateBezierPath(Token[] inTokens) 
         {
             // A fresh path per call, and reset so the first relative command is measured from
             // (0,0).
@@ -550,7 +550,7 @@ namespace PhotoEraser.Mac
         bool shouldFlipImage;
         /// <summary>
         /// Letters that start a token. A and a are included, though only the letters handled in
-        /// genarateTokens are drawn.
+        /// generateBezierPath are drawn.
         /// </summary>
         NSCharacterSet commandSet = NSCharacterSet.FromString("FCcMmLlHhVvZzqQtTaAsS");
      /// <summary>
