@@ -441,17 +441,17 @@ namespace PhotoEraser.Mac
                 
                 // 2/3 is the quadratic-to-cubic factor for the first control point: start (0,0)
                 // and quadratic control (3,0) give (2,0).
-                float kCircleArc=(float)2.0f/3.0f;
+                float quadToCubicFactor=2.0f/3.0f;
                 // The start point is copied because lastPoint is moved to the end point before the
                 // curve is built.
                 CGPoint lastPointCopy = lastPoint;
                 lastPoint.X=(nfloat)x;
                 lastPoint.Y=(nfloat)y;
                 bezier.CurveTo (lastPoint,
-                                              new CGPoint (lastPointCopy.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPointCopy.X),
-                                                                                    lastPointCopy.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPointCopy.Y)),                                   
-                                              new CGPoint (lastPoint.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPoint.X),
-                                                                                    lastPoint.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPoint.Y)));
+                                              new CGPoint (lastPointCopy.X + (nfloat)quadToCubicFactor * (lastControlPoint.X - lastPointCopy.X),
+                                                                                    lastPointCopy.Y + (nfloat)quadToCubicFactor * (lastControlPoint.Y - lastPointCopy.Y)),                                   
+                                              new CGPoint (lastPoint.X + (nfloat)quadToCubicFactor * (lastControlPoint.X - lastPoint.X),
+                                                                                    lastPoint.Y + (nfloat)quadToCubicFactor * (lastControlPoint.Y - lastPoint.Y)));
             }
         }
     
