@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
             string[] chunks = new string[maxPathComplexity];
 
             int k=0;
-            int totalTokensCount=0;
+            int chunkCount=0;
             while (k <attr.Length)
             {
                 char unichar = attr[k];
@@ -113,11 +113,11 @@ namespace PhotoEraser.Mac
                 }
                 
                 if (charString.Length > 0)
-                    chunks[totalTokensCount++] = charString;
+                    chunks[chunkCount++] = charString;
             }
             
             // Reached for an empty string or one holding only spaces and commas.
-            if (totalTokensCount==0) {
+            if (chunkCount==0) {
                 Console.WriteLine("*** PocketSVG Error: Path string is empty of tokens");
                 return null;
             }
@@ -125,10 +125,10 @@ namespace PhotoEraser.Mac
             // create tokenized version of path
             Token[] outTokens= new Token[maxPathComplexity];
             k=0;
-            var ret = chunks[k];
+            var chunk = chunks[k];
             // The first chunk must be a command letter, otherwise the check below returns null.
-            char command = ret[0];
-            while (k < totalTokensCount)
+            char command = chunk[0];
+            while (k < chunkCount)
             {
                 if (!commandSet.Contains(command))
                     return null;
@@ -137,10 +137,10 @@ namespace PhotoEraser.Mac
                 float f;
                 // Collects numbers until the next chunk that starts with a command letter. The
                 // assignment leaves that letter in command for the next token.
-                while (++k < totalTokensCount && !commandSet.Contains(command = (ret = chunks[k])[0]))
+                while (++k < chunkCount && !commandSet.Contains(command = (chunk = chunks[k])[0]))
                 {
                     // One chunk that does not parse as a float rejects the whole path.
-                    if (float.TryParse(ret,out f)){
+                    if (float.TryParse(chunk,out f)){
                         pathScale = Math.Abs(f) > pathScale ? Math.Abs(f) : pathScale;
                         token.addValue(f);
                     }
