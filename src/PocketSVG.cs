@@ -371,14 +371,14 @@ namespace PhotoEraser.Mac
         }
     
         /// <summary>
-        /// Converts each quadratic segment to a cubic for NSBezierPath. conditional is read once,
+        /// Converts each quadratic segment to a cubic for NSBezierPath. reflectControlPoint is read once,
         /// before the loop overwrites controlPointType, and tells T whether the previous segment
         /// was a quadratic.
         /// </summary>
         public void appendSVGQCommand(Token token)
         {
             int index=0;
-            bool conditional = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointQ);
+            bool reflectControlPoint = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointQ);
             while (index < token.valence)
             {
                 float x=0,y=0,x2=0,y2=0;
@@ -393,8 +393,8 @@ namespace PhotoEraser.Mac
                         }
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+                        x2 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'T':
                         if (!token.doesValenceMatch (2)) {
@@ -404,8 +404,8 @@ namespace PhotoEraser.Mac
                         
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+                        x2 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'q':
                         x = (float)lastPoint.X;
@@ -500,15 +500,15 @@ namespace PhotoEraser.Mac
             int index=0;
             bool relative = (token.command == 's');
             // Read before controlPointType is set to S at the end.
-            bool conditional = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointS);
+            bool reflectControlPoint = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointS);
             float x2 = token.parameter (index++) + (relative ? (float)lastPoint.X : 0);
             float y2 = token.parameter (index++) + (relative ? (float)lastPoint.Y : 0);
             float x = token.parameter (index++) + (relative ? (float)lastPoint.X : 0);
             float y = token.parameter (index++) + (relative ? (float)lastPoint.Y : 0);
             
             // Uses lastPoint before it moves to the new end point below.
-            float x1 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-            float y1 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+            float x1 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+            float y1 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
             lastPoint.X=(nfloat)x;
             lastPoint.Y=(nfloat)y;
             bezier.CurveTo (lastPoint, new CGPoint(x1, y1), new CGPoint (x2, y2));
