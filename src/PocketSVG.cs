@@ -277,8 +277,7 @@ namespace PhotoEraser.Mac
         {
             if (!token.doesValenceMatch(1))
                 return;
-            var shouldreverse = token.parameter(0);
-            shouldFlipImage = shouldreverse == 1;
+            shouldFlipImage = token.parameter(0) == 1;
         }   
     
         /// <summary>
