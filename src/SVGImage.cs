@@ -8,8 +8,7 @@ namespace PhotoEraser.Mac
 		/// A new PocketSVG is created per call, and data is passed through unchanged.
 		/// </summary>
 		public static NSImage GetImage(Style style,string data){
-			PocketSVG pocketSvg = new PocketSVG();
-			return pocketSvg.GetNSImageForVector(style,data);
+			return new PocketSVG().GetNSImageForVector(style,data);
 		}//GetImage.
 	}//SVGImage.
 }
