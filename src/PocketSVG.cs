@@ -29,7 +29,7 @@ namespace PhotoEraser.Mac
 
         public NSImage GetNSImageForVector(Style style, string vector)
         {
-            // Besides returning tokens, parsing sets localTokensCount, which genarateTokens uses
+            // Besides returning tokens, parsing sets localTokensCount, which generateBezierPath uses
             // as the number of tokens to draw.
             Token[] inTokens = this.parseData(vector);
             var image = new NSImage (new CGSize ((nfloat)style.Width, (nfloat)style.Height));
@@ -38,7 +38,7 @@ namespace PhotoEraser.Mac
             image.LockFocus ();
             // Builds the path into the bezier field, so it has to run before the fill and stroke
             // that read it.
-            genarateTokens (inTokens);
+            generateBezierPath (inTokens);
             style.Color.SetStroke();
             style.Color.SetFill();
             // Fill goes first so the stroke, in the same colour, stays on top along the edge.
@@ -47,7 +47,7 @@ namespace PhotoEraser.Mac
             image.UnlockFocus ();
             // The angle is in radians; Math.PI turns the finished image half a turn.
             if (shouldFlipImage) {
-                return image.RotatedImageByDegreess((nfloat)(Math.PI));
+                return image.RotatedImageByRadians((nfloat)(Math.PI));
             }
             return image;
         }
@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
             string[] chunks = new string[maxPathComplexity];
 
             int k=0;
-            int totalTokensCount=0;
+            int chunkCount=0;
             while (k <attr.Length)
             {
                 char unichar = attr[k];
@@ -113,11 +113,11 @@ namespace PhotoEraser.Mac
                 }
                 
                 if (charString.Length > 0)
-                    chunks[totalTokensCount++] = charString;
+                    chunks[chunkCount++] = charString;
             }
             
             // Reached for an empty string or one holding only spaces and commas.
-            if (totalTokensCount==0) {
+            if (chunkCount==0) {
                 Console.WriteLine("*** PocketSVG Error: Path string is empty of tokens");
                 return null;
             }
@@ -125,10 +125,10 @@ namespace PhotoEraser.Mac
             // create tokenized version of path
             Token[] outTokens= new Token[maxPathComplexity];
             k=0;
-            var ret = chunks[k];
+            var chunk = chunks[k];
             // The first chunk must be a command letter, otherwise the check below returns null.
-            char command = ret[0];
-            while (k < totalTokensCount)
+            char command = chunk[0];
+            while (k < chunkCount)
             {
                 if (!commandSet.Contains(command))
                     return null;
@@ -137,10 +137,10 @@ namespace PhotoEraser.Mac
                 float f;
                 // Collects numbers until the next chunk that starts with a command letter. The
                 // assignment leaves that letter in command for the next token.
-                while (++k < totalTokensCount && !commandSet.Contains(command = (ret = chunks[k])[0]))
+                while (++k < chunkCount && !commandSet.Contains(command = (chunk = chunks[k])[0]))
                 {
                     // One chunk that does not parse as a float rejects the whole path.
-                    if (float.TryParse(ret,out f)){
+                    if (float.TryParse(chunk,out f)){
                         pathScale = Math.Abs(f) > pathScale ? Math.Abs(f) : pathScale;
                         token.addValue(f);
                     }
@@ -149,7 +149,7 @@ namespace PhotoEraser.Mac
                         return null;
                     }
                 }
-                // The count is kept in the field rather than returned, and genarateTokens loops
+                // The count is kept in the field rather than returned, and generateBezierPath loops
                 // over that many entries.
                 outTokens[localTokensCount++] = token;
             }
@@ -214,7 +214,7 @@ namespace PhotoEraser.Mac
         ///
         /// @param inTokens     commands defining graph
 
-        void genarateTokens(Token[] inTokens) 
+        void generateBezierPath(Token[] inTokens) 
         {
             // A fresh path per call, and reset so the first relative command is measured from
             // (0,0).
@@ -277,8 +277,7 @@ namespace PhotoEraser.Mac
         {
             if (!token.doesValenceMatch(1))
                 return;
-            var shouldreverse = token.parameter(0);
-            shouldFlipImage = shouldreverse == 1;
+            shouldFlipImage = token.parameter(0) == 1;
         }   
     
         /// <summary>
@@ -371,14 +370,14 @@ namespace PhotoEraser.Mac
         }
     
         /// <summary>
-        /// Converts each quadratic segment to a cubic for NSBezierPath. conditional is read once,
+        /// Converts each quadratic segment to a cubic for NSBezierPath. reflectControlPoint is read once,
         /// before the loop overwrites controlPointType, and tells T whether the previous segment
         /// was a quadratic.
         /// </summary>
         public void appendSVGQCommand(Token token)
         {
             int index=0;
-            bool conditional = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointQ);
+            bool reflectControlPoint = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointQ);
             while (index < token.valence)
             {
                 float x=0,y=0,x2=0,y2=0;
@@ -393,8 +392,8 @@ namespace PhotoEraser.Mac
                         }
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+                        x2 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'T':
                         if (!token.doesValenceMatch (2)) {
@@ -404,8 +403,8 @@ namespace PhotoEraser.Mac
                         
                         x += token.parameter (index++);
                         y += token.parameter (index++);
-                        x2 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-                        y2 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+                        x2 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+                        y2 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
                         break;
                     case 'q':
                         x = (float)lastPoint.X;
@@ -441,17 +440,17 @@ namespace PhotoEraser.Mac
                 
                 // 2/3 is the quadratic-to-cubic factor for the first control point: start (0,0)
                 // and quadratic control (3,0) give (2,0).
-                float kCircleArc=(float)2.0f/3.0f;
+                float quadToCubicFactor=2.0f/3.0f;
                 // The start point is copied because lastPoint is moved to the end point before the
                 // curve is built.
                 CGPoint lastPointCopy = lastPoint;
                 lastPoint.X=(nfloat)x;
                 lastPoint.Y=(nfloat)y;
                 bezier.CurveTo (lastPoint,
-                                              new CGPoint (lastPointCopy.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPointCopy.X),
-                                                                                    lastPointCopy.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPointCopy.Y)),                                   
-                                              new CGPoint (lastPoint.X + (nfloat)kCircleArc * (lastControlPoint.X - lastPoint.X),
-                                                                                    lastPoint.Y + (nfloat)kCircleArc * (lastControlPoint.Y - lastPoint.Y)));
+                                              new CGPoint (lastPointCopy.X + (nfloat)quadToCubicFactor * (lastControlPoint.X - lastPointCopy.X),
+                                                                                    lastPointCopy.Y + (nfloat)quadToCubicFactor * (lastControlPoint.Y - lastPointCopy.Y)),                                   
+                                              new CGPoint (lastPoint.X + (nfloat)quadToCubicFactor * (lastControlPoint.X - lastPoint.X),
+                                                                                    lastPoint.Y + (nfloat)quadToCubicFactor * (lastControlPoint.Y - lastPoint.Y)));
             }
         }
     
@@ -500,15 +499,15 @@ namespace PhotoEraser.Mac
             int index=0;
             bool relative = (token.command == 's');
             // Read before controlPointType is set to S at the end.
-            bool conditional = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointS);
+            bool reflectControlPoint = (controlPointType == PocketSVGControlPoint.PocketSVGControlPointS);
             float x2 = token.parameter (index++) + (relative ? (float)lastPoint.X : 0);
             float y2 = token.parameter (index++) + (relative ? (float)lastPoint.Y : 0);
             float x = token.parameter (index++) + (relative ? (float)lastPoint.X : 0);
             float y = token.parameter (index++) + (relative ? (float)lastPoint.Y : 0);
             
             // Uses lastPoint before it moves to the new end point below.
-            float x1 = conditional ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
-            float y1 = conditional ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
+            float x1 = reflectControlPoint ? (float)(lastPoint.X + (lastPoint.X - lastControlPoint.X)) : (float)lastPoint.X;
+            float y1 = reflectControlPoint ? (float)(lastPoint.Y + (lastPoint.Y - lastControlPoint.Y)) : (float)lastPoint.Y;
             lastPoint.X=(nfloat)x;
             lastPoint.Y=(nfloat)y;
             bezier.CurveTo (lastPoint, new CGPoint(x1, y1), new CGPoint (x2, y2));
@@ -550,7 +549,7 @@ namespace PhotoEraser.Mac
         bool shouldFlipImage;
         /// <summary>
         /// Letters that start a token. A and a are included, though only the letters handled in
-        /// genarateTokens are drawn.
+        /// generateBezierPath are drawn.
         /// </summary>
         NSCharacterSet commandSet = NSCharacterSet.FromString("FCcMmLlHhVvZzqQtTaAsS");
      /// <summary>
