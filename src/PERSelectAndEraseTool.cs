@@ -106,13 +106,13 @@ namespace PhotoEraser.Mac
 		public override NSCursor Cursor(CGPoint location, float zoomScale)
 		{
 			NSCursor Cursor = NSCursor.ArrowCursor;
-			CGSize SizeWDMC = new CGSize(50f, 50f);
+			CGSize DefaultCursorSize = new CGSize(50f, 50f);
             switch(SelectionStyle)
             {
                 case PERSelectEraseSubViewController.SELECTION_TYPE.FIX:
 					{
-						CGPoint HotPoint = new CGPoint(SizeWDMC.Width / 2, SizeWDMC.Height / 2);
-						NSImage Image = new NSImage(SizeWDMC);
+						CGPoint HotPoint = new CGPoint(DefaultCursorSize.Width / 2, DefaultCursorSize.Height / 2);
+						NSImage Image = new NSImage(DefaultCursorSize);
 						Image.LockFocus();
 
 						NSBezierPath CrossPath = new NSBezierPath();
@@ -127,7 +127,7 @@ namespace PhotoEraser.Mac
 						CrossPath.Stroke();
 
 						Image.UnlockFocus();
-						Cursor = new NSCursor(Image, new CGPoint((float)SizeWDMC.Width / 2, (float)SizeWDMC.Height / 2));
+						Cursor = new NSCursor(Image, new CGPoint((float)DefaultCursorSize.Width / 2, (float)DefaultCursorSize.Height / 2));
 						break;
 					}
                 case PERSelectEraseSubViewController.SELECTION_TYPE.BRUSH:
@@ -135,7 +135,7 @@ namespace PhotoEraser.Mac
 					{
                         CGSize ScaledBrushSize = new CGSize(BrushSize * zoomScale, BrushSize * zoomScale);
 						// The cursor canvas is never smaller than 50x50 points.
-						NSImage Image = (ScaledBrushSize.Width <= 50) ? new NSImage(SizeWDMC) : new NSImage(ScaledBrushSize);
+						NSImage Image = (ScaledBrushSize.Width <= 50) ? new NSImage(DefaultCursorSize) : new NSImage(ScaledBrushSize);
 						Image.LockFocus();
 
 						CGPoint Center = new CGPoint(Image.Size.Width / 2, Image.Size.Height / 2);
