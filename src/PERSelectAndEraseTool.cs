@@ -188,11 +188,11 @@ namespace PhotoEraser.Mac
 		/// </summary>
 		public CGImage Erase(CGImage sourceImage)
 		{
-			int numberOfGeneration = 1;
+			int patchRadius = 1;
 					
 			var image = new MaskedImage(sourceImage.ToBGRA8(_imageWidth, _imageHeight), _mask.ToBool());
 			var inpainiting = new Inpaint();
-			inpainiting.DoInpaint(image, numberOfGeneration);
+			inpainiting.DoInpaint(image, patchRadius);
             CGImage ResultImage = inpainiting.Target.Image.GetImage(_imageWidth, _imageHeight);
 			
 			_mask.Clear();
