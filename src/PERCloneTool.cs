@@ -204,15 +204,15 @@ namespace PhotoEraser.Mac
                 NSImage cursorImage = new NSImage(CursorSize);
 				cursorImage.LockFocus();
 
-                CGRect featherBrushArea = new CGRect((nfloat)Center.X - 
-                                                     (nfloat)ScaledFeatherBrushSize.Width / 2, (nfloat)Center.Y - 
-                                                     (nfloat)ScaledFeatherBrushSize.Height / 2, 
-                                                 (nfloat)ScaledFeatherBrushSize.Width, (nfloat)ScaledFeatherBrushSize.Height);
+                CGRect featherBrushArea = new CGRect(Center.X - 
+                                                     ScaledFeatherBrushSize.Width / 2, Center.Y - 
+                                                     ScaledFeatherBrushSize.Height / 2, 
+                                                 ScaledFeatherBrushSize.Width, ScaledFeatherBrushSize.Height);
                 
-                CGRect brushArea = new CGRect((nfloat)Center.X - 
-                                              (nfloat)ScaledBrushSize.Width / 2, (nfloat)Center.Y - 
-                                              (nfloat)ScaledBrushSize.Height / 2, 
-                                          (nfloat)ScaledBrushSize.Width, (nfloat)ScaledBrushSize.Height);
+                CGRect brushArea = new CGRect(Center.X - 
+                                              ScaledBrushSize.Width / 2, Center.Y - 
+                                              ScaledBrushSize.Height / 2, 
+                                          ScaledBrushSize.Width, ScaledBrushSize.Height);
 
                 // Before the first stroke, the cursor shows a preview of the source patch.
                 if (_cloneMouseDownOrigin == CGPoint.Empty)
