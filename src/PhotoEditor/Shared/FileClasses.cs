@@ -284,12 +284,12 @@ namespace PhotoEditor.Shared
 			// Four bytes per pixel, so this is the pixel number in row-major order. Division and
 			// remainder by width give the row and column.
 			var indexInt = alphaIndex / 4;
-			var y = (height / (nint)2) - indexInt / width;
-			var x = (width / (nint)2) - indexInt % width;
+			var y = (height / 2) - indexInt / width;
+			var x = (width / 2) - indexInt % width;
 
 			// get the distance of this point to the center of the mask (width/2, height/2)
 			var distanceToCenter = (nint)Math.Sqrt (x*x+y*y);
-			var borderRow = (int)(width / (nint)2 - distanceToCenter);
+			var borderRow = (int)(width / 2 - distanceToCenter);
 			return borderRow;
 		}
 
@@ -298,13 +298,13 @@ namespace PhotoEditor.Shared
 			int indexInt = alphaIndex / 4;
 
 			//get the distance of this point to the center of the mask (width/2, height/2)
-			nint y = (height / (nint)2) - indexInt / width;
-			nint x = (width / (nint)2) - indexInt % width;
+			nint y = (height / 2) - indexInt / width;
+			nint x = (width / 2) - indexInt % width;
 			nint distanceToCenter = (nint)Math.Sqrt (x*x+y*y);
 
 			// True only where the truncated distance to the centre puts the pixel exactly on ring
 			// `row`.
-			return distanceToCenter == (width / (nint)2 - (nint)row);
+			return distanceToCenter == (width / 2 - row);
 		}
 	}
 }
