@@ -240,7 +240,7 @@ namespace PhotoEditor.Shared
 			nint _height = image.Height;
 
 			byte[] bitmapData = null;
-			int bitmapDataCount = 4;
+			int bytesPerPixel = 4;
 			var ctx = CGBitmapContextExtensions.CreateRgbaBitmapContext((int)_width, (int)_height, ref bitmapData);
 			var rect = CGRect.FromLTRB (0, 0, _width, _height);
 			ctx.DrawImage (rect, image);
@@ -270,7 +270,7 @@ namespace PhotoEditor.Shared
 						bitmapData [alphaIndex - 3] = (byte)(bitmapData [alphaIndex - 3] * factor);
 					}
 				}
-				index += bitmapDataCount;
+				index += bytesPerPixel;
 			}
 			return ctx.AsBitmapContext().ToImage();
 		}
