@@ -339,10 +339,10 @@ namespace PhotoEraser.Mac
 			path.AddClip();
 			Image.Draw(drawingRect, new CGRect(new CGPoint(_currentCloneOriginPoint.Value.X - _cloneOriginOvalSize.Width / 2, _currentCloneOriginPoint.Value.Y - _cloneOriginOvalSize.Height / 2), _cloneOriginOvalSize), NSCompositingOperation.SourceOver, 1f);
 			clippedImage.UnlockFocus();
-			var cgLayer = clippedImage.CGImage?.Feather(Feather);
-			if (cgLayer != null && _overlayImage != null)
+			var featheredCGImage = clippedImage.CGImage?.Feather(Feather);
+			if (featheredCGImage != null && _overlayImage != null)
 			{
-				var feathered = new NSImage(cgLayer, new CGSize(cgLayer.Width, cgLayer.Height));
+				var feathered = new NSImage(featheredCGImage, new CGSize(featheredCGImage.Width, featheredCGImage.Height));
 				_overlayImage.LockFocus();
 				feathered.Draw(new CGRect(new CGPoint(point.X - _cloneOriginOvalSize.Width / 2, point.Y - _cloneOriginOvalSize.Height / 2), _cloneOriginOvalSize), drawingRect, NSCompositingOperation.DestinationOver, 1f);
 				_overlayImage.UnlockFocus();
@@ -369,10 +369,10 @@ namespace PhotoEraser.Mac
 				path.AddClip();
 				Image.Draw(drawingRect, new CGRect(new CGPoint(_currentCloneOriginPoint.Value.X - _cloneOriginOvalSize.Width / 2, _currentCloneOriginPoint.Value.Y - _cloneOriginOvalSize.Height / 2), _cloneOriginOvalSize), NSCompositingOperation.SourceOver, 1f);
 				clippedImage.UnlockFocus();
-				var cgLayer = clippedImage.CGImage?.Feather(Feather);
-				if (cgLayer != null && _cursorOverlayImage != null)
+				var featheredCGImage = clippedImage.CGImage?.Feather(Feather);
+				if (featheredCGImage != null && _cursorOverlayImage != null)
 				{
-					var feathered = new NSImage(cgLayer, new CGSize(cgLayer.Width, cgLayer.Height));
+					var feathered = new NSImage(featheredCGImage, new CGSize(featheredCGImage.Width, featheredCGImage.Height));
 					_cursorOverlayImage.LockFocus();
 					feathered.Draw(new CGRect(new CGPoint(point.X - _cloneOriginOvalSize.Width / 2, point.Y - _cloneOriginOvalSize.Height / 2), _cloneOriginOvalSize), drawingRect, NSCompositingOperation.DestinationOver, 1f);
 					_cursorOverlayImage.UnlockFocus();
