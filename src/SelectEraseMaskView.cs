@@ -107,7 +107,7 @@ namespace PhotoEraser.Mac
             }
             if (image != null)
             {
-                var context = (CGContext)NSGraphicsContext.CurrentContext.GraphicsPort.AsBitmapContext();
+                var context = NSGraphicsContext.CurrentContext.GraphicsPort.AsBitmapContext();
                 context.DrawImage(Bounds, image);
             }
         }
@@ -516,7 +516,7 @@ namespace PhotoEraser.Mac
                                 // gives the gap between control points; the new point goes after
                                 // that gap's start. Example: segment 12 lies in gap 2, so the
                                 // point is inserted at index 3.
-                                _points.Insert(((int)(pIndex / CUBIC_SPLINE_SEGMENTS_OFFSET) + 1), p);
+                                _points.Insert(pIndex / CUBIC_SPLINE_SEGMENTS_OFFSET + 1, p);
                             }
                             else
                             {
