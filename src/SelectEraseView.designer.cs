@@ -240,8 +240,7 @@ namespace PhotoEraser.Mac
 
 
 			image.UnlockFocus();
-			var cr = new NSCursor(image, center);
-			this.cursorView.Cursor = cr;
+			this.cursorView.Cursor = new NSCursor(image, center);
 		}
 
 		#region -- components --
