@@ -13,7 +13,7 @@ namespace PhotoEraser.Mac
 	public class CropView: NSView
 	{
 		CropViewInternalController _internalCropController;
-		CropViewInternal _v;
+		CropViewInternal _internalCropView;
 
 		public CropView(IntPtr handle) : base(handle)
 		{
@@ -40,25 +40,25 @@ namespace PhotoEraser.Mac
 		void Initialize()
 		{
 			_internalCropController = new CropViewInternalController();
-			_v = _internalCropController.View;
-			AddSubview(_v);
+			_internalCropView = _internalCropController.View;
+			AddSubview(_internalCropView);
 			// Turned off so the edge constraints alone size the inner view.
-			_v.TranslatesAutoresizingMaskIntoConstraints = false;
+			_internalCropView.TranslatesAutoresizingMaskIntoConstraints = false;
 			AddConstraints(new [] 
 			{
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Top, 
+				NSLayoutConstraint.Create(_internalCropView, NSLayoutAttribute.Top, 
 				                          NSLayoutRelation.Equal, 
 				                          this, NSLayoutAttribute.Top, 
 				                          1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Trailing, 
+				NSLayoutConstraint.Create(_internalCropView, NSLayoutAttribute.Trailing, 
 				                          NSLayoutRelation.Equal, 
 				                          this, NSLayoutAttribute.Trailing, 
 				                          1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Leading, 
+				NSLayoutConstraint.Create(_internalCropView, NSLayoutAttribute.Leading, 
 				                          NSLayoutRelation.Equal, 
 				                          this, NSLayoutAttribute.Leading, 
 				                          1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Bottom, 
+				NSLayoutConstraint.Create(_internalCropView, NSLayoutAttribute.Bottom, 
 				                          NSLayoutRelation.Equal, 
 				                          this, NSLayoutAttribute.Bottom, 
 				                          1, 0)
