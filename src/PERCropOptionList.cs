@@ -71,7 +71,7 @@ namespace PhotoEraser.Mac
 			write();
 		}
 
-		public void setOriginalAndFreeAspectRatio (int imageWidth, int imageHeight)
+		public void setOriginalAspectRatio (int imageWidth, int imageHeight)
 		{
 			// Replaces slot 1, so a list with fewer than two entries (for example after RemoveAll)
 			// would fail here.

@@ -57,7 +57,7 @@ namespace PhotoEraser.Mac
 				_imageSize = value;
 
 				// update original aspect ratio in the option list
-				CropOptionList.setOriginalAndFreeAspectRatio((int)_imageSize.Width, (int)_imageSize.Height);
+				CropOptionList.setOriginalAspectRatio((int)_imageSize.Width, (int)_imageSize.Height);
 				AspectRatio = CropOptionList.OriginalAspectRatio;
 			}
 		}
