@@ -76,13 +76,12 @@ namespace PhotoEraser.Mac
 
 		void WidthTextField_EditingEnded(object sender, EventArgs e)
 		{
-			// Despite the name, true means every character is a digit.
-			bool haveNonNumberCharacters = true;
-			char[] moneyAmountChars = widthTextField.StringValue.ToCharArray();
-			for (int i = 0; i < moneyAmountChars.Length; i++)
+			bool hasOnlyDigits = true;
+			char[] widthChars = widthTextField.StringValue.ToCharArray();
+			for (int i = 0; i < widthChars.Length; i++)
 			{
-				if (moneyAmountChars[i] < '0' || moneyAmountChars[i] > '9') {
-					haveNonNumberCharacters = false;
+				if (widthChars[i] < '0' || widthChars[i] > '9') {
+					hasOnlyDigits = false;
 					break;
 				}
 			}
@@ -92,7 +91,7 @@ namespace PhotoEraser.Mac
 				widthTextField.StringValue = widthStepper.MaxValue.ToString();
 			}
 			// Any non-digit resets to the minimum, so int.Parse below always receives digits only.
-			if (!haveNonNumberCharacters) {
+			if (!hasOnlyDigits) {
 				widthTextField.StringValue = widthStepper.MinValue.ToString();
 			}
 			widthStepper.IntValue = int.Parse(widthTextField.StringValue);
@@ -100,12 +99,12 @@ namespace PhotoEraser.Mac
 
 		void HeightTextField_EditingEnded(object sender, EventArgs e)
 		{
-			bool haveNonNumberCharacters = true;
-			char[] moneyAmountChars = heightTextField.StringValue.ToCharArray();
-			for (int i = 0; i < moneyAmountChars.Length; i++)
+			bool hasOnlyDigits = true;
+			char[] heightChars = heightTextField.StringValue.ToCharArray();
+			for (int i = 0; i < heightChars.Length; i++)
 			{
-				if (moneyAmountChars[i] < '0' || moneyAmountChars[i] > '9') {
-					haveNonNumberCharacters = false;
+				if (heightChars[i] < '0' || heightChars[i] > '9') {
+					hasOnlyDigits = false;
 					break;
 				}
 			}
@@ -114,7 +113,7 @@ namespace PhotoEraser.Mac
 			} else if (heightTextField.StringValue.Length > 5) {
 				heightTextField.StringValue = heightStepper.MaxValue.ToString();
 			}
-			if (!haveNonNumberCharacters) {
+			if (!hasOnlyDigits) {
 				heightTextField.StringValue = heightStepper.MinValue.ToString();
 			}
 			heightStepper.IntValue = int.Parse(heightTextField.StringValue);
