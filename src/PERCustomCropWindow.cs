@@ -64,8 +64,8 @@ namespace PhotoEraser.Mac
 			widthStepper.Activated += new EventHandler(WidthStepper_Activated);
 			heightStepper.Activated += new EventHandler(HeightStepper_Activated);
 			// Runs on every keystroke, not only when editing ends.
-			widthTextField.Changed += WidthTextField_EditingEnded;
-			heightTextField.Changed += HeightTextField_EditingEnded;
+			widthTextField.Changed += WidthTextField_Changed;
+			heightTextField.Changed += HeightTextField_Changed;
 			// Closing by the title bar ends the modal session as OK and Cancel do.
 			NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, willClose, this);
 		}
@@ -74,7 +74,7 @@ namespace PhotoEraser.Mac
 
 		#region Private Methods
 
-		void WidthTextField_EditingEnded(object sender, EventArgs e)
+		void WidthTextField_Changed(object sender, EventArgs e)
 		{
 			bool hasOnlyDigits = true;
 			char[] widthChars = widthTextField.StringValue.ToCharArray();
@@ -97,7 +97,7 @@ namespace PhotoEraser.Mac
 			widthStepper.IntValue = int.Parse(widthTextField.StringValue);
 		}
 
-		void HeightTextField_EditingEnded(object sender, EventArgs e)
+		void HeightTextField_Changed(object sender, EventArgs e)
 		{
 			bool hasOnlyDigits = true;
 			char[] heightChars = heightTextField.StringValue.ToCharArray();
