@@ -39,7 +39,7 @@ namespace PhotoEraser.Mac
         /// </summary>
         public CGSize ImageSize => Image?.Size ?? CGSize.Empty;
 
-        public CGSize TransfomatedImageSize { get; set; }
+        public CGSize TransformedImageSize { get; set; }
 
         public int Angle
         {
