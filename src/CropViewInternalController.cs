@@ -1073,26 +1073,26 @@ namespace PhotoEraser.Mac
 		/// </summary>
 		void MoveCropRectBy(int x, int y)
 		{
-			nfloat X = Right + x;
-			nfloat _X = Left - x;
-			nfloat Y = Top + y;
-			nfloat _Y = Bottom - y;
+			nfloat newRight = Right + x;
+			nfloat newLeft = Left - x;
+			nfloat newTop = Top + y;
+			nfloat newBottom = Bottom - y;
 
-			if (_X < 0)
+			if (newLeft < 0)
 			{
-				x += (int)_X;
+				x += (int)newLeft;
 			}
-			if (X < 0)
+			if (newRight < 0)
 			{
-				x -= (int)X;
+				x -= (int)newRight;
 			}
-			if (Y < 0)
+			if (newTop < 0)
 			{
-				y -= (int)Y;
+				y -= (int)newTop;
 			}
-			if (_Y < 0)
+			if (newBottom < 0)
 			{
-				y += (int)_Y;
+				y += (int)newBottom;
 			}
 
 			Left -= x;
