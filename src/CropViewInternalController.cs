@@ -1008,12 +1008,12 @@ namespace PhotoEraser.Mac
 		}
 
 		//In view coordinates
-		void AlignOffsetsDueOrientationAndFormat(int horizontalOffset, int verticalOffset, out int horizontalOffsetAligned, out int verticaloffsetAligned)
+		void AlignOffsetsDueOrientationAndFormat(int horizontalOffset, int verticalOffset, out int horizontalOffsetAligned, out int verticalOffsetAligned)
 		{
 			// The offsets are passed through unchanged; the ratio is enforced afterwards in each
 			// drag handler.
 			horizontalOffsetAligned = horizontalOffset;
-			verticaloffsetAligned = verticalOffset;
+			verticalOffsetAligned = verticalOffset;
 		}
 
 		void MoveCropRectBy(int leftOffset, int topOffset, int rightOffset, int bottomOffset)
@@ -1053,14 +1053,14 @@ namespace PhotoEraser.Mac
 			nfloat scaleWithImage = ImageSize.Width / View.Bounds.Width;
 
 			int cropWidthWithImage = (int)(scaleWithImage * Width);
-			int cropHeigthWithImage = (int)(scaleWithImage * Height);
+			int cropHeightWithImage = (int)(scaleWithImage * Height);
 
 			if (cropWidthWithImage == 0)
 			{
 				Left = oldLeft;
 				Right = oldRight;
 			}
-			if (cropHeigthWithImage == 0)
+			if (cropHeightWithImage == 0)
 			{
 				Top = oldTop;
 				Bottom = oldBottom;
