@@ -97,9 +97,7 @@ namespace PhotoEraser.Mac
 		{
 			get
 			{
-				CGRect bounds = View.Bounds;
-				CGSize size = bounds.Size;
-				return size;
+				return View.Bounds.Size;
 			}
 		}
 
@@ -1416,8 +1414,7 @@ namespace PhotoEraser.Mac
 
 			double midWidthOfView = viewWidth / 2.0;
 			double midHeightOfView = viewHeight / 2.0;
-			var cropSize = this.MinSize;
-			var width = cropSize.Width;
+			var width = this.MinSize.Width;
 			// The area collapses to a square whose side is the MinSize width, centred in the view.
 			// The same width is used for both axes.
 			Left = Right = (int)(midWidthOfView - width / 2);
