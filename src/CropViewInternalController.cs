@@ -1171,7 +1171,7 @@ namespace PhotoEraser.Mac
 			// gives the rotated image outline inside the view.
 			var v1 = MathExtentions.RotatePoint(new CGPoint(0, h), angle, originalCenter);
 			var v2 = MathExtentions.RotatePoint(new CGPoint(w, h), angle, originalCenter);
-			var v3 = MathExtentions.RotatePoint(new CGPoint((nfloat)0f, (nfloat)0f), angle, originalCenter);
+			var v3 = MathExtentions.RotatePoint(new CGPoint(0, 0), angle, originalCenter);
 			var v4 = MathExtentions.RotatePoint(new CGPoint(w, 0), angle, originalCenter);
 
 			var xValues = new nfloat[] { v1.X, v2.X, v3.X, v4.X };
