@@ -1227,22 +1227,22 @@ namespace PhotoEraser.Mac
 			// lowest Y (bottom), then the larger X (right), and the remaining corner (left) is
 			// last. The equality test uses Single.Epsilon, so near-ties at 0 or 90 degrees may pick
 			// a different corner.
-			var _3rd = cp.First(point => Math.Abs(point.Y - cp.Max(p => p.Y)) < Single.Epsilon);
-			cp.Remove(_3rd);
+			var topCorner = cp.First(point => Math.Abs(point.Y - cp.Max(p => p.Y)) < Single.Epsilon);
+			cp.Remove(topCorner);
 
-			var _4th = cp.First(point => Math.Abs(point.Y - cp.Min(p => p.Y)) < Single.Epsilon);
-			cp.Remove(_4th);
+			var bottomCorner = cp.First(point => Math.Abs(point.Y - cp.Min(p => p.Y)) < Single.Epsilon);
+			cp.Remove(bottomCorner);
 
-			var _2nd = cp.First(point => Math.Abs(point.X - cp.Max(p => p.X)) < Single.Epsilon);
-			cp.Remove(_2nd);
+			var rightCorner = cp.First(point => Math.Abs(point.X - cp.Max(p => p.X)) < Single.Epsilon);
+			cp.Remove(rightCorner);
 
-			var _1st = cp.First();
+			var leftCorner = cp.First();
 
 			var innerRect = CoreGraphics.CGRect.FromLTRB(
-				(nfloat) Math.Max(_3rd.X, _1st.X),
-				(nfloat)Math.Max(_1st.Y, _2nd.Y),
-				(nfloat)Math.Min(_2nd.X, _4th.X),
-				(nfloat)Math.Min(_4th.Y, _3rd.Y)
+				(nfloat) Math.Max(topCorner.X, leftCorner.X),
+				(nfloat)Math.Max(leftCorner.Y, rightCorner.Y),
+				(nfloat)Math.Min(rightCorner.X, bottomCorner.X),
+				(nfloat)Math.Min(bottomCorner.Y, topCorner.Y)
 			);
 
 			// A box of a fixed format keeps its ratio: each corner is turned back by the angle, and
@@ -1270,11 +1270,11 @@ namespace PhotoEraser.Mac
 			{
 				if (!ContainsPoint(points, tl))
 				{
-					var x_tl = GetXIntermediatePoint(_3rd, _1st, (float)tl.Y);
-					var x_tr = GetXIntermediatePoint(_3rd, _2nd, (float)tl.Y);
-					var y_tl = GetYIntermediatePoint(_3rd, _1st, x_tl);
-					var y_bl = GetYIntermediatePoint(_1st, _4th, x_tl);
-					var y_tr = GetYIntermediatePoint(_2nd, _4th, x_tr);
+					var x_tl = GetXIntermediatePoint(topCorner, leftCorner, (float)tl.Y);
+					var x_tr = GetXIntermediatePoint(topCorner, rightCorner, (float)tl.Y);
+					var y_tl = GetYIntermediatePoint(topCorner, leftCorner, x_tl);
+					var y_bl = GetYIntermediatePoint(leftCorner, bottomCorner, x_tl);
+					var y_tr = GetYIntermediatePoint(rightCorner, bottomCorner, x_tr);
 
 					var realXOffset = (int)Math.Abs(tl.X - x_tl);
 					var realYOffset = (int)Math.Abs(tl.Y - y_tl);
@@ -1293,11 +1293,11 @@ namespace PhotoEraser.Mac
 				}
 				else if (!ContainsPoint(points, tr))
 				{
-					var x_tl = GetXIntermediatePoint(_3rd, _1st, (float)tr.Y);
-					var x_tr = GetXIntermediatePoint(_3rd, _2nd, (float)tr.Y);
-					var y_tl = GetYIntermediatePoint(_3rd, _1st, x_tl);
-					var y_bl = GetYIntermediatePoint(_1st, _4th, x_tl);
-					var y_tr = GetYIntermediatePoint(_2nd, _4th, x_tr);
+					var x_tl = GetXIntermediatePoint(topCorner, leftCorner, (float)tr.Y);
+					var x_tr = GetXIntermediatePoint(topCorner, rightCorner, (float)tr.Y);
+					var y_tl = GetYIntermediatePoint(topCorner, leftCorner, x_tl);
+					var y_bl = GetYIntermediatePoint(leftCorner, bottomCorner, x_tl);
+					var y_tr = GetYIntermediatePoint(rightCorner, bottomCorner, x_tr);
 
 					var realXOffset = (int)Math.Abs(tr.X - x_tr);
 					var realYOffset = (int)Math.Abs(tr.Y - y_tl);
@@ -1316,11 +1316,11 @@ namespace PhotoEraser.Mac
 				}
 				else if (!ContainsPoint(points, bl))
 				{
-					var x_tr = GetXIntermediatePoint(_4th, _1st, (float)bl.Y);
-					var x_br = GetXIntermediatePoint(_4th, _2nd, (float)bl.Y);
-					var y_tr = GetYIntermediatePoint(_4th, _1st, x_tr);
-					var y_tl = GetYIntermediatePoint(_3rd, _1st, x_tr);
-					var y_bl = GetYIntermediatePoint(_3rd, _2nd, x_br);
+					var x_tr = GetXIntermediatePoint(bottomCorner, leftCorner, (float)bl.Y);
+					var x_br = GetXIntermediatePoint(bottomCorner, rightCorner, (float)bl.Y);
+					var y_tr = GetYIntermediatePoint(bottomCorner, leftCorner, x_tr);
+					var y_tl = GetYIntermediatePoint(topCorner, leftCorner, x_tr);
+					var y_bl = GetYIntermediatePoint(topCorner, rightCorner, x_br);
 
 					var realXOffset = (int)Math.Abs(bl.X - x_tr);
 					var realYOffset = (int)Math.Abs(bl.Y - y_tr);
@@ -1339,11 +1339,11 @@ namespace PhotoEraser.Mac
 				}
 				else if (!ContainsPoint(points, br))
 				{
-					var x_tr = GetXIntermediatePoint(_4th, _1st, (float)br.Y);
-					var x_br = GetXIntermediatePoint(_4th, _2nd, (float)br.Y);
-					var y_tr = GetYIntermediatePoint(_4th, _1st, x_tr);
-					var y_tl = GetYIntermediatePoint(_3rd, _1st, x_tr);
-					var y_bl = GetYIntermediatePoint(_3rd, _2nd, x_br);
+					var x_tr = GetXIntermediatePoint(bottomCorner, leftCorner, (float)br.Y);
+					var x_br = GetXIntermediatePoint(bottomCorner, rightCorner, (float)br.Y);
+					var y_tr = GetYIntermediatePoint(bottomCorner, leftCorner, x_tr);
+					var y_tl = GetYIntermediatePoint(topCorner, leftCorner, x_tr);
+					var y_bl = GetYIntermediatePoint(topCorner, rightCorner, x_br);
 
 					var realXOffset = (int)Math.Abs(br.X - x_br);
 					var realYOffset = (int)Math.Abs(br.Y - y_tr);
