@@ -93,11 +93,11 @@ namespace PhotoEraser.Mac
 		
 			// This is a private background queue, so the one-second sleep never blocks the UI
 			// thread.
-			NSOperationQueue mainQueue = new NSOperationQueue();
+			NSOperationQueue backgroundQueue = new NSOperationQueue();
 
 			// The window work is handed back to the main queue because AppKit windows must only be
 			// touched on the main thread.
-			NSBlockOperation blkWrkMainQ = NSBlockOperation.Create(delegate{
+			NSBlockOperation showMainWindowOperation = NSBlockOperation.Create(delegate{
 				NSOperationQueue.MainQueue.AddOperation(delegate{
 					splashWindowController.Window.Close();
 
@@ -111,17 +111,17 @@ namespace PhotoEraser.Mac
 				});
 			});
 
-			NSBlockOperation someBlockWork = NSBlockOperation.Create(delegate
+			NSBlockOperation sleepOperation = NSBlockOperation.Create(delegate
 				{
 					NSThread.SleepFor(1);
 				});
 
 			// The dependency makes the splash close only after the sleep ends, even though this
 			// operation is added to the queue first.
-			blkWrkMainQ.AddDependency(someBlockWork);
+			showMainWindowOperation.AddDependency(sleepOperation);
 
-			mainQueue.AddOperation(blkWrkMainQ);
-			mainQueue.AddOperation(someBlockWork);
+			backgroundQueue.AddOperation(showMainWindowOperation);
+			backgroundQueue.AddOperation(sleepOperation);
 
 			// Menu item labels that need to be localized.
 			menuButtonHome.Title =  "Home".ForKey();
