@@ -163,7 +163,7 @@ namespace PhotoEraser.Mac {
 			favoriteListButton.Menu.AddItem (item);
 		}
 
-		private void updateButtons(string fileName)
+		private void updateButtons(string folderPath)
 		{
 			// The back list's last entry is the current folder, so Back is enabled only when at
 			// least one earlier folder remains.
@@ -181,7 +181,7 @@ namespace PhotoEraser.Mac {
 			
 			
 			// Up is disabled at the file-system root, which has no parent.
-			if (fileName == "/") {
+			if (folderPath == "/") {
 				fileUpButton.Enabled = false;
 			} else {
 				fileUpButton.Enabled = true;
@@ -214,9 +214,9 @@ namespace PhotoEraser.Mac {
 		{
 			// Pops the current folder onto the forward list; the new last entry of the back list
 			// is then shown.
-			string previousFile = navigationBackList.Last();
+			string currentFolder = navigationBackList.Last();
 			navigationBackList.RemoveAt(navigationBackList.Count - 1);
-			navigationForwardList.Add(previousFile);
+			navigationForwardList.Add(currentFolder);
 
 			updateButtons(navigationBackList.Last());
 			showFilesForPath(navigationBackList.Last());
@@ -224,14 +224,14 @@ namespace PhotoEraser.Mac {
 
 		void fileForwardPressed (object sender, EventArgs e)
 		{
-			string previousFile = navigationForwardList.Last();
+			string nextFolder = navigationForwardList.Last();
 			navigationForwardList.RemoveAt(navigationForwardList.Count - 1);
 			// The folder moved forward to becomes the last back entry, keeping it as the current
 			// folder.
-			navigationBackList.Add(previousFile);
+			navigationBackList.Add(nextFolder);
 
-			updateButtons(previousFile);
-			showFilesForPath(previousFile);
+			updateButtons(nextFolder);
+			showFilesForPath(nextFolder);
 		}
 
 		void fileUpPressed (object sender, EventArgs e)
@@ -247,7 +247,7 @@ namespace PhotoEraser.Mac {
 		}
 
 		//Handles the click in the file open button
-		public void fileOpenPressed (object sender, EventArgs objE)
+		public void fileOpenPressed (object sender, EventArgs e)
 		{
 			((MainWindow)View.Window).openFile ();
 		}
