@@ -146,7 +146,7 @@ namespace PhotoEraser.Mac {
 		{
 			NSArray favoriteFiles = PERSettings.SharedInstance.FavoriteFilePathsArray;
 			// Rebuilds the favourites menu from the saved settings, one item per stored path.
-			for (nuint i = (nuint)0UL; i < favoriteFiles.Count; i++) {
+			for (nuint i = 0; i < favoriteFiles.Count; i++) {
 				NSString favoriteFile = favoriteFiles.GetItem<NSString> (i);
 				addPathToFavoriteList(favoriteFile.ToString());
 			}

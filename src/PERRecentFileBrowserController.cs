@@ -180,7 +180,7 @@ namespace PhotoEraser.Mac
 						{
 							var MessageBox = new NSAlert () { AlertStyle = NSAlertStyle.Warning, MessageText = string.Format("The file {0} could not be opened.".ForKey(), selectedFile.fileName), InformativeText = "The file may not exist on disc at available path. Will be removed from recent files list.".ForKey() };
 							MessageBox.AddButton("Ok".ForKey());
-							long result = (long)MessageBox.RunModal ();
+							long result = MessageBox.RunModal ();
 							if (result == (long)NSAlertButtonReturn.First)
 							{
 								// A missing file is removed from the list only after the alert is
