@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
 
 		private void deleteFileFromRecentFilesArray(string filePath)
 		{
-			var PERSettings = PhotoEraser.Mac.PERSettings.SharedInstance;
+			var settings = PERSettings.SharedInstance;
 
 			for (int i = 0 ; i < _recentFilePathsArray.Count; i++)
 			{
@@ -95,8 +95,8 @@ namespace PhotoEraser.Mac
 				}			
 			}
 
-			PERSettings.SetValueForKey(_recentFilePathsArray, new NSString(PERSettings.RecentFilePathsArrayKey));
-			PERSettings.Synchronize();
+			settings.SetValueForKey(_recentFilePathsArray, new NSString(settings.RecentFilePathsArrayKey));
+			settings.Synchronize();
 			
 			showAllRecentFiles();
 			((MainWindow)NSApplication.SharedApplication.MainWindow).updateOpenRecentFileSubMenu(_recentFilePathsArray);
@@ -137,7 +137,7 @@ namespace PhotoEraser.Mac
 		/// </summary>
 		public void showAllRecentFiles()
 		{
-			NSFileManager FileMan = new NSFileManager();
+			NSFileManager fileManager = new NSFileManager();
 
 			_recentFileArray.RemoveAllObjects();
 
@@ -147,7 +147,7 @@ namespace PhotoEraser.Mac
 
 			
 				//Checking for the existance of files
-				if(FileMan.FileExists(filePath))
+				if(fileManager.FileExists(filePath))
 				{
              		_recentFileArray.Add(new FileBrowserModel(filePath));
 				}
@@ -178,9 +178,9 @@ namespace PhotoEraser.Mac
 						}
 						else
 						{
-							var MessageBox = new NSAlert () { AlertStyle = NSAlertStyle.Warning, MessageText = string.Format("The file {0} could not be opened.".ForKey(), selectedFile.fileName), InformativeText = "The file may not exist on disc at available path. Will be removed from recent files list.".ForKey() };
-							MessageBox.AddButton("Ok".ForKey());
-							long result = MessageBox.RunModal ();
+							var alert = new NSAlert () { AlertStyle = NSAlertStyle.Warning, MessageText = string.Format("The file {0} could not be opened.".ForKey(), selectedFile.fileName), InformativeText = "The file may not exist on disc at available path. Will be removed from recent files list.".ForKey() };
+							alert.AddButton("Ok".ForKey());
+							long result = alert.RunModal ();
 							if (result == (long)NSAlertButtonReturn.First)
 							{
 								// A missing file is removed from the list only after the alert is
@@ -200,8 +200,8 @@ namespace PhotoEraser.Mac
 		public void UpdateRecentFilesPaths (string currentPath = null)
 		{
 			_recentFilePathsArray.RemoveAllObjects ();
-			PhotoEraser.Mac.PERSettings PERSettings = PhotoEraser.Mac.PERSettings.SharedInstance;
-			_recentFilePathsArray.AddObjects (PERSettings.ArrayForKey (PERSettings.RecentFilePathsArrayKey));
+			PERSettings settings = PERSettings.SharedInstance;
+			_recentFilePathsArray.AddObjects (settings.ArrayForKey (settings.RecentFilePathsArrayKey));
 			if (null != currentPath)
 			{
 				for (int i = 0; i < _recentFilePathsArray.Count; i++)
@@ -221,8 +221,8 @@ namespace PhotoEraser.Mac
 
 				_recentFilePathsArray.Insert (NSObject.FromObject (currentPath), 0);
 
-				PERSettings.SetValueForKey (_recentFilePathsArray, new NSString(PERSettings.RecentFilePathsArrayKey));
-				PERSettings.Synchronize ();
+				settings.SetValueForKey (_recentFilePathsArray, new NSString(settings.RecentFilePathsArrayKey));
+				settings.Synchronize ();
 			}
 			showAllRecentFiles ();
 		}
