@@ -12,7 +12,7 @@ namespace PhotoEraser.Mac
     [Register("HomeMenuButton")]
 	public class HomeMenuButton : NSView
 	{
-		HomeMenuInternalButton _v;
+		HomeMenuInternalButton _internalButton;
         HomeMenuInternalButtonController _internalButtonController;
 
 		public HomeMenuButton() : base()
@@ -37,15 +37,15 @@ namespace PhotoEraser.Mac
 		void Initialize()
         {
             _internalButtonController = new HomeMenuInternalButtonController();
-            _v = _internalButtonController.View;
-			AddSubview(_v);
-			_v.TranslatesAutoresizingMaskIntoConstraints = false;
+            _internalButton = _internalButtonController.View;
+			AddSubview(_internalButton);
+			_internalButton.TranslatesAutoresizingMaskIntoConstraints = false;
 
 			AddConstraints (new NSLayoutConstraint [] {
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Top, NSLayoutRelation.Equal, this, NSLayoutAttribute.Top, 1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, this, NSLayoutAttribute.Trailing, 1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, this, NSLayoutAttribute.Leading, 1, 0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, this, NSLayoutAttribute.Bottom, 1, 0)
+				NSLayoutConstraint.Create(_internalButton, NSLayoutAttribute.Top, NSLayoutRelation.Equal, this, NSLayoutAttribute.Top, 1, 0),
+				NSLayoutConstraint.Create(_internalButton, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, this, NSLayoutAttribute.Trailing, 1, 0),
+				NSLayoutConstraint.Create(_internalButton, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, this, NSLayoutAttribute.Leading, 1, 0),
+				NSLayoutConstraint.Create(_internalButton, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, this, NSLayoutAttribute.Bottom, 1, 0)
 			});
 
             _internalButtonController.Clicked += OnClick;

@@ -12,7 +12,7 @@ namespace PhotoEraser.Mac
 	{
 		#region Private vars
 		private RecentFileBrowserInternalItemViewController _internalViewController;
-		private RecentFileBrowserInternalItemView _v;
+		private RecentFileBrowserInternalItemView _internalView;
 		#endregion
 
 		#region Constructors
@@ -43,17 +43,17 @@ namespace PhotoEraser.Mac
 			//InternalController
 			var viewController = new RecentFileBrowserInternalItemViewController ();
 			_internalViewController = viewController;
-			_v = viewController.View;
+			_internalView = viewController.View;
 
-			this.AddSubview(_v);
+			this.AddSubview(_internalView);
 			// Must be false, or autoresizing constraints would conflict with the edge constraints
 			// below.
-			_v.TranslatesAutoresizingMaskIntoConstraints = false;
+			_internalView.TranslatesAutoresizingMaskIntoConstraints = false;
 			this.AddConstraints(new[] {
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Top, NSLayoutRelation.Equal, this, NSLayoutAttribute.Top,1,0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, this, NSLayoutAttribute.Trailing,1,0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, this, NSLayoutAttribute.Leading,1,0),
-				NSLayoutConstraint.Create(_v, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, this, NSLayoutAttribute.Bottom,1,0),
+				NSLayoutConstraint.Create(_internalView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, this, NSLayoutAttribute.Top,1,0),
+				NSLayoutConstraint.Create(_internalView, NSLayoutAttribute.Trailing, NSLayoutRelation.Equal, this, NSLayoutAttribute.Trailing,1,0),
+				NSLayoutConstraint.Create(_internalView, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, this, NSLayoutAttribute.Leading,1,0),
+				NSLayoutConstraint.Create(_internalView, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, this, NSLayoutAttribute.Bottom,1,0),
 			});
 
 			// Both colors are set after View has loaded, because the setters write to outlets.
