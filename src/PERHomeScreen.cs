@@ -42,7 +42,7 @@ namespace PhotoEraser.Mac
 		/// Recent Files or Help, whichever is showing; MouseExited reads it to keep that tab's
 		/// button highlighted after the pointer leaves.
 		/// </summary>
-		HOME_SCREEN_VISIBLE_VIEW_OPTIONS _currentVissibleView;
+		HOME_SCREEN_VISIBLE_VIEW_OPTIONS _currentVisibleView;
 
 		#region outlets
 		[Outlet]
@@ -279,7 +279,7 @@ namespace PhotoEraser.Mac
 				return;
 			}
 			// The button for the view now showing stays in its On state when the pointer exits.
-			if (_currentVissibleView != HOME_SCREEN_VISIBLE_VIEW_OPTIONS.RECENT_FILE_VIEW) 
+			if (_currentVisibleView != HOME_SCREEN_VISIBLE_VIEW_OPTIONS.RECENT_FILE_VIEW) 
 			{
 				if (theEvent.TrackingArea == recentFileBtnTrackingArea)
 				{
@@ -287,7 +287,7 @@ namespace PhotoEraser.Mac
 					return;
 				}
 			} 
-			if (_currentVissibleView != HOME_SCREEN_VISIBLE_VIEW_OPTIONS.HELP_VIEW) 
+			if (_currentVisibleView != HOME_SCREEN_VISIBLE_VIEW_OPTIONS.HELP_VIEW) 
 			{
 				if (theEvent.TrackingArea == helpBtnTrackingArea)
 				{
@@ -299,7 +299,7 @@ namespace PhotoEraser.Mac
 
 		void loadHelpSubview()
 		{
-			_currentVissibleView = HOME_SCREEN_VISIBLE_VIEW_OPTIONS.HELP_VIEW;
+			_currentVisibleView = HOME_SCREEN_VISIBLE_VIEW_OPTIONS.HELP_VIEW;
 			// The previous view and its constraints are removed before helpView is pinned, so two
 			// sets of edge constraints never fight over bottomContentView.
 			if (bottomContentView.Subviews.Contains(_recentFilesCollectionView)) 
@@ -419,7 +419,7 @@ namespace PhotoEraser.Mac
 
 		public void loadRecentFilesSubview()
 		{
-			_currentVissibleView = HOME_SCREEN_VISIBLE_VIEW_OPTIONS.RECENT_FILE_VIEW;
+			_currentVisibleView = HOME_SCREEN_VISIBLE_VIEW_OPTIONS.RECENT_FILE_VIEW;
 			if (bottomContentView.Subviews.Contains(helpView)) 
 			{
 				bottomContentView.RemoveConstraints(_helpSubviewConstraint);

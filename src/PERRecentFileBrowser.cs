@@ -12,7 +12,7 @@ namespace PhotoEraser.Mac
 	[Register ("PERRecentFileBrowser")]
 	public class PERRecentFileBrowser : NSView
 	{
-		private string _recentFilefolderPath;
+		private string _recentFileFolderPath;
 
 		public nint SelectionIndex {
 			get { return (nint)recentFileArrayController.SelectionIndex;  }
@@ -20,8 +20,8 @@ namespace PhotoEraser.Mac
 		}
 
 		public string RecentFileFolderPath {
-			get { return _recentFilefolderPath; }
-			set { _recentFilefolderPath = value; }
+			get { return _recentFileFolderPath; }
+			set { _recentFileFolderPath = value; }
 		}
 
 		public override void AwakeFromNib ()
