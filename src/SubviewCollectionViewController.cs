@@ -60,20 +60,20 @@ namespace PhotoEraser.Mac
         /// an array controller bound to that key can add, insert and remove through them.
         /// </summary>
         [Export("addObject:")]
-        public void AddBrowser(MacDataBinding.BrowserModel Browser)
+        public void AddBrowser(MacDataBinding.BrowserModel browser)
         {
             // Notifications must wrap every change of the backing array, or bindings keep a stale
             // copy.
             WillChangeValue("BrowserModelArray");
-            _browserImage.Add(Browser);
+            _browserModelArray.Add(browser);
             DidChangeValue("BrowserModelArray");
         }
 
         [Export("insertObject:inBrowserModelArrayAtIndex:")]
-        public void InsertBrowser(MacDataBinding.BrowserModel Browser, nint index)
+        public void InsertBrowser(MacDataBinding.BrowserModel browser, nint index)
         {
             WillChangeValue("BrowserModelArray");
-            _browserImage.Insert(Browser, index);
+            _browserModelArray.Insert(browser, index);
             DidChangeValue("BrowserModelArray");
         }
 
@@ -81,16 +81,16 @@ namespace PhotoEraser.Mac
         public void RemoveBrowser(nint index)
         {
             WillChangeValue("BrowserModelArray");
-            _browserImage.RemoveObject(index);
+            _browserModelArray.RemoveObject(index);
             DidChangeValue("BrowserModelArray");
         }
 
         [Export("setBrowserModelArray:")]
-        public void SetBrowserImage(NSMutableArray array)
+        public void SetBrowserModelArray(NSMutableArray array)
         {
             WillChangeValue("BrowserModelArray");
             // Replaces the array reference; the old array is no longer observed.
-            _browserImage = array;
+            _browserModelArray = array;
             DidChangeValue("BrowserModelArray");
         }
 
@@ -98,10 +98,10 @@ namespace PhotoEraser.Mac
         /// Declared after the methods, but field initializers run before any constructor, so it
         /// exists when AwakeFromNib adds rows.
         /// </summary>
-        private NSMutableArray _browserImage = new NSMutableArray();
+        private NSMutableArray _browserModelArray = new NSMutableArray();
 
         [Export("BrowserModelArray")]
-        public NSArray Browserimage { get { return _browserImage; } }
+        public NSArray BrowserModelArray { get { return _browserModelArray; } }
         #endregion
     }
 }
