@@ -81,8 +81,7 @@ namespace PhotoEraser.Mac
 				this._imageInfoShowed = value;
 				// 150 pt when expanded, 68 pt when collapsed. Only the constraint constant changes
 				// and layout follows from it.
-				var h = value ? 150 : 68;
-				this.fileInfoHeight.Constant = h;
+				this.fileInfoHeight.Constant = value ? 150 : 68;
 			}
 		}
 		#endregion
