@@ -81,7 +81,7 @@ namespace PhotoEraser.Mac {
 					} else if (icon.Size.Width < icon.Size.Height) {
 						width = maxPixelSize;
 						x = 0;
-						height = maxPixelSize * icon.Size.Height / icon.Size.Width;;
+						height = maxPixelSize * icon.Size.Height / icon.Size.Width;
 						y = (maxPixelSize - height) / 2;
 					} else {
 						width = height = maxPixelSize;
