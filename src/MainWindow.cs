@@ -542,10 +542,10 @@ namespace PhotoEraser.Mac
         /// </summary>
         private void HideShowRightPanel (NSNotification notification) {
 
-            NSNumber shouldHide = (NSNumber)notification.Object;
-            HideShowRightPanel (!shouldHide.Equals ((NSNumber)1));
+            NSNumber shouldShow = (NSNumber)notification.Object;
+            HideShowRightPanel (!shouldShow.Equals ((NSNumber)1));
 
-            if (shouldHide.Equals ((NSNumber)1)) {
+            if (shouldShow.Equals ((NSNumber)1)) {
                 _rightPanelHideShowButton.Cell.State = NSCellStateValue.On;
             } else {
                 _rightPanelHideShowButton.Cell.State = NSCellStateValue.Off;
@@ -571,9 +571,9 @@ namespace PhotoEraser.Mac
         /// </summary>
         private void HideShowBottomPanel (NSNotification notification)
         {
-            NSNumber shouldHide = (NSNumber)notification.Object;
-            HideShowBottomPanel (!shouldHide.Equals ((NSNumber)1));
-            if (shouldHide.Equals ((NSNumber)1)) {
+            NSNumber shouldShow = (NSNumber)notification.Object;
+            HideShowBottomPanel (!shouldShow.Equals ((NSNumber)1));
+            if (shouldShow.Equals ((NSNumber)1)) {
                 _bottomPanelHideShowButton.Cell.State = NSCellStateValue.On;
             } else {
                 _bottomPanelHideShowButton.Cell.State = NSCellStateValue.Off;
