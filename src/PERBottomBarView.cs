@@ -18,7 +18,7 @@ namespace PhotoEraser.Mac
 		NSButton _zoomSliderButton;
 		NSButton _zoomInButton;
 		NSButton _zoomOutButton;
-		NSButton _aspectFitButton;
+		NSButton _actualSizeButton;
 		NSButton _fitToViewButton;
 		NSButton _hideShowBottomViewButton;
 		NSButton _hideShowRightViewButton;
@@ -82,7 +82,7 @@ namespace PhotoEraser.Mac
 			addZoomSliderButton ();
 			addZoomOutButton ();
 			addZoomInButton ();
-			addAspectFitButton ();
+			addActualSizeButton ();
 			addFitToViewButton ();
 			addHideShowRightViewButton ();
 			addHideShowBottomViewButton ();
@@ -205,27 +205,26 @@ namespace PhotoEraser.Mac
 			_zoomInButton.AddConstraint (NSLayoutConstraint.Create (_zoomInButton, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 1, Frame.Height));
 		}
 
-		void addAspectFitButton ()
+		void addActualSizeButton ()
 		{
-            _aspectFitButton = new NSButton(new CGRect (0, 0, Frame.Height, Frame.Height));
-            _aspectFitButton.Cell = new NSButtonCell   {
+            _actualSizeButton = new NSButton(new CGRect (0, 0, Frame.Height, Frame.Height));
+            _actualSizeButton.Cell = new NSButtonCell   {
 				Image = ImageResource.SharedInstance ().ACTUAL_SIZE_ICON,
 				ImageScale = NSImageScale.ProportionallyDown,
                 BackgroundColor = NSColor.FromCGColor ( PERConstants.sharedObject().DARK_BACKGROUND_COLOR)
 			};
-            _aspectFitButton.ShowsBorderOnlyWhileMouseInside = true;
-            _aspectFitButton.ToolTip = "Actual Size (Command+1)".ForKey();
-			_aspectFitButton.Activated += aspectFitBtnTapped;
-			_aspectFitButton.KeyEquivalentModifierMask = NSEventModifierMask.CommandKeyMask;
-			// Command+1 maps to the actual-size zoom. The field name says aspect fit, but the
-			// handler calls ZoomToOriginalSize.
-			_aspectFitButton.KeyEquivalent = "1";
-			_contentView.AddSubview (_aspectFitButton);
-			_aspectFitButton.TranslatesAutoresizingMaskIntoConstraints = false;
-			_contentView.AddConstraint (NSLayoutConstraint.Create (_aspectFitButton, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Top, 1, 1));
-			_contentView.AddConstraint (NSLayoutConstraint.Create (_aspectFitButton, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Bottom, 1, 0));
-			_contentView.AddConstraint (NSLayoutConstraint.Create (_aspectFitButton, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, _zoomInButton, NSLayoutAttribute.Trailing, 1, 0));
-			_aspectFitButton.AddConstraint (NSLayoutConstraint.Create (_aspectFitButton, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 1, Frame.Height));
+            _actualSizeButton.ShowsBorderOnlyWhileMouseInside = true;
+            _actualSizeButton.ToolTip = "Actual Size (Command+1)".ForKey();
+			_actualSizeButton.Activated += actualSizeBtnTapped;
+			_actualSizeButton.KeyEquivalentModifierMask = NSEventModifierMask.CommandKeyMask;
+			// Command+1 maps to the actual-size zoom.
+			_actualSizeButton.KeyEquivalent = "1";
+			_contentView.AddSubview (_actualSizeButton);
+			_actualSizeButton.TranslatesAutoresizingMaskIntoConstraints = false;
+			_contentView.AddConstraint (NSLayoutConstraint.Create (_actualSizeButton, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Top, 1, 1));
+			_contentView.AddConstraint (NSLayoutConstraint.Create (_actualSizeButton, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Bottom, 1, 0));
+			_contentView.AddConstraint (NSLayoutConstraint.Create (_actualSizeButton, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, _zoomInButton, NSLayoutAttribute.Trailing, 1, 0));
+			_actualSizeButton.AddConstraint (NSLayoutConstraint.Create (_actualSizeButton, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 1, Frame.Height));
 
 		}
 
@@ -246,7 +245,7 @@ namespace PhotoEraser.Mac
 			_fitToViewButton.TranslatesAutoresizingMaskIntoConstraints = false;
 			_contentView.AddConstraint (NSLayoutConstraint.Create (_fitToViewButton, NSLayoutAttribute.Top, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Top, 1, 1));
 			_contentView.AddConstraint (NSLayoutConstraint.Create (_fitToViewButton, NSLayoutAttribute.Bottom, NSLayoutRelation.Equal, _contentView, NSLayoutAttribute.Bottom, 1, 0));
-			_contentView.AddConstraint (NSLayoutConstraint.Create (_fitToViewButton, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, _aspectFitButton, NSLayoutAttribute.Trailing, 1, 0));
+			_contentView.AddConstraint (NSLayoutConstraint.Create (_fitToViewButton, NSLayoutAttribute.Leading, NSLayoutRelation.Equal, _actualSizeButton, NSLayoutAttribute.Trailing, 1, 0));
 			_fitToViewButton.AddConstraint (NSLayoutConstraint.Create (_fitToViewButton, NSLayoutAttribute.Width, NSLayoutRelation.Equal, null, NSLayoutAttribute.NoAttribute, 1, Frame.Height));
 		}
 
@@ -335,8 +334,8 @@ namespace PhotoEraser.Mac
 		}
 		#endregion
 
-		#region Aspect zoom tap method
-		void aspectFitBtnTapped (object sender, EventArgs e)
+		#region Actual-size button tap method
+		void actualSizeBtnTapped (object sender, EventArgs e)
 		{
 			PERImageDrawingView.sharedObject ().ZoomToOriginalSize ();
 		}
