@@ -101,7 +101,7 @@ namespace PhotoEraser.Mac
             // The slider sheet is closed through this notification rather than directly from this
             // view.
             NSNotificationCenter.DefaultCenter.AddObserver(new NSString(ImageVisibilityPercentageWindow.kCloseImageSliderPanelNotification),
-				SliderImageSheetRemooverMethod);
+				CloseSliderImageSheet);
 
 		}
 		#endregion
@@ -370,7 +370,7 @@ namespace PhotoEraser.Mac
 		/// Close the Slider with drawing view having some percentage as ZoomScale
 		/// </summary>
 		/// <param name="notification">Notification.</param>
-		void SliderImageSheetRemooverMethod (NSNotification notification)
+		void CloseSliderImageSheet (NSNotification notification)
 		{
 			// This acts on the controller from the most recent click. EndSheet is called after
 			// Close so that the sheet session is ended.
