@@ -93,7 +93,7 @@ namespace PhotoEraser.Mac
 				UpdateStepper (SliderBrushSize, StepperBrushSize);
 				BrushSizeChanged (this, StepperBrushSize.Value);
 			};
-			StepperBrushSize.ValueChanded += (sender, e) => {
+			StepperBrushSize.ValueChanged += (sender, e) => {
 				UpdateSlider (StepperBrushSize, SliderBrushSize);
 				BrushSizeChanged (this, StepperBrushSize.Value);
 			};
@@ -101,7 +101,7 @@ namespace PhotoEraser.Mac
 				UpdateStepper (SliderFeather, StepperFeather);
 				FeatherChanged (this, StepperFeather.Value);
 			};
-			StepperFeather.ValueChanded += (sender, e) => {
+			StepperFeather.ValueChanged += (sender, e) => {
 				UpdateSlider (StepperFeather, SliderFeather);
 				FeatherChanged (this, StepperFeather.Value);
 			};

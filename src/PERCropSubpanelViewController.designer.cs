@@ -79,7 +79,7 @@ namespace PhotoEraser.Mac
 				// Update with 1° steps
 				angleStepper.Value = angleSlider.IntValue;
 			};
-			angleStepper.ValueChanded += (sender, e) => {
+			angleStepper.ValueChanged += (sender, e) => {
 				angleSlider.IntValue = angleStepper.Value;
 				DisplayingImageModel.Instance.Angle = angleStepper.Value;
 				RotationAngleChanged (this, angleStepper.Value);

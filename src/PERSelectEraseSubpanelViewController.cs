@@ -117,7 +117,7 @@ namespace PhotoEraser.Mac
 			SliderBrushSize.Activated += (sender, e) => {
 				StepperBrushSize.Value = SliderBrushSize.IntValue;
 			};
-			StepperBrushSize.ValueChanded += (sender, e) => {
+			StepperBrushSize.ValueChanged += (sender, e) => {
 				SliderBrushSize.IntValue = StepperBrushSize.Value;
 				PERSettings.SharedInstance.SetInt (StepperBrushSize.Value, PERSettings.SharedInstance.BrushSliderValueKey);
 				PERSettings.SharedInstance.Synchronize ();

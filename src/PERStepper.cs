@@ -19,10 +19,10 @@ namespace PhotoEraser.Mac
         private PERStepperInternal _v;
 
         /// <summary>
-        /// ValueChanded fires on every Value assignment, including programmatic and clamped ones.
+        /// ValueChanged fires on every Value assignment, including programmatic and clamped ones.
         /// Activated fires only after an arrow click changes the value.
         /// </summary>
-        public event EventHandler ValueChanded;
+        public event EventHandler ValueChanged;
         public event EventHandler Activated;
         #endregion
 
@@ -68,8 +68,8 @@ namespace PhotoEraser.Mac
 
             // Re-raised with this stepper as the sender, so subscribers never see the internal
             // controller.
-            _internalStepperController.ValueChanded += (object sender, EventArgs e) => {
-                ValueChanded?.Invoke(this,e);
+            _internalStepperController.ValueChanged += (object sender, EventArgs e) => {
+                ValueChanged?.Invoke(this,e);
             };
             _internalStepperController.Activated += (object sender, EventArgs e) => {
                 Activated?.Invoke(this,e);

@@ -13,7 +13,7 @@ namespace PhotoEraser.Mac
         /// <summary>
         /// Empty default handlers mean these events are never null when invoked.
         /// </summary>
-        public event EventHandler ValueChanded = delegate { };
+        public event EventHandler ValueChanged = delegate { };
         public event EventHandler Activated = delegate { };
 
 		#region Constructors
@@ -55,7 +55,7 @@ namespace PhotoEraser.Mac
                 this.textField.BackgroundColor = NSColor.Clear;
             };
 
-            // Min and Max are both 0 here, so this yields 0 and raises ValueChanded.
+            // Min and Max are both 0 here, so this yields 0 and raises ValueChanged.
             this.Value = 0;
 		}
 
@@ -77,7 +77,7 @@ namespace PhotoEraser.Mac
                 }
                 _value = value;
                 this.textField.StringValue = String.Format(this.FormatString, value);
-                ValueChanded?.Invoke(this, EventArgs.Empty);
+                ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
         public new PERStepperInternal View {
