@@ -390,39 +390,39 @@ namespace PhotoEraser.Mac {
         /// </summary>
         public CGRect ZoomedRectInImage {
             get {
-                nfloat x = this._scaledImageWidth;
-                nfloat y = this._scaledImageHeight;
+                nfloat width = this._scaledImageWidth;
+                nfloat height = this._scaledImageHeight;
                 nfloat imgOriginX = this._scaledImageOriginX;
                 nfloat imgOriginY = this._scaledImageOriginY;
 
                 CGRect r = CGRect.Empty;
 
-                if (this.Frame.Width >= x && this.Frame.Height >= y) {
+                if (this.Frame.Width >= width && this.Frame.Height >= height) {
 
                     // If the whole image is visible at less than the fit zoom, report the full
                     // image size. The ratio below then becomes 1.
                     if (this.ZoomScale < this.ZoomScaleAspectFitToView) {
-                        x = (nfloat)_imageWidth;
-                        y = (nfloat)_imageHeight;
+                        width = (nfloat)_imageWidth;
+                        height = (nfloat)_imageHeight;
                         imgOriginX = 0;
                         imgOriginY = 0;
                     }
                     r.X = 0;
                     r.Y = 0;
-                    r.Width = x;
-                    r.Height = y;
+                    r.Width = width;
+                    r.Height = height;
 
-                } else if (this.Frame.Width >= x && this.Frame.Height < y) {
+                } else if (this.Frame.Width >= width && this.Frame.Height < height) {
                     r.X = 0;
                     r.Y = -imgOriginY;
-                    r.Width = x;
+                    r.Width = width;
                     r.Height = this.Frame.Height;
 
-                } else if (this.Frame.Width < x && this.Frame.Height >= y) {
+                } else if (this.Frame.Width < width && this.Frame.Height >= height) {
                     r.X = -imgOriginX;
                     r.Y = 0;
                     r.Width = this.Frame.Width;
-                    r.Height = y;
+                    r.Height = height;
 
                 } else {
                     r.X = -imgOriginX;
@@ -431,7 +431,7 @@ namespace PhotoEraser.Mac {
                     r.Height = this.Frame.Height;
                 }
 
-                nfloat ratio = (nfloat)_imageWidth / x;
+                nfloat ratio = (nfloat)_imageWidth / width;
                 r.X *= ratio;
                 r.Y *= ratio;
                 r.Width *= ratio;
