@@ -95,7 +95,7 @@ namespace PhotoEraser.Mac
 
             // Removes the toolbar item at index 8. Reordering the toolbar items changes which item
             // this removes.
-            toolBar.RemoveItem((nint)8);
+            toolBar.RemoveItem(8);
 
             // These items are set up in setupMenu but are then taken out of the main menu, so the
             // user does not see them.

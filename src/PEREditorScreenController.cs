@@ -189,14 +189,14 @@ namespace PhotoEraser.Mac
 
             // The loop below reads this buffer one byte per pixel in row order, so it relies on
             // each row being exactly the image width in bytes, with no padding.
-            gray = (CGContext)CGBitmapContextExtensions.CreateGrayscaleBitmapContext((int)imgSize.Width, (int)imgSize.Height, out data);
+            gray = CGBitmapContextExtensions.CreateGrayscaleBitmapContext((int)imgSize.Width, (int)imgSize.Height, out data);
             gray.ClearRect(clipRect);
             gray.SetLineCap(CGLineCap.Round);
             gray.SetLineJoin(CGLineJoin.Round);
             gray.DrawImage(clipRect, maskImg);
 
             // Repack from bytes to bool
-            var maskData = ((bool[,])Array.CreateInstance(typeof(bool), (int)imgSize.Width, (int)imgSize.Height));
+            var maskData = new bool[(int)imgSize.Width, (int)imgSize.Height];
             {
                 int k = 0;
                 for (var y = 0; y < (int)imgSize.Height; y++)
@@ -716,8 +716,8 @@ namespace PhotoEraser.Mac
             // Rotating the four corners about the centre and taking the min and max gives the
             // bounding box of the rotated image. For example, a 100x50 image at 90 degrees gives a
             // 50x100 box, and at 0 degrees the box equals the image, so both origins below are 0.
-            double xCenter = (double)(imageRectWidth / 2);
-            double yCenter = (double)(imageRectHeight / 2);
+            double xCenter = imageRectWidth / 2;
+            double yCenter = imageRectHeight / 2;
             var centerPoint = new CGPoint(xCenter, yCenter);
             var topLeftPoint = new CGPoint(0, imageRectHeight).RotatePoint(rotationAngle, centerPoint);
             var topRightPoint = new CGPoint(imageRectWidth, imageRectHeight).RotatePoint(rotationAngle, centerPoint);

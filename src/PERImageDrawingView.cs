@@ -402,8 +402,8 @@ namespace PhotoEraser.Mac {
                     // If the whole image is visible at less than the fit zoom, report the full
                     // image size. The ratio below then becomes 1.
                     if (this.ZoomScale < this.ZoomScaleAspectFitToView) {
-                        width = (nfloat)_imageWidth;
-                        height = (nfloat)_imageHeight;
+                        width = _imageWidth;
+                        height = _imageHeight;
                         imgOriginX = 0;
                         imgOriginY = 0;
                     }
@@ -431,7 +431,7 @@ namespace PhotoEraser.Mac {
                     r.Height = this.Frame.Height;
                 }
 
-                nfloat ratio = (nfloat)_imageWidth / width;
+                nfloat ratio = _imageWidth / width;
                 r.X *= ratio;
                 r.Y *= ratio;
                 r.Width *= ratio;
