@@ -734,13 +734,13 @@ namespace PhotoEraser.Mac
             nfloat minYCoordinate = points.Min(p => p.Y);
             nfloat maxYCoordinate = points.Max(p => p.Y);
 
-            double traslatedWidth = Math.Abs(maxXCoordinate - minXCoordinate);
-            double traslatedHeight = Math.Abs(maxYCoordinate - minYCoordinate);
+            double rotatedWidth = Math.Abs(maxXCoordinate - minXCoordinate);
+            double rotatedHeight = Math.Abs(maxYCoordinate - minYCoordinate);
             // Half the growth of the bounding box on each axis is the offset at which the
             // unrotated image is drawn, which centres it in the larger canvas.
-            var originX = (Math.Abs(traslatedWidth - imageRectWidth)) / 2;
-            var originY = (Math.Abs(traslatedHeight - imageRectHeight)) / 2;
-            var newImageRect = new CGRect(CGPoint.Empty, new CGSize(traslatedWidth, traslatedHeight));
+            var originX = (Math.Abs(rotatedWidth - imageRectWidth)) / 2;
+            var originY = (Math.Abs(rotatedHeight - imageRectHeight)) / 2;
+            var newImageRect = new CGRect(CGPoint.Empty, new CGSize(rotatedWidth, rotatedHeight));
             var managedBitmapImage = new NSImage(newImageRect.Size);
             managedBitmapImage.LockFocus();
             // The canvas is filled first, so any corner of the bounding box that the rotated image
@@ -764,13 +764,13 @@ namespace PhotoEraser.Mac
             // View points are turned into image pixels using the ratio of the side that the rotated
             // image fills, the larger one. For example, a bounding height of 2000 in a
             // 500-point-high view gives 4, so a 100-point crop becomes 400 pixels.
-            double viewToImageSizeMultiplier = Math.Max(traslatedHeight / imageDrawingView.Bounds.Height, traslatedWidth / imageDrawingView.Bounds.Width);
+            double viewToImageSizeMultiplier = Math.Max(rotatedHeight / imageDrawingView.Bounds.Height, rotatedWidth / imageDrawingView.Bounds.Width);
             // This is the empty margin on each side when the scaled image is narrower than the
             // view. For example, a view 800 wide and an image 3000 wide at ratio 4 (750 points)
             // give 25 points, which are taken off the crop X before it is scaled; the same holds
             // for Y when the image is shorter than the view.
-            double adjustmentOffset = ((imageDrawingView.Bounds.Width - (traslatedWidth / viewToImageSizeMultiplier)) / 2);
-            double adjustmentOffsetY = ((imageDrawingView.Bounds.Height - (traslatedHeight / viewToImageSizeMultiplier)) / 2);
+            double adjustmentOffset = ((imageDrawingView.Bounds.Width - (rotatedWidth / viewToImageSizeMultiplier)) / 2);
+            double adjustmentOffsetY = ((imageDrawingView.Bounds.Height - (rotatedHeight / viewToImageSizeMultiplier)) / 2);
 
             int adjustedCropWidth = (int)Math.Round(cropRect.Width * viewToImageSizeMultiplier);
             int adjustedCropHeight = (int)Math.Round(cropRect.Height * viewToImageSizeMultiplier);
