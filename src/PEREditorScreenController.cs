@@ -1049,17 +1049,17 @@ namespace PhotoEraser.Mac
 
             imageZoomSlider.Activated += (sender, e) =>
             {
-                int smallestButton = 40;
+                int maxZoomStep = 40;
                 // One slider activation moves the zoom by at most 40 percent. For example, with
                 // the last zoom at 100 and the slider at 200, the zoom goes to 140 and the rest is
                 // left for later events.
-                var v = imageZoomSlider.IntValue - _lastZoom;
+                var zoomDelta = imageZoomSlider.IntValue - _lastZoom;
 
-                if (v < 0)
+                if (zoomDelta < 0)
                 {
-                    if (v * -1 > smallestButton)
+                    if (zoomDelta * -1 > maxZoomStep)
                     {
-                        _lastZoom = _lastZoom - smallestButton;
+                        _lastZoom = _lastZoom - maxZoomStep;
                         // The +1 write comes first and the -1 write second, so the value left in
                         // the controls is one below the target.
                         Zoom = _lastZoom + 1;
@@ -1073,9 +1073,9 @@ namespace PhotoEraser.Mac
                 }
                 else
                 {
-                    if (v > smallestButton)
+                    if (zoomDelta > maxZoomStep)
                     {
-                        _lastZoom = _lastZoom + smallestButton;
+                        _lastZoom = _lastZoom + maxZoomStep;
                         Zoom = _lastZoom + 1;
                         Zoom = _lastZoom - 1;
                     }
