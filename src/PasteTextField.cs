@@ -24,19 +24,19 @@ namespace PhotoEraser.Mac
 		public override bool PerformKeyEquivalent (NSEvent theEvent)
 		{
 			if (theEvent.Type == NSEventType.KeyDown && theEvent.ModifierFlags.HasFlag(NSEventModifierMask.CommandKeyMask) && Window.FirstResponder is NSTextView) {
-				var firstResponser = (NSTextView)Window.FirstResponder;
-				var hasSelection = ((firstResponser.SelectedRange.Length>0)?true:false);
+				var firstResponder = (NSTextView)Window.FirstResponder;
+				var hasSelection = ((firstResponder.SelectedRange.Length>0)?true:false);
 				var performed = false;
 				var keyCode = theEvent.KeyCode;
 
 				if (keyCode == 7 && hasSelection) {
-					firstResponser.Cut (this);
+					firstResponder.Cut (this);
 					performed = true;
 				}else if(keyCode == 8 && hasSelection){
-					firstResponser.Copy (this);
+					firstResponder.Copy (this);
 					performed = true;
 				}else if(keyCode == 9){
-					firstResponser.Paste (this);
+					firstResponder.Paste (this);
 					performed = true;
 				}
 
