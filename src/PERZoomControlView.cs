@@ -195,12 +195,10 @@ namespace PhotoEraser.Mac
 				// A drag step is ignored while the pointer is outside the fitted image, but
 				// _lastPoint is kept so panning resumes from the last accepted point.
 				if (ImageRect ().Contains (location)) {
-					CGPoint lastPoint = _lastPoint;
-					CGPoint newPoint = location;
 					// Dividing by _scale turns a drag in panel points into image points; at scale
 					// 0.25 a 10-point drag pans the image by 40.
-					nfloat xShift = (newPoint.X - lastPoint.X) / _scale;
-					nfloat yShift = (newPoint.Y - lastPoint.Y) / _scale;
+					nfloat xShift = (location.X - _lastPoint.X) / _scale;
+					nfloat yShift = (location.Y - _lastPoint.Y) / _scale;
 					PERImageDrawingView.sharedObject ().ShiftImageOrigin (xShift, yShift);
 					NeedsDisplay = true;
 					_lastPoint = location;

@@ -17,8 +17,7 @@ namespace PhotoEraser.Mac
 
 		public override bool BecomeFirstResponder ()
 		{
-			var become = base.BecomeFirstResponder();
-			return become;
+			return base.BecomeFirstResponder();
 		}
 
 		public override bool PerformKeyEquivalent (NSEvent theEvent)
