@@ -11,7 +11,7 @@ namespace PhotoEraser.Mac {
 	public partial class ImageVisibilityPercentageWindow : NSWindow {
 
 		#region Private Variables
-		PERImageDrawingView objects;
+		PERImageDrawingView drawingView;
 		PERZoomControlView zoomview;
 		PERConstants constants;
 
@@ -33,12 +33,12 @@ namespace PhotoEraser.Mac {
 		{
 			base.AwakeFromNib ();
 
-			objects = PERImageDrawingView.sharedObject ();
+			drawingView = PERImageDrawingView.sharedObject ();
 			constants = PERConstants.sharedObject ();
 
 			// The preview is built only when the shared drawing view already holds an image;
 			// otherwise zoomview stays null and sliderMoved does nothing.
-			var imgToDisplay = objects.Image;
+			var imgToDisplay = drawingView.Image;
 			if (imgToDisplay != null) {
 				zoomview = new PERZoomControlView (imgToDisplay);
 				zoomview.Frame = new CGRect (0, 0, percentageImageView.Frame.Width, percentageImageView.Frame.Height);
