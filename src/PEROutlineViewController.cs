@@ -15,7 +15,7 @@ namespace PhotoEraser.Mac
 		customOutlineView PERRightPanelOutlineView;
 		const float headerHeight = 75.0f;
 		const float cropSubviewHeight = 135.0f;
-		const float selectErraseSubviewHeight = 160.0f;
+		const float selectEraseSubviewHeight = 160.0f;
 		const float clonningSubviewHeight = 260.0f;
 
 		public PEROutlineViewController (IntPtr handle) : base (handle)
@@ -162,7 +162,7 @@ namespace PhotoEraser.Mac
 						{
 
 							var subViewController = PERSelectEraseSubViewController.sharedObject ();
-							subViewController.SetFrame (new CGRect(0.0f,0.0f,PERConstants.sharedObject().RIGHT_PANEL_WIDTH,selectErraseSubviewHeight));
+							subViewController.SetFrame (new CGRect(0.0f,0.0f,PERConstants.sharedObject().RIGHT_PANEL_WIDTH,selectEraseSubviewHeight));
 							subView = subViewController.View;
 							PERImageDrawingView.sharedObject().SelectedTool = PERImageDrawingView.sharedObject().SelectAndEraseTool;
 						}
