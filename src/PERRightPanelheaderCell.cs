@@ -37,7 +37,7 @@ namespace PhotoEraser.Mac
 
 		AppKit.NSImageView backgroundImage;
 		AppKit.NSTextField headerTitle;
-		AppKit.NSImageView discloserTraingleImage;
+		AppKit.NSImageView disclosureTriangleImage;
 
 		/// <summary>
 		/// This adds new subviews and constraints on every call and removes none, so it should run
@@ -66,22 +66,22 @@ namespace PhotoEraser.Mac
 
 			// The starting rect is only a placeholder, because the constraints below decide the
 			// triangle's position.
-			discloserTraingleImage = new NSImageView (new CoreGraphics.CGRect (5, 25, 25, 25));
+			disclosureTriangleImage = new NSImageView (new CoreGraphics.CGRect (5, 25, 25, 25));
 
 			if (isOpen) {
-				discloserTraingleImage.Image = ImageResource.SharedInstance().DISCLOSURE_OPEN ;
+				disclosureTriangleImage.Image = ImageResource.SharedInstance().DISCLOSURE_OPEN ;
 			} else {
-				discloserTraingleImage.Image = ImageResource.SharedInstance().DISCLOSURE_CLOSE;
+				disclosureTriangleImage.Image = ImageResource.SharedInstance().DISCLOSURE_CLOSE;
 
 			}
-			this.AddSubview (discloserTraingleImage);
-			discloserTraingleImage.TranslatesAutoresizingMaskIntoConstraints = false;
+			this.AddSubview (disclosureTriangleImage);
+			disclosureTriangleImage.TranslatesAutoresizingMaskIntoConstraints = false;
 			// The triangle sits 5 points from the leading edge, is 25 by 25, and is centred
 			// vertically.
-			this.AddConstraint (NSLayoutConstraint.Create (discloserTraingleImage, NSLayoutAttribute.Leading, NSLayoutRelation.Equal,this,NSLayoutAttribute.Leading,1f,5));
-			this.AddConstraint (NSLayoutConstraint.Create (discloserTraingleImage, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal,this,NSLayoutAttribute.CenterY,1f,0));
-			this.AddConstraint (NSLayoutConstraint.Create (discloserTraingleImage, NSLayoutAttribute.Width, NSLayoutRelation.Equal,null,NSLayoutAttribute.NoAttribute,0,25));
-			this.AddConstraint (NSLayoutConstraint.Create (discloserTraingleImage, NSLayoutAttribute.Height, NSLayoutRelation.Equal,null,NSLayoutAttribute.NoAttribute,0,25));
+			this.AddConstraint (NSLayoutConstraint.Create (disclosureTriangleImage, NSLayoutAttribute.Leading, NSLayoutRelation.Equal,this,NSLayoutAttribute.Leading,1f,5));
+			this.AddConstraint (NSLayoutConstraint.Create (disclosureTriangleImage, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal,this,NSLayoutAttribute.CenterY,1f,0));
+			this.AddConstraint (NSLayoutConstraint.Create (disclosureTriangleImage, NSLayoutAttribute.Width, NSLayoutRelation.Equal,null,NSLayoutAttribute.NoAttribute,0,25));
+			this.AddConstraint (NSLayoutConstraint.Create (disclosureTriangleImage, NSLayoutAttribute.Height, NSLayoutRelation.Equal,null,NSLayoutAttribute.NoAttribute,0,25));
 
 			this.headerTitle = new NSTextField(new CoreGraphics.CGRect (35, 25, 250, 30));
 			this.headerTitle.AttributedStringValue = PERConstants.sharedObject ().getAttrStringButtonTitleWhite (headerTitle, 15, NSColor.White, NSTextAlignment.Left);
