@@ -87,7 +87,7 @@ namespace PhotoEraser.Mac
             SelectedTool = EditorTool.SelectErase;
             NSNotificationCenter.DefaultCenter.AddObserver(new NSString(PERUndoRedoController.kUpdateUndoRedoBtnStateNotification), updateUndoRedoButtonState);
             NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldCloneNotification), onClonningChangesDone);
-            NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldDrawnNotification), onBrushSizeChnagesOccured);
+            NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldDrawnNotification), onBrushSizeChangesOccurred);
         }
 
         public new PEREditorScreen View
@@ -114,7 +114,7 @@ namespace PhotoEraser.Mac
             ModifyClone();
         }
 
-        private void onBrushSizeChnagesOccured(NSNotification notification)
+        private void onBrushSizeChangesOccurred(NSNotification notification)
         {
             // The notification object must be an NSNumber. Zero turns the brush preview off, and
             // any other value turns it on.
