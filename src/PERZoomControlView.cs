@@ -79,12 +79,12 @@ namespace PhotoEraser.Mac
 			maskCtx.SetFillColor (0f, 0.3f);
 			maskCtx.FillRect (r);
 		
-			int handleSize = 2;
+			int strokeWidth = 2;
 			CGRect zoomedRect = ZoomedRectInImageRect ();
 
 			// Shrinking by the 2-point stroke width keeps the outline inside the clear window.
-			zoomedRect.Width -= handleSize;
-			zoomedRect.Height -= handleSize;
+			zoomedRect.Width -= strokeWidth;
+			zoomedRect.Height -= strokeWidth;
 
 			// Clearing this rect leaves the shown part undimmed, while the 0.3 black fill dims the
 			// rest.
@@ -93,7 +93,7 @@ namespace PhotoEraser.Mac
 			maskCtx.MoveTo (zoomedRect.X, zoomedRect.Y);
 
 			maskCtx.SetStrokeColor (NSColor.White.CGColor);
-			maskCtx.StrokeRectWithWidth (zoomedRect, handleSize);
+			maskCtx.StrokeRectWithWidth (zoomedRect, strokeWidth);
 
 			ctx.DrawImage (r, maskCtx.ToImage ());
 
