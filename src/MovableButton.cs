@@ -64,11 +64,11 @@ namespace PhotoEraser.Mac
             OnDrag?.Invoke(this, dragEvent);
             // Offset is previous minus current, so dragging right or up gives negative values,
             // truncated to whole points; e.g. from (100,50) to (103,48) gives (-3,2).
-            var p = new CGPoint((int)(_originPoint.X - dragEvent.LocationInWindow.X),
+            var offset = new CGPoint((int)(_originPoint.X - dragEvent.LocationInWindow.X),
                                (int)(_originPoint.Y - dragEvent.LocationInWindow.Y));
             // Reset on every drag so each offset is a step, not a total since the press.
             _originPoint = dragEvent.LocationInWindow;
-            OnDragOffset?.Invoke(this, p);
+            OnDragOffset?.Invoke(this, offset);
         }
 	}
 }
