@@ -93,8 +93,8 @@ namespace PhotoEraser.Mac
                     // The rotated bounds give the shrink factor that keeps the turned image inside
                     // the view; e.g. at 90 degrees a 400x200 view gives factor 0.5 and a 200x100
                     // image rect centred in it.
-                    var ct = CGAffineTransform.MakeRotation((float)(Angle / 180f * 3.14f));
-                    var originRect = ct.TransformRect(Bounds);
+                    var rotation = CGAffineTransform.MakeRotation((float)(Angle / 180f * 3.14f));
+                    var originRect = rotation.TransformRect(Bounds);
                     var factor = Math.Min((double)(Bounds.Width / originRect.Width), (double)(Bounds.Height / originRect.Height));
                     var drawingRect = new CGRect((double)Bounds.Width * (1 - factor) / 2,
                                                  (double)Bounds.Height * (1 - factor) / 2,
