@@ -94,8 +94,8 @@ namespace PhotoEraser.Mac
                     // the view; e.g. at 90 degrees a 400x200 view gives factor 0.5 and a 200x100
                     // image rect centred in it.
                     var rotation = CGAffineTransform.MakeRotation((float)(Angle / 180f * 3.14f));
-                    var originRect = rotation.TransformRect(Bounds);
-                    var factor = Math.Min((double)(Bounds.Width / originRect.Width), (double)(Bounds.Height / originRect.Height));
+                    var rotatedBounds = rotation.TransformRect(Bounds);
+                    var factor = Math.Min((double)(Bounds.Width / rotatedBounds.Width), (double)(Bounds.Height / rotatedBounds.Height));
                     var drawingRect = new CGRect((double)Bounds.Width * (1 - factor) / 2,
                                                  (double)Bounds.Height * (1 - factor) / 2,
                                                  (double)Bounds.Width * factor,
