@@ -252,7 +252,6 @@ namespace PhotoEraser.Mac
 			var maxHeight = ParentSize.Height;
             var imageWidth = imageSize.Width;
             var imageHeight = imageSize.Height;
-            var ratioWidth = 1.0f;
             nfloat ratioHeight = 1.0f;
             if (MinDisplaySize.Height > imageHeight || MinDisplaySize.Width > imageWidth)
             {
