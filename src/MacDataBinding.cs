@@ -95,20 +95,20 @@ namespace PhotoEraser.Mac
             /// which changes Icon.
             /// </summary>
             [Export("addObject:")]
-            public void AddBrowser(BrowserModel Browser) {
+            public void AddBrowser(BrowserModel browser) {
                 this.WillChangeValue("BrowserModelArray");
                 this.isManager = true;
 
-                _browserImage.Add(Browser);
+                _browserImage.Add(browser);
 
                 this.DidChangeValue("BrowserModelArray");
             }
 
             [Export("insertObject:inBrowserModelArrayAtIndex:")]
-            public void InsertBrowser(BrowserModel Browser, nint index){ 
+            public void InsertBrowser(BrowserModel browser, nint index){ 
                 WillChangeValue("BrowserModelArray");
 
-                _browserImage.Insert(Browser, index);
+                _browserImage.Insert(browser, index);
 
                 DidChangeValue("BrowserModelArray");
             }
