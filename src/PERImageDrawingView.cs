@@ -546,7 +546,7 @@ namespace PhotoEraser.Mac {
                 SelectedTool.MouseDragged(convertedPoint);
 
                 if (SelectedTool == CloneTool) {
-                    this.Image = CloneTool.Image;;
+                    this.Image = CloneTool.Image;
                 }
 
                 this.NeedsDisplay = true;
@@ -564,7 +564,7 @@ namespace PhotoEraser.Mac {
                 SelectedTool.MouseUp(point);
 
                 if (SelectedTool == CloneTool) {
-                    this.Image = CloneTool.Image;;
+                    this.Image = CloneTool.Image;
                 }
 
                 this.NeedsDisplay = true;
