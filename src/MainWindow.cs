@@ -73,7 +73,7 @@ namespace PhotoEraser.Mac
 
         #endregion 
         /// <summary>
-        /// The order matters. The panel setup reads _mainContentView, which InitialiseContenViews
+        /// The order matters. The panel setup reads _mainContentView, which InitialiseContentViews
         /// creates, and the bottom button pins to _rightPanelView, so the right panel must exist
         /// before the file browser panel.
         /// </summary>
@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
             Title = "SolneVo Photo Eraser".ForKey ();
             setupToolbar();
             setupMenu();
-            InitialiseContenViews();
+            InitialiseContentViews();
             setupRightPanel();
             setupFileBrowserPanel();
 			setupZoomControlPanel();
@@ -112,7 +112,7 @@ namespace PhotoEraser.Mac
         /// Builds two full-window containers, the editor content and the home screen. Both are
         /// pinned to all four edges of ContentView and switched by toggling Hidden.
         /// </summary>
-        void InitialiseContenViews ()
+        void InitialiseContentViews ()
         {
 
             _mainContentView = new NSView (ContentView.Frame);
