@@ -129,8 +129,8 @@ namespace PhotoEraser.Mac
             // opened.
             updateOpenRecentFileSubMenu (PERRecentFileBrowserController.sharedObject ().RecentFilePathsArray);
 
-            PERHomeScreenController _homeScreenViewController = new PERHomeScreenController ();
-            _homeScreenContentView = _homeScreenViewController.View;
+            PERHomeScreenController homeScreenViewController = new PERHomeScreenController ();
+            _homeScreenContentView = homeScreenViewController.View;
             _homeScreenContentView.TranslatesAutoresizingMaskIntoConstraints = false;
             _homeScreenViewConstraints = new NSLayoutConstraint[]{
 				NSLayoutConstraint.Create (_homeScreenContentView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Top, 1.0f, 0.0f),
