@@ -193,8 +193,8 @@ namespace PhotoEraser.Mac
 			{
 				bool open = false;
 				// ClickedRow is -1 for non-mouse changes, which matches no case and only reloads.
-				int value = (int)outlineView.ClickedRow;
-				switch (value) {
+				int clickedRow = (int)outlineView.ClickedRow;
+				switch (clickedRow) {
 				case 0:
 					open = outlineView.IsItemExpanded (outlineView.ItemAtRow (0));
 					outlineView.CollapseItem (outlineView.ItemAtRow (0));
