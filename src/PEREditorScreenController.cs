@@ -29,7 +29,7 @@ namespace PhotoEraser.Mac
         private Boolean _isClonningInProgress;
         private Boolean _shouldDrawCloningBrush;
         private EditorTool _selectedTool;
-        private FileBrowserViewController _fileBrowserControler;
+        private FileBrowserViewController _fileBrowserController;
         private PERSelectEraseSubpanelViewController _selectEraseSubpanelController;
         private PERCloneSubpanelViewController _cloneSubpanelController;
         private PERCropSubpanelViewController _cropSubpanelController;
@@ -648,10 +648,10 @@ namespace PhotoEraser.Mac
             // before SaveFile reads them. The file list is refreshed afterwards so the saved file
             // shows up.
             PERImageDrawingView.sharedObject().Image = imageDrawingView.Image.CGImage;
-            _fileBrowserControler.setLastSelectedImagePath();
+            _fileBrowserController.setLastSelectedImagePath();
             PERImageDrawingView.ShouldClear = false;
             ((MainWindow)this.View.Window).SaveFile();
-            _fileBrowserControler.RefreshFilesList();
+            _fileBrowserController.RefreshFilesList();
         }
 
         void OnDoneActivated(object sender, EventArgs e)
@@ -1010,7 +1010,7 @@ namespace PhotoEraser.Mac
         {
             // The file browser is told about the selection before loading, so its highlight
             // matches the image being opened.
-            _fileBrowserControler.setSelectedFile(Path.GetDirectoryName(filepath.Path), filepath.Path);
+            _fileBrowserController.setSelectedFile(Path.GetDirectoryName(filepath.Path), filepath.Path);
             selectEraseView.Clear();
             _isClonningInProgress = false;
             OpenImage(new NSImage(filepath));
@@ -1030,8 +1030,8 @@ namespace PhotoEraser.Mac
          */
         private void InitBottomPanel()
         {
-            _fileBrowserControler = new FileBrowserViewController();
-            FileBrowserView view = _fileBrowserControler.View;
+            _fileBrowserController = new FileBrowserViewController();
+            FileBrowserView view = _fileBrowserController.View;
             this.bottomPanelFileBrowser.AddSubview(view);
             view.TranslatesAutoresizingMaskIntoConstraints = false;
             bottomPanelFileBrowser.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Top,   NSLayoutRelation.Equal, bottomPanelFileBrowser, NSLayoutAttribute.Top, 1, 0));

@@ -45,7 +45,7 @@ namespace PhotoEraser.Tests
         AppDelegate Delegate => (AppDelegate)NSApplication.SharedApplication.Delegate;
         NSMenuItem MenuItem(string outlet) => App.Get<NSMenuItem>(Delegate, outlet);
         PEREditorScreenController Editor => App.Get<PEREditorScreenController>(window, "_editorViewController");
-        FileBrowserViewController Browser => App.Get<FileBrowserViewController>(Editor, "_fileBrowserControler");
+        FileBrowserViewController Browser => App.Get<FileBrowserViewController>(Editor, "_fileBrowserController");
         NSButton BrowserButton(string outlet) => App.Get<NSButton>(Browser, outlet);
         NSTextField PathField => App.Get<NSTextField>(Browser, "pathLabel");
         string[] Listed => Browser.View.fileArrayController.ArrangedObjects().Select(m => ((FileBrowserModel)m).fileName).OrderBy(n => n).ToArray();
