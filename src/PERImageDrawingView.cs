@@ -85,7 +85,7 @@ namespace PhotoEraser.Mac {
             center.AddObserver(NSView.FrameChangedNotification, ResetViewFrame);
         }
 
-        public PERImageDrawingView(IntPtr p) : base(p) {
+        public PERImageDrawingView(IntPtr handle) : base(handle) {
             initialize();
         }
 
