@@ -40,16 +40,16 @@ namespace PhotoEraser.Mac
 
             // Inset 2 pt per side so the 2 pt stroke stays inside; for example, a 54×54 rect
             // yields a 50×50 circle.
-            var newDirtyRect = new CGRect(dirtyRect.Location.X+buffer,dirtyRect.Location.Y+buffer,dirtyRect.Size.Width-(buffer*2),dirtyRect.Size.Height-(buffer*2));
+            var circleRect = new CGRect(dirtyRect.Location.X+buffer,dirtyRect.Location.Y+buffer,dirtyRect.Size.Width-(buffer*2),dirtyRect.Size.Height-(buffer*2));
 			// Draws only when the inset height is at least 50 or the inset rect is square.
-			if (newDirtyRect.Height >= minimumSize || newDirtyRect.Width == newDirtyRect.Height) {
+			if (circleRect.Height >= minimumSize || circleRect.Width == circleRect.Height) {
 				NeedsDisplay = true;
 				var strokeColor = NSColor.White;
 				strokeColor.SetStroke ();
 
 				var circlePath = new NSBezierPath();
-                Console.WriteLine("circle Rect: X= {0}, Y={1}, Width={2}, Height={3}",newDirtyRect.X,newDirtyRect.Y,newDirtyRect.Width,newDirtyRect.Height);
-                circlePath.AppendPathWithOvalInRect(newDirtyRect);
+                Console.WriteLine("circle Rect: X= {0}, Y={1}, Width={2}, Height={3}",circleRect.X,circleRect.Y,circleRect.Width,circleRect.Height);
+                circlePath.AppendPathWithOvalInRect(circleRect);
 				circlePath.LineWidth = 2;
 				circlePath.Stroke ();
 			}
