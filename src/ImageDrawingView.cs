@@ -93,9 +93,9 @@ namespace PhotoEraser.Mac
                     // The rotated bounds give the shrink factor that keeps the turned image inside
                     // the view; e.g. at 90 degrees a 400x200 view gives factor 0.5 and a 200x100
                     // image rect centred in it.
-                    var ct = CGAffineTransform.MakeRotation((float)(Angle / 180f * 3.14f));
-                    var originRect = ct.TransformRect(Bounds);
-                    var factor = Math.Min((double)(Bounds.Width / originRect.Width), (double)(Bounds.Height / originRect.Height));
+                    var rotation = CGAffineTransform.MakeRotation((float)(Angle / 180f * 3.14f));
+                    var rotatedBounds = rotation.TransformRect(Bounds);
+                    var factor = Math.Min((double)(Bounds.Width / rotatedBounds.Width), (double)(Bounds.Height / rotatedBounds.Height));
                     var drawingRect = new CGRect((double)Bounds.Width * (1 - factor) / 2,
                                                  (double)Bounds.Height * (1 - factor) / 2,
                                                  (double)Bounds.Width * factor,
@@ -252,7 +252,6 @@ namespace PhotoEraser.Mac
 			var maxHeight = ParentSize.Height;
             var imageWidth = imageSize.Width;
             var imageHeight = imageSize.Height;
-            var ratioWidth = 1.0f;
             nfloat ratioHeight = 1.0f;
             if (MinDisplaySize.Height > imageHeight || MinDisplaySize.Width > imageWidth)
             {

@@ -73,7 +73,7 @@ namespace PhotoEraser.Mac
 
         #endregion 
         /// <summary>
-        /// The order matters. The panel setup reads _mainContentView, which InitialiseContenViews
+        /// The order matters. The panel setup reads _mainContentView, which InitialiseContentViews
         /// creates, and the bottom button pins to _rightPanelView, so the right panel must exist
         /// before the file browser panel.
         /// </summary>
@@ -83,7 +83,7 @@ namespace PhotoEraser.Mac
             Title = "SolneVo Photo Eraser".ForKey ();
             setupToolbar();
             setupMenu();
-            InitialiseContenViews();
+            InitialiseContentViews();
             setupRightPanel();
             setupFileBrowserPanel();
 			setupZoomControlPanel();
@@ -95,7 +95,7 @@ namespace PhotoEraser.Mac
 
             // Removes the toolbar item at index 8. Reordering the toolbar items changes which item
             // this removes.
-            toolBar.RemoveItem((nint)8);
+            toolBar.RemoveItem(8);
 
             // These items are set up in setupMenu but are then taken out of the main menu, so the
             // user does not see them.
@@ -112,7 +112,7 @@ namespace PhotoEraser.Mac
         /// Builds two full-window containers, the editor content and the home screen. Both are
         /// pinned to all four edges of ContentView and switched by toggling Hidden.
         /// </summary>
-        void InitialiseContenViews ()
+        void InitialiseContentViews ()
         {
 
             _mainContentView = new NSView (ContentView.Frame);
@@ -129,8 +129,8 @@ namespace PhotoEraser.Mac
             // opened.
             updateOpenRecentFileSubMenu (PERRecentFileBrowserController.sharedObject ().RecentFilePathsArray);
 
-            PERHomeScreenController _homeScreenViewController = new PERHomeScreenController ();
-            _homeScreenContentView = _homeScreenViewController.View;
+            PERHomeScreenController homeScreenViewController = new PERHomeScreenController ();
+            _homeScreenContentView = homeScreenViewController.View;
             _homeScreenContentView.TranslatesAutoresizingMaskIntoConstraints = false;
             _homeScreenViewConstraints = new NSLayoutConstraint[]{
 				NSLayoutConstraint.Create (_homeScreenContentView, NSLayoutAttribute.Top, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Top, 1.0f, 0.0f),
@@ -542,10 +542,10 @@ namespace PhotoEraser.Mac
         /// </summary>
         private void HideShowRightPanel (NSNotification notification) {
 
-            NSNumber shouldHide = (NSNumber)notification.Object;
-            HideShowRightPanel (!shouldHide.Equals ((NSNumber)1));
+            NSNumber shouldShow = (NSNumber)notification.Object;
+            HideShowRightPanel (!shouldShow.Equals ((NSNumber)1));
 
-            if (shouldHide.Equals ((NSNumber)1)) {
+            if (shouldShow.Equals ((NSNumber)1)) {
                 _rightPanelHideShowButton.Cell.State = NSCellStateValue.On;
             } else {
                 _rightPanelHideShowButton.Cell.State = NSCellStateValue.Off;
@@ -571,9 +571,9 @@ namespace PhotoEraser.Mac
         /// </summary>
         private void HideShowBottomPanel (NSNotification notification)
         {
-            NSNumber shouldHide = (NSNumber)notification.Object;
-            HideShowBottomPanel (!shouldHide.Equals ((NSNumber)1));
-            if (shouldHide.Equals ((NSNumber)1)) {
+            NSNumber shouldShow = (NSNumber)notification.Object;
+            HideShowBottomPanel (!shouldShow.Equals ((NSNumber)1));
+            if (shouldShow.Equals ((NSNumber)1)) {
                 _bottomPanelHideShowButton.Cell.State = NSCellStateValue.On;
             } else {
                 _bottomPanelHideShowButton.Cell.State = NSCellStateValue.Off;

@@ -29,7 +29,7 @@ namespace PhotoEraser.Mac
         private Boolean _isClonningInProgress;
         private Boolean _shouldDrawCloningBrush;
         private EditorTool _selectedTool;
-        private FileBrowserViewController _fileBrowserControler;
+        private FileBrowserViewController _fileBrowserController;
         private PERSelectEraseSubpanelViewController _selectEraseSubpanelController;
         private PERCloneSubpanelViewController _cloneSubpanelController;
         private PERCropSubpanelViewController _cropSubpanelController;
@@ -87,7 +87,7 @@ namespace PhotoEraser.Mac
             SelectedTool = EditorTool.SelectErase;
             NSNotificationCenter.DefaultCenter.AddObserver(new NSString(PERUndoRedoController.kUpdateUndoRedoBtnStateNotification), updateUndoRedoButtonState);
             NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldCloneNotification), onClonningChangesDone);
-            NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldDrawnNotification), onBrushSizeChnagesOccured);
+            NSNotificationCenter.DefaultCenter.AddObserver(new NSString(kImageShouldDrawnNotification), onBrushSizeChangesOccurred);
         }
 
         public new PEREditorScreen View
@@ -114,7 +114,7 @@ namespace PhotoEraser.Mac
             ModifyClone();
         }
 
-        private void onBrushSizeChnagesOccured(NSNotification notification)
+        private void onBrushSizeChangesOccurred(NSNotification notification)
         {
             // The notification object must be an NSNumber. Zero turns the brush preview off, and
             // any other value turns it on.
@@ -189,14 +189,14 @@ namespace PhotoEraser.Mac
 
             // The loop below reads this buffer one byte per pixel in row order, so it relies on
             // each row being exactly the image width in bytes, with no padding.
-            gray = (CGContext)CGBitmapContextExtensions.CreateGrayscaleBitmapContext((int)imgSize.Width, (int)imgSize.Height, out data);
+            gray = CGBitmapContextExtensions.CreateGrayscaleBitmapContext((int)imgSize.Width, (int)imgSize.Height, out data);
             gray.ClearRect(clipRect);
             gray.SetLineCap(CGLineCap.Round);
             gray.SetLineJoin(CGLineJoin.Round);
             gray.DrawImage(clipRect, maskImg);
 
             // Repack from bytes to bool
-            var maskData = ((bool[,])Array.CreateInstance(typeof(bool), (int)imgSize.Width, (int)imgSize.Height));
+            var maskData = new bool[(int)imgSize.Width, (int)imgSize.Height];
             {
                 int k = 0;
                 for (var y = 0; y < (int)imgSize.Height; y++)
@@ -648,10 +648,10 @@ namespace PhotoEraser.Mac
             // before SaveFile reads them. The file list is refreshed afterwards so the saved file
             // shows up.
             PERImageDrawingView.sharedObject().Image = imageDrawingView.Image.CGImage;
-            _fileBrowserControler.setLastSelectedImagePath();
+            _fileBrowserController.setLastSelectedImagePath();
             PERImageDrawingView.ShouldClear = false;
             ((MainWindow)this.View.Window).SaveFile();
-            _fileBrowserControler.RefreshFilesList();
+            _fileBrowserController.RefreshFilesList();
         }
 
         void OnDoneActivated(object sender, EventArgs e)
@@ -716,8 +716,8 @@ namespace PhotoEraser.Mac
             // Rotating the four corners about the centre and taking the min and max gives the
             // bounding box of the rotated image. For example, a 100x50 image at 90 degrees gives a
             // 50x100 box, and at 0 degrees the box equals the image, so both origins below are 0.
-            double xCenter = (double)(imageRectWidth / 2);
-            double yCenter = (double)(imageRectHeight / 2);
+            double xCenter = imageRectWidth / 2;
+            double yCenter = imageRectHeight / 2;
             var centerPoint = new CGPoint(xCenter, yCenter);
             var topLeftPoint = new CGPoint(0, imageRectHeight).RotatePoint(rotationAngle, centerPoint);
             var topRightPoint = new CGPoint(imageRectWidth, imageRectHeight).RotatePoint(rotationAngle, centerPoint);
@@ -734,13 +734,13 @@ namespace PhotoEraser.Mac
             nfloat minYCoordinate = points.Min(p => p.Y);
             nfloat maxYCoordinate = points.Max(p => p.Y);
 
-            double traslatedWidth = Math.Abs(maxXCoordinate - minXCoordinate);
-            double traslatedHeight = Math.Abs(maxYCoordinate - minYCoordinate);
+            double rotatedWidth = Math.Abs(maxXCoordinate - minXCoordinate);
+            double rotatedHeight = Math.Abs(maxYCoordinate - minYCoordinate);
             // Half the growth of the bounding box on each axis is the offset at which the
             // unrotated image is drawn, which centres it in the larger canvas.
-            var originX = (Math.Abs(traslatedWidth - imageRectWidth)) / 2;
-            var originY = (Math.Abs(traslatedHeight - imageRectHeight)) / 2;
-            var newImageRect = new CGRect(CGPoint.Empty, new CGSize(traslatedWidth, traslatedHeight));
+            var originX = (Math.Abs(rotatedWidth - imageRectWidth)) / 2;
+            var originY = (Math.Abs(rotatedHeight - imageRectHeight)) / 2;
+            var newImageRect = new CGRect(CGPoint.Empty, new CGSize(rotatedWidth, rotatedHeight));
             var managedBitmapImage = new NSImage(newImageRect.Size);
             managedBitmapImage.LockFocus();
             // The canvas is filled first, so any corner of the bounding box that the rotated image
@@ -764,13 +764,13 @@ namespace PhotoEraser.Mac
             // View points are turned into image pixels using the ratio of the side that the rotated
             // image fills, the larger one. For example, a bounding height of 2000 in a
             // 500-point-high view gives 4, so a 100-point crop becomes 400 pixels.
-            double viewToImageSizeMultiplier = Math.Max(traslatedHeight / imageDrawingView.Bounds.Height, traslatedWidth / imageDrawingView.Bounds.Width);
+            double viewToImageSizeMultiplier = Math.Max(rotatedHeight / imageDrawingView.Bounds.Height, rotatedWidth / imageDrawingView.Bounds.Width);
             // This is the empty margin on each side when the scaled image is narrower than the
             // view. For example, a view 800 wide and an image 3000 wide at ratio 4 (750 points)
             // give 25 points, which are taken off the crop X before it is scaled; the same holds
             // for Y when the image is shorter than the view.
-            double adjustmentOffset = ((imageDrawingView.Bounds.Width - (traslatedWidth / viewToImageSizeMultiplier)) / 2);
-            double adjustmentOffsetY = ((imageDrawingView.Bounds.Height - (traslatedHeight / viewToImageSizeMultiplier)) / 2);
+            double adjustmentOffset = ((imageDrawingView.Bounds.Width - (rotatedWidth / viewToImageSizeMultiplier)) / 2);
+            double adjustmentOffsetY = ((imageDrawingView.Bounds.Height - (rotatedHeight / viewToImageSizeMultiplier)) / 2);
 
             int adjustedCropWidth = (int)Math.Round(cropRect.Width * viewToImageSizeMultiplier);
             int adjustedCropHeight = (int)Math.Round(cropRect.Height * viewToImageSizeMultiplier);
@@ -1010,7 +1010,7 @@ namespace PhotoEraser.Mac
         {
             // The file browser is told about the selection before loading, so its highlight
             // matches the image being opened.
-            _fileBrowserControler.setSelectedFile(Path.GetDirectoryName(filepath.Path), filepath.Path);
+            _fileBrowserController.setSelectedFile(Path.GetDirectoryName(filepath.Path), filepath.Path);
             selectEraseView.Clear();
             _isClonningInProgress = false;
             OpenImage(new NSImage(filepath));
@@ -1030,8 +1030,8 @@ namespace PhotoEraser.Mac
          */
         private void InitBottomPanel()
         {
-            _fileBrowserControler = new FileBrowserViewController();
-            FileBrowserView view = _fileBrowserControler.View;
+            _fileBrowserController = new FileBrowserViewController();
+            FileBrowserView view = _fileBrowserController.View;
             this.bottomPanelFileBrowser.AddSubview(view);
             view.TranslatesAutoresizingMaskIntoConstraints = false;
             bottomPanelFileBrowser.AddConstraint(NSLayoutConstraint.Create(view, NSLayoutAttribute.Top,   NSLayoutRelation.Equal, bottomPanelFileBrowser, NSLayoutAttribute.Top, 1, 0));
@@ -1049,17 +1049,17 @@ namespace PhotoEraser.Mac
 
             imageZoomSlider.Activated += (sender, e) =>
             {
-                int smallestButton = 40;
+                int maxZoomStep = 40;
                 // One slider activation moves the zoom by at most 40 percent. For example, with
                 // the last zoom at 100 and the slider at 200, the zoom goes to 140 and the rest is
                 // left for later events.
-                var v = imageZoomSlider.IntValue - _lastZoom;
+                var zoomDelta = imageZoomSlider.IntValue - _lastZoom;
 
-                if (v < 0)
+                if (zoomDelta < 0)
                 {
-                    if (v * -1 > smallestButton)
+                    if (zoomDelta * -1 > maxZoomStep)
                     {
-                        _lastZoom = _lastZoom - smallestButton;
+                        _lastZoom = _lastZoom - maxZoomStep;
                         // The +1 write comes first and the -1 write second, so the value left in
                         // the controls is one below the target.
                         Zoom = _lastZoom + 1;
@@ -1073,9 +1073,9 @@ namespace PhotoEraser.Mac
                 }
                 else
                 {
-                    if (v > smallestButton)
+                    if (zoomDelta > maxZoomStep)
                     {
-                        _lastZoom = _lastZoom + smallestButton;
+                        _lastZoom = _lastZoom + maxZoomStep;
                         Zoom = _lastZoom + 1;
                         Zoom = _lastZoom - 1;
                     }

@@ -79,12 +79,12 @@ namespace PhotoEraser.Mac
 			maskCtx.SetFillColor (0f, 0.3f);
 			maskCtx.FillRect (r);
 		
-			int handleSize = 2;
+			int strokeWidth = 2;
 			CGRect zoomedRect = ZoomedRectInImageRect ();
 
 			// Shrinking by the 2-point stroke width keeps the outline inside the clear window.
-			zoomedRect.Width -= handleSize;
-			zoomedRect.Height -= handleSize;
+			zoomedRect.Width -= strokeWidth;
+			zoomedRect.Height -= strokeWidth;
 
 			// Clearing this rect leaves the shown part undimmed, while the 0.3 black fill dims the
 			// rest.
@@ -93,7 +93,7 @@ namespace PhotoEraser.Mac
 			maskCtx.MoveTo (zoomedRect.X, zoomedRect.Y);
 
 			maskCtx.SetStrokeColor (NSColor.White.CGColor);
-			maskCtx.StrokeRectWithWidth (zoomedRect, handleSize);
+			maskCtx.StrokeRectWithWidth (zoomedRect, strokeWidth);
 
 			ctx.DrawImage (r, maskCtx.ToImage ());
 
@@ -195,12 +195,10 @@ namespace PhotoEraser.Mac
 				// A drag step is ignored while the pointer is outside the fitted image, but
 				// _lastPoint is kept so panning resumes from the last accepted point.
 				if (ImageRect ().Contains (location)) {
-					CGPoint lastPoint = _lastPoint;
-					CGPoint newPoint = location;
 					// Dividing by _scale turns a drag in panel points into image points; at scale
 					// 0.25 a 10-point drag pans the image by 40.
-					nfloat xShift = (newPoint.X - lastPoint.X) / _scale;
-					nfloat yShift = (newPoint.Y - lastPoint.Y) / _scale;
+					nfloat xShift = (location.X - _lastPoint.X) / _scale;
+					nfloat yShift = (location.Y - _lastPoint.Y) / _scale;
 					PERImageDrawingView.sharedObject ().ShiftImageOrigin (xShift, yShift);
 					NeedsDisplay = true;
 					_lastPoint = location;
