@@ -16,7 +16,7 @@ namespace PhotoEraser.Mac
             string _name = "";
             string _occupation = "";
             bool _isManager = false;
-            NSMutableArray _browserImage = new NSMutableArray();
+            NSMutableArray _browserModelArray = new NSMutableArray();
 
             public BrowserModel ()
             {
@@ -85,10 +85,10 @@ namespace PhotoEraser.Mac
             }
 
             [Export("BrowserModelArray")]
-            public NSArray BrowserImage { get { return _browserImage; } }
+            public NSArray BrowserModelArray { get { return _browserModelArray; } }
 
             [Export("NumberOfEmployees")]
-            public nint NumberOfEmployees { get { return (nint)_browserImage.Count; } }
+            public nint NumberOfEmployees { get { return (nint)_browserModelArray.Count; } }
 
             /// <summary>
             /// Selector lets bindings call it; adding a child also marks this model as a manager,
@@ -99,7 +99,7 @@ namespace PhotoEraser.Mac
                 this.WillChangeValue("BrowserModelArray");
                 this.isManager = true;
 
-                _browserImage.Add(browser);
+                _browserModelArray.Add(browser);
 
                 this.DidChangeValue("BrowserModelArray");
             }
@@ -108,7 +108,7 @@ namespace PhotoEraser.Mac
             public void InsertBrowser(BrowserModel browser, nint index){ 
                 WillChangeValue("BrowserModelArray");
 
-                _browserImage.Insert(browser, index);
+                _browserModelArray.Insert(browser, index);
 
                 DidChangeValue("BrowserModelArray");
             }
@@ -117,16 +117,16 @@ namespace PhotoEraser.Mac
             public void RemoveBrowser (nint index) {
                 WillChangeValue("BrowserModelArray");
 
-                _browserImage.RemoveObject(index);
+                _browserModelArray.RemoveObject(index);
 
                 DidChangeValue("BrowserModelArray");
             }
             [Export("setBrowserModelArray:")]
-            public void SetBrowserImage (NSMutableArray array){
+            public void SetBrowserModelArray (NSMutableArray array){
                 WillChangeValue("BrowserModelArray");
                 // Takes the caller's array itself, so later changes to it show up here without
                 // notifications.
-                _browserImage = array;
+                _browserModelArray = array;
                 DidChangeValue("BrowserModelArray");
             }
 
