@@ -116,7 +116,7 @@ namespace PhotoEraser.Mac
 
 			ButtonSourcePoint.IsOn = false;
 			ButtonSourcePoint.Switched += ActivateOriginModeDefiningMode;
-			ButtonDone.Activated += DoneButtonAnctivated;
+			ButtonDone.Activated += DoneButtonActivated;
 			CheckBoxAligned.Activated += CheckBoxAligned_Activated;
 		}
 
@@ -139,7 +139,7 @@ namespace PhotoEraser.Mac
 	        ButtonSourcePoint.IsOn = false;
 	        SetOriginClicked (this, EventArgs.Empty);
 	    }
-		void DoneButtonAnctivated (object sender, EventArgs e)
+		void DoneButtonActivated (object sender, EventArgs e)
 		{
 			DoneActivated (this, EventArgs.Empty);
 		}

@@ -22,7 +22,7 @@ namespace PhotoEraser.Mac
         //Clone Tool
         CGPoint _cloneMouseDownOrigin;
 
-        int _feathredBrushSize;
+        int _featheredBrushSize;
         private CGPoint _sourceOrigin;
         private int _brushSize;
         private int _feather;
@@ -131,7 +131,7 @@ namespace PhotoEraser.Mac
 				_brushSize = value;
                 // The feathered size grows with Feather as a percentage, in integer math. For
                 // example, brush 40 with feather 50 gives 40 + 2000/100 = 60.
-                _feathredBrushSize = _brushSize + ((_brushSize * _feather) / 100);
+                _featheredBrushSize = _brushSize + ((_brushSize * _feather) / 100);
 			}
 		}
 		public int Feather
@@ -140,7 +140,7 @@ namespace PhotoEraser.Mac
 			set 
 			{ _feather = value;
               // Recalculated here as well, because the two setters can be called in either order.
-              _feathredBrushSize = _brushSize + ((_brushSize * _feather) / 100);
+              _featheredBrushSize = _brushSize + ((_brushSize * _feather) / 100);
 			}
 		}
 		public bool IsAligned
@@ -177,7 +177,7 @@ namespace PhotoEraser.Mac
 			else
 			{
                 CGSize ScaledBrushSize = new CGSize(BrushSize * zoomScale, BrushSize * zoomScale);
-                CGSize ScaledFeatherBrushSize = new CGSize(_feathredBrushSize * zoomScale, _feathredBrushSize * zoomScale);
+                CGSize ScaledFeatherBrushSize = new CGSize(_featheredBrushSize * zoomScale, _featheredBrushSize * zoomScale);
                 CGPoint Center = CGPoint.Empty;
 
                 CGSize CursorSize = CGSize.Empty;
@@ -251,16 +251,16 @@ namespace PhotoEraser.Mac
         }
 
         /// <summary>
-        /// Returns a square patch of side _feathredBrushSize centred on sourcePoint. A radial alpha
+        /// Returns a square patch of side _featheredBrushSize centred on sourcePoint. A radial alpha
         /// mask softens its edge.
         /// </summary>
         private NSImage ClonnedImage(CGPoint sourcePoint)
         {
-            sourcePoint.X -= _feathredBrushSize / 2;
-            sourcePoint.Y -= _feathredBrushSize / 2;
+            sourcePoint.X -= _featheredBrushSize / 2;
+            sourcePoint.Y -= _featheredBrushSize / 2;
             
-            CGRect ClipeedImageRect = CGRect.FromLTRB(sourcePoint.X, sourcePoint.Y, sourcePoint.X + _feathredBrushSize,
-                        sourcePoint.Y + _feathredBrushSize);
+            CGRect ClippedImageRect = CGRect.FromLTRB(sourcePoint.X, sourcePoint.Y, sourcePoint.X + _featheredBrushSize,
+                        sourcePoint.Y + _featheredBrushSize);
             
             int Width = -1, Height = -1;
             
@@ -270,10 +270,10 @@ namespace PhotoEraser.Mac
             CGRect TargetRect = CGRect.FromLTRB(0, 0, Width, Height);
             // The mask must be set before the image is drawn, so that the drawing is faded by the
             // gradient.
-            Context.ClipToMask(TargetRect, this.GradientCursorImage(Width, Height, ClipeedImageRect));
+            Context.ClipToMask(TargetRect, this.GradientCursorImage(Width, Height, ClippedImageRect));
             Context.DrawImage(TargetRect, this.Image);
             
-            return (this.partOfImage(new NSImage(Context.ToImage(), TargetRect.Size), ClipeedImageRect));
+            return (this.partOfImage(new NSImage(Context.ToImage(), TargetRect.Size), ClippedImageRect));
         }
 
         private NSImage partOfImage(NSImage input, CGRect targetRect)
@@ -309,15 +309,15 @@ namespace PhotoEraser.Mac
             nfloat fillSize = brushSize * Feather / 100;
 
 
-            nfloat startRadious = brushSize - fillSize;
-            nfloat endRadious = brushSize + fillSize + 0.001f; //+ 0.001f so finer edges will not leave
+            nfloat startRadius = brushSize - fillSize;
+            nfloat endRadius = brushSize + fillSize + 0.001f; //+ 0.001f so finer edges will not leave
 
             Context.AddEllipseInRect(targetRect);
             Context.Clip();
 
             // DrawsBeforeStartLocation fills the inside of the start radius with solid white, so
             // the centre stays fully opaque.
-            Context.DrawRadialGradient(gradient, spot, startRadious, end, endRadious, CGGradientDrawingOptions.DrawsBeforeStartLocation);
+            Context.DrawRadialGradient(gradient, spot, startRadius, end, endRadius, CGGradientDrawingOptions.DrawsBeforeStartLocation);
             return Context.ToImage();
 		}
 	}

@@ -191,9 +191,9 @@ namespace PhotoEraser.Mac
 			int patchRadius = 1;
 					
 			var image = new MaskedImage(sourceImage.ToBGRA8(_imageWidth, _imageHeight), _mask.ToBool());
-			var inpainiting = new Inpaint();
-			inpainiting.DoInpaint(image, patchRadius);
-            CGImage ResultImage = inpainiting.Target.Image.GetImage(_imageWidth, _imageHeight);
+			var inpainting = new Inpaint();
+			inpainting.DoInpaint(image, patchRadius);
+            CGImage ResultImage = inpainting.Target.Image.GetImage(_imageWidth, _imageHeight);
 			
 			_mask.Clear();
 			NSNotificationCenter.DefaultCenter.PostNotificationName(kSelectionModifiedNotification, this);

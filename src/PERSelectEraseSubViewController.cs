@@ -95,14 +95,14 @@ namespace PhotoEraser.Mac
 		/// </summary>
 		private PERSelectEraseSubViewController()
 		{
-            intialize();
+            initialize();
 		}
 
 		/// <summary>
 		/// Observers are registered before anything else. The tool's selection style and brush size
 		/// are set here, so LoadView can read them when building the controls.
 		/// </summary>
-		private void intialize()
+		private void initialize()
 		{
             registerObservers();
             SelectedType = SELECTION_TYPE.BRUSH;
@@ -319,7 +319,7 @@ namespace PhotoEraser.Mac
             // the other fits.
             _brushSizeSlider.MinValue = 1;
             _brushSizeSlider.MaxValue = 250;
-            // BrushSliderValue was loaded from settings in intialize, so the slider, stepper and
+            // BrushSliderValue was loaded from settings in initialize, so the slider, stepper and
             // field start at the saved size.
             _brushSizeSlider.IntValue = BrushSliderValue;
             _brushSizeSlider.Continuous = true;
